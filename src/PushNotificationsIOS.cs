@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members, so all behaviour comes from the Pushwoosh base class.
+/// </summary>
+public class PushNotificationsIOS : Pushwoosh {}
