@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using Soldevia.Music;
 
 /// <summary>
 /// Closing chase: Adam runs ahead on the path, and when the player catches up the run stops and the

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Soldevia.Image;
+using static Soldevia.Image;
 using Soldevia;
 
 /// <summary>

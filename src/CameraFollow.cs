@@ -120,7 +120,7 @@ public class CameraFollow : MonoBehaviour
         if (!currentSettings.lookTarget)
             return;
 
-        if (PlayerController.IsAlive != PlayerController.LiveState.Live)
+        if (PlayerController.IsAlive != PlayerController.LiveState.Alive)
             return;
 
         SmoothFollow();

@@ -362,8 +362,8 @@ public class CollectablePool
             {
                 obj.SetActive(false);
 
-                // Only Basic power-ups join the pool. Other variants are just hidden.
-                if (obj.GetComponent<PowerUp>().variant == PowerUp.PowerUpVariant.Basic)
+                // Only Minor power-ups join the pool. Other variants are just hidden.
+                if (obj.GetComponent<PowerUp>().variant == PowerUp.Variant.Minor)
                 {
                     collectables.Add(colComponent);
                 }

@@ -393,7 +393,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 
 			while (nextSpawnDistance < track.endDistance)
 			{
-				while (PlayerController.IsAlive != State.On)
+				while (PlayerController.IsAlive != PlayerController.LiveState.Alive)
 				{
 					yield return null;
 				}
@@ -433,10 +433,6 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 	{
 		for (int i = 0; i < Enum.GetNames(typeof(Collectable.Type)).Length; i++)
 		{
-			if (i == (int)Collectable.Type.Invincibility && activeChallengeId != 39) //remove shield
-			{
-				continue;
-			}
 			List<LevelDecoder.CollectableSpawn> spawns = LevelDecoder.Loader.levelToLoad.GetCollectablesAtDistance((Collectable.Type)i, (int)track.endDistance);
 			for (int j = 0; j < spawns.Count; j++)
 			{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using AnimationData;
 using System;
 
 /// <summary>
@@ -96,8 +95,8 @@ public abstract class Encounter : MonoBehaviour, ISeedable {
         EffectManager.CustomSkybox skybox = GetGodSkybox();
         EffectManager.CustomFog fog = GetGodFog();
         
-        if (skybox != EffectManager.CustomSkybox.None) { EffectManager.Instance.ChangeSkybox(skybox, 1f); }
-        if (fog != EffectManager.CustomFog.None) { EffectManager.Instance.ChangeFog(fog, 1f); }
+        EffectManager.Instance.ChangeSkybox(skybox, 1f);
+        EffectManager.Instance.ChangeFog(fog, 1f);
 		EffectManager.Instance.ChangeAmbientLight(godInfo.ambientLightSettings, 1f);
 		EffectManager.Instance.ChangeOutdoorLight(godInfo.outdoorLightSettings, 1f);
     }
@@ -127,11 +126,11 @@ public abstract class Encounter : MonoBehaviour, ISeedable {
         if (SceneManager.GetActiveScene().buildIndex != GameSettings.Scenes.Level || !EnvironmentState.UpdateEnvironment)
             return;
 
-        // Freezes while the player is alive and thaws once the player is dead. Both checks run on
+        // Freezes once the player is dead and thaws when the player is alive. Both checks run on
         // every frame.
-        if (PlayerController.IsAlive && state != States.Frozen)
+        if (PlayerController.IsAlive != PlayerController.LiveState.Alive && state != States.Frozen)
             Freeze();
-        else if (state == States.Frozen && !PlayerController.IsAlive)
+        else if (state == States.Frozen && PlayerController.IsAlive == PlayerController.LiveState.Alive)
             Unfreeze();
 
 		if (state != States.Frozen) {

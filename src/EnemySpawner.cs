@@ -125,7 +125,7 @@ public class EnemySpawner : MonoBehaviour, ISeedable
             {
                 // NONE entries are skipped, so a list can be shorter than its file list and
                 // enemyIndex no longer matches the file entry.
-                if (enemyData[areaIndex][enemyIndex].type == EnemyBarrack.EnemyTypes.NONE)
+                if (enemyData[areaIndex][enemyIndex].type == EnemyBarrack.EnemyTypes.None)
                 {
                     continue;
                 }
@@ -184,7 +184,7 @@ public class EnemySpawner : MonoBehaviour, ISeedable
 
         // Only generated levels record the chosen types and lanes; enemiesToFile stays null
         // otherwise and no record is made.
-        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.GENERATED)
+        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
         {
             enemiesToFile = new List <LevelDecoder.EnemySpawn>[enemiesToSpawn.Length];
         }
@@ -429,7 +429,7 @@ public class EnemySpawner : MonoBehaviour, ISeedable
 
         EnemyBarrack.EnemyTypes randomEnemy = Difficulty.Instance.GetEnemy (possibleEnemies, trackType, EnemyRandom);
 
-        if (randomEnemy == EnemyBarrack.EnemyTypes.NONE)
+        if (randomEnemy == EnemyBarrack.EnemyTypes.None)
         {
             return null;
         }

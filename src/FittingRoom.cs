@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Soldevia;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// The MonoBehaviour for the UI part of the Fitting room.

@@ -69,7 +69,7 @@ public class Gate : MonoBehaviour {
         if (GateType != LevelType.Infinite)
         {
             // The count of unlocked levels in this chapter; 0 means the gate is still broken.
-            levelUnlocked = Soldevia.PlayerPrefs.GetUnlockedLevels((int)Mythologies.Englanti, GateId);
+            levelUnlocked = Soldevia.PlayerPrefs.GetUnlockedLevels(1, GateId);
         }
         else
         {
@@ -108,7 +108,7 @@ public class Gate : MonoBehaviour {
                 {
                     titleCanvas.FindChild("FragmentsFixed").gameObject.SetActive(false);
                     //Complete previous gate, unlock fixing option
-                    if (Soldevia.PlayerPrefs.GetUnlockedLevels((int)Mythologies.Englanti, GateId - 1) > 0 || GateId == 1)
+                    if (Soldevia.PlayerPrefs.GetUnlockedLevels(1, GateId - 1) > 0 || GateId == 1)
                     {
                         titleCanvas.FindChild("FragmentsBroken").gameObject.SetActive(true);
                         titleCanvas.FindChild("TapText").GetComponent<Text>().text = "TAP TO FIX";
@@ -170,7 +170,7 @@ public class Gate : MonoBehaviour {
             ChangeGateAppearance(true);
             // Unlocking the first level is what marks the chapter as fixed for every later check
             // (GetUnlockedLevels > 0).
-            Soldevia.PlayerPrefs.UnlockLevel((int)Mythologies.Englanti, GateId, 1);
+            Soldevia.PlayerPrefs.UnlockLevel(1, GateId, 1);
             // Deducts after the unlock; with exactly FixCost fragments the balance ends at 0.
             Soldevia.PlayerPrefs.DeleteStoryFragments(FixCost);
 
@@ -197,7 +197,7 @@ public class Gate : MonoBehaviour {
     }
 
 	private void StartSecondGateUnlockGuide() {
-		UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideTexts.GateUnlockGuide }, 1F);
+		UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.ContinueToSecondChapter }, 1F);
 	}
 
     /// <summary>

@@ -259,10 +259,10 @@ public class Gestures : MonoBehaviour {
         RemovePlayerListeners();
 
         // Player controls are only attached in the level scene, outside the guide, and while no
-        // menu other than HUD or Rejuvenate is open.
+        // menu other than None or Rejuvenate is open.
         if(SceneManager.GetActiveScene().buildIndex != GameSettings.Scenes.Level ||
             UIGuideHandler.Instance.uiGuideRunning ||
-            (MenuManager.enabledMenu != null && MenuManager.enabledMenu.type != Soldevia.Menu.Type.HUD && MenuManager.enabledMenu.type != Soldevia.Menu.Type.Rejuvenate)
+            (MenuManager.enabledMenu != null && MenuManager.enabledMenu.type != Soldevia.Menu.Type.None && MenuManager.enabledMenu.type != Soldevia.Menu.Type.Rejuvenate)
         ) {
             return;
         }
@@ -319,7 +319,7 @@ public class Gestures : MonoBehaviour {
         // The quit prompt only appears in the main menu scene with no open popup and on the main
         // menu or no menu.
         if(SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.MainMenu && Popup.PopupCount == 0) {
-            if((MenuManager.enabledMenu != null && MenuManager.enabledMenu.type == Soldevia.Menu.Type.Main) || MenuManager.enabledMenu == null) {
+            if((MenuManager.enabledMenu != null && MenuManager.enabledMenu.type == Soldevia.Menu.Type.None) || MenuManager.enabledMenu == null) {
                 new Popup("Quit", "Do you want to quit?", "Yes", QuitGame, "No", "Textures/George2");
             }
         }

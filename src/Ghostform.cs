@@ -48,7 +48,7 @@ public class Ghostform : PowerUp {
 
 		// Within the last 15 units, the player's material is switched, once for each physics step.
 		if(distanceRemaining < safeZoneThreshold) {
-			PlayerController.Instance.SwitchPlayerMaterial();
+			PlayerController.Instance.SwitchPlayerMaterial(null);
 		}
 	}
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using SyneTor.SpiralGame;
 
 /// <summary>
 /// The noninteractive GUI elements in game, such as the currency text etc.
@@ -318,7 +317,7 @@ public class InGameGUI : MonoBehaviour
 
                 distanceMeter.Enable(DistanceMeter.Mode.DareScore, EnvironmentState.Instance.dareHandler.ScoreToBeat);
             }
-            else if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+            else if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
             {
                 InGameGUISwitcher.Instance.ToggleHUD(InGameGUISwitcher.HUD.ScoreDare, false);
                 // do not show own score in intro
@@ -352,7 +351,7 @@ public class InGameGUI : MonoBehaviour
         }
 
         // Track analytics.
-        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
         {
             AnalyticsManager.Instance.SendAnalytic("InfinityRunStarted");
         }
@@ -791,7 +790,7 @@ public class InGameGUI : MonoBehaviour
         if (Encounter.inProgress)
             return;
 
-        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge)
+        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge)
         {
             // A score of 0 shows an empty text, not "0".
             score.text = PlayerRunStats.GetScore() == 0 ? String.Empty : PlayerRunStats.GetScore().ToString();
@@ -856,7 +855,7 @@ public class InGameGUI : MonoBehaviour
         deadMenuCollectedMytheons.text = PlayerRunStats.GetCollectedMythions().ToString();
         collectedStoryFragments.text = PlayerRunStats.GetCollectedStoryFragments().ToString();
 
-        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
         {
             AnalyticsManager.Instance.SendAnalytic("InfinityRunScore", "Score", PlayerRunStats.GetScore());
             AnalyticsManager.Instance.SendAnalytic("InfinityMythionGain", "Mythions", PlayerRunStats.GetCollectedMythions());
@@ -991,14 +990,14 @@ public class InGameGUI : MonoBehaviour
     public void Retry()
     {
         // If the user hasn't died yet and tries to retry the run, ask if he wants to lose his collection.
-        if (PlayerController.IsAlive == PlayerController.DeathType.NotDead && paused)
+        if (PlayerController.IsAlive == PlayerController.LiveState.Alive && paused)
         {
             string description;
 
             
             if (!collectableWarningShown)
             {
-                if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+                if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
                 {
                     description = "You will lose all collected mythions and story fragments. Restart the current run?";
                 }
@@ -1032,7 +1031,7 @@ public class InGameGUI : MonoBehaviour
             // data and difficulty and reloads the infinity level.
             EnvironmentState.Instance.Stop(true);
 
-            if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+            if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
             {
                 Soldevia.Cloud.Instance.ClearLevelData();
                 Soldevia.Cloud.Instance.levelName = "infinity";
@@ -1128,12 +1127,12 @@ public class InGameGUI : MonoBehaviour
     public void GoToMainMenu()
     {
         // If the user hasn't died yet and tries to retry the run, ask if he wants to lose his collection.
-        if (PlayerController.IsAlive == PlayerController.DeathType.NotDead && paused)
+        if (PlayerController.IsAlive == PlayerController.LiveState.Alive && paused)
         {
             string description = String.Empty;
             if (!collectableWarningShown)
             {
-                if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+                if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
                 {
                     description = "You will lose all collected mythions and story fragments. Return to the Spiral safehold?";
                 }
@@ -1182,7 +1181,7 @@ public class InGameGUI : MonoBehaviour
         Time.timeScale = 1;
         EffectManager.Instance.FadeWhiteIn(0.2f, true, GoToMainMenuDelayed);
         // Analytics.
-        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinity)
+        if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
         {
             AnalyticsManager.Instance.SendAnalytic("PauseMenuQuitInfinity");
         }

@@ -1,5 +1,4 @@
 using Soldevia;
-using Soldevia.Cameras;
 using System;
 using System.Collections;
 using UnityEngine.SceneManagement;
@@ -308,7 +307,7 @@ public class IntroduceElement : MonoBehaviour
         Array.Copy(InGameGUISwitcher.enabledHUDs, enabledGUIs, InGameGUISwitcher.enabledHUDs.Length);
         for (int i = 0; i < enabledGUIs.Length; i++)
         {
-            if (!enabledGUIs[i] || (InGameGUISwitcher.HUD)i == InGameGUISwitcher.HUD.Pause)
+            if (!enabledGUIs[i] || (InGameGUISwitcher.HUD)i == InGameGUISwitcher.HUD.PauseButton)
                 continue;
             InGameGUISwitcher.Instance.ToggleHUD((InGameGUISwitcher.HUD)i, false);
         }

@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using OnePF;
+using Image = UnityEngine.UI.Image;
 
 public class ItemsMenu: TabbedMenu
 {
@@ -222,7 +223,7 @@ public class ItemsMenu: TabbedMenu
 
 		// The shop counts as opened mid-run while the player is alive, or while in the level scene
 		// before completion; this decides whether Main Menu or Back is shown.
-		bool inPlay = PlayerController.IsAlive != PlayerController.State.Dead || (!PlayerRunStats.levelCompleted && SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.Level);
+		bool inPlay = PlayerController.IsAlive == PlayerController.LiveState.Alive || (!PlayerRunStats.levelCompleted && SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.Level);
 
 		Transform mainButton = continueMainMenuButtons.FindChild("MainMenuButton");
 		Transform backButton = continueMainMenuButtons.FindChild("BackButton");

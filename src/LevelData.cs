@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LevelDecoder;
-using LevelDecoder.GoalSettings;
 
 /// <summary>
 /// Holds lists of all levels data

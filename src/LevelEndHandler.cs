@@ -113,15 +113,10 @@ public class LevelEndHandler
         // Only the last level of a chapter can award the story piece.
         if (LevelData.levels[PlayerRunStats.chapter].Length <= PlayerRunStats.level)
         {
-            LevelQuests challenges = LevelData.levelQuests[0][PlayerRunStats.chapter - 1][PlayerRunStats.level - 1];
-            // The piece is withheld when the FriendlyPace quest is completed.
-            if (!challenges.IsQuestCompleted((int)Quest.QuestType.FriendlyPace))
-            {
-                PlayerPrefs.SetStoryPieceStatus(PlayerRunStats.mythology, PlayerRunStats.chapter, PlayerPrefs.StoryPieceStatus.Unlocked);
-                RewardSystem.GetInstance().GiveReward(RewardSystem.RewardType.StoryPiece, PlayerRunStats.chapter);
-                string value = "StoryPiece_" + PlayerRunStats.chapter.ToString();
-                AnalyticsManager.Instance.SendAnalytic("StoryPieceUnlocked", "StoryPiece", value);
-            }
+            PlayerPrefs.SetStoryPieceStatus(PlayerRunStats.mythology, PlayerRunStats.chapter, PlayerPrefs.StoryPieceStatus.Unlocked);
+            RewardSystem.GetInstance().GiveReward(RewardSystem.RewardType.StoryPiece, PlayerRunStats.chapter);
+            string value = "StoryPiece_" + PlayerRunStats.chapter.ToString();
+            AnalyticsManager.Instance.SendAnalytic("StoryPieceUnlocked", "StoryPiece", value);
         }
     }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using Soldevia;
 using UnityEngine.UI;
-using Soldevia.Cameras;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// End-of-level piece; an Altar stops the player in stages as they approach, unlocks a symbol,

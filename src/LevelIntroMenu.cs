@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using Image = UnityEngine.UI.Image;
 
 public class LevelIntroMenu : Menu
 {

@@ -377,7 +377,7 @@ public class LevelQuests : Quests
     {
         // Returns early when no challenge is active, since there is no entry in the dictionary
         // under NO_QUEST.
-        if (activeQuestIDs[0] == NO_QUEST)
+        if (activeQuestIDs[0] == Quest.NO_QUEST)
             return;
 
         // Throws if the active ID has no check function registered.
@@ -410,12 +410,12 @@ public class LevelQuests : Quests
 
         // The slot is cleared before activation so that ActivateNewQuest fills it with the next
         // challenge.
-        activeQuestIDs[0] = NO_QUEST;
+        activeQuestIDs[0] = Quest.NO_QUEST;
 
         if (completedQuestIDs.Length < TotalQuestCount)
             ActivateNewQuest();
         else
-            SetQuestActive(NO_QUEST);
+            SetQuestActive(Quest.NO_QUEST);
     }
 
     public bool IsQuestCompleted(int ID)
@@ -443,12 +443,12 @@ public class LevelQuests : Quests
     {
         // Drops the current challenge without marking it complete, then picks the next one by
         // completed count.
-        activeQuestIDs[0] = NO_QUEST;
+        activeQuestIDs[0] = Quest.NO_QUEST;
 
         if (completedQuestIDs.Length < TotalQuestCount)
             ActivateNewQuest();
         else
-            SetQuestActive(NO_QUEST);
+            SetQuestActive(Quest.NO_QUEST);
     }
 
     public void UpdateCompletedQuests()
@@ -608,22 +608,22 @@ public class LevelQuests : Quests
     {
         // PowerUpUseAmount counts all charm uses. It only counts toward this challenge when
         // Flashfreeze is the equipped charm.
-        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)PowerUps.Flashfreeze;
+        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)Item.ID.FLASHFREEZE;
     }
 
     private bool CheckGhostform()
     {
-        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)PowerUps.Ghostform;
+        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)Item.ID.GHOSTFORM;
     }
 
     private bool CheckWingedLeap()
     {
-        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)PowerUps.WingedLeap;
+        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)Item.ID.WINGEDLEAP;
     }
 
     private bool CheckMythionMagnet()
     {
-        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)PowerUps.MythionMagnet;
+        return PlayerRunStats.PowerUpUseAmount >= GetQuestById(activeQuestIDs[0]).TargetProgress && Soldevia.PlayerPrefs.GetActivePowerUp().id == (int)Item.ID.MYTHION_MAGNET;
     }
 
     private bool CheckCollectTokens()

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 /// Fills a scrolling list with either power-ups or customization items, then loads the level scene
 /// on request.
 /// </summary>
-public class LevelSelectChooseItemsMenu : Menu
+public class LevelSelectChooseItemsMenu : Soldevia.Menu
 {
 	public GameObject itemPrefab;
 	public RectTransform itemRectTransform;

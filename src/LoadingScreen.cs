@@ -3,6 +3,7 @@ using System.Collections;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Soldevia;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// Shown between scenes. It loads the target scene in the background with activation held back,

@@ -126,12 +126,12 @@ public class MainMenu : MonoBehaviour
         else
         {
             //Target player ie. move camera to not focus on the gate
-            cameraController.TargetPlayer();           
+            cameraController.TargetPlayer(true);           
             //Set the appropriate booleans, change to settings menu: player can move around freely
             PlayerRunStats.introSequenceRunning = false;
 
             //Then check if the post intro epxosition hasnt been shown yet ie. first time arriving at main menu.            
-            if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideTexts.IntroGuideStart))
+            if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.WelcomeEve))
             {
                 AnalyticsManager.Instance.SendAnalytic("IntroFinished");
                 //Sleep until tapped
@@ -260,7 +260,7 @@ public class MainMenu : MonoBehaviour
 				Soldevia.PlayerPrefs.AddStoryFragments (Gates.GateFixCosts [2] - Soldevia.PlayerPrefs.StoryFragments);
 			}
 
-			UIGuideHandler.Instance.StartGuideFlow (new int[] { (int)UIGuideTexts.GateUnlockVaryagGuide }, 1.5F);
+			UIGuideHandler.Instance.StartGuideFlow (new int[] { (int)UIGuideHandler.GuideTexts.FixSecondGate }, 1.5F);
 		}
 
         //If no popups or no guide running, allow input
@@ -464,13 +464,13 @@ public class MainMenu : MonoBehaviour
 					if (Soldevia.PlayerPrefs.IsInfinityUnlocked()) {
 						PlayInfinity ();
 					} else {
-						UIGuideHandler.Instance.StartGuideFlow (new int[]{ (int)UIGuideTexts.GateUnlockInfinityGuide }, 0F);
+						UIGuideHandler.Instance.StartGuideFlow (new int[]{ (int)UIGuideHandler.GuideTexts.InfinityLocked }, 0F);
 					}
 				}
 				//Moving to a story level
 				else if (enterWorld == LevelType.Story) {   
 					//If the chapter is unlocked
-					if (Soldevia.PlayerPrefs.GetUnlockedLevels ((int)Mythologies.Englanti, gates.CurrentGate.GateId) > 0) {
+					if (Soldevia.PlayerPrefs.GetUnlockedLevels (1, gates.CurrentGate.GateId) > 0) {
 						OpenLevelSelect (gates.CurrentGate);
 					}
 					//Otherwise try and fix the gate (if the chapter is not unlocked)
@@ -487,7 +487,7 @@ public class MainMenu : MonoBehaviour
     private void OpenLevelSelect(Gate gate)
     {
         //Start the level using GameController instead since using levelselect
-        PlayerRunStats.mythology = (int)Mythologies.Englanti;
+        PlayerRunStats.mythology = 1;
         PlayerRunStats.chapter = gate.GateId;
         // PlayerRunStats.level is one-based, the selected index zero-based.
         PlayerRunStats.level = gate.SelectedLevelIndex + 1;
@@ -510,7 +510,7 @@ public class MainMenu : MonoBehaviour
             gate.FixGate(0);
         }
         //See if the previous gate has been completed before offering a new one
-        else if (Soldevia.PlayerPrefs.GetUnlockedLevels((int)Mythologies.Englanti, gate.GateId - 1) > 0)
+        else if (Soldevia.PlayerPrefs.GetUnlockedLevels(1, gate.GateId - 1) > 0)
         {
             //If we have enough story tragments just ask if we want to fix the gate
             if (Soldevia.PlayerPrefs.StoryFragments >= gate.FixCost)
@@ -679,7 +679,7 @@ public class MainMenu : MonoBehaviour
             return;
         }
 
-		UIGuideHandler.Instance.StartGuideFlow (new int[]{ (int)UIGuideTexts.DailyRewardGuide }, 0.5f);
+		UIGuideHandler.Instance.StartGuideFlow (new int[]{ (int)UIGuideHandler.GuideTexts.DailyReward }, 0.5f);
     }
 
     /// <summary>

@@ -176,6 +176,6 @@ public class MenuCameraController : MonoBehaviour {
 
 	private void InitFirstGuide()
 	{
-		UIGuideHandler.Instance.StartGuideFlow( new int[ 4 ] { (int)GuideManager.Guide.Play, (int)GuideManager.Guide.Settings, (int)GuideManager.Guide.CharacterIntroduction, (int)GuideManager.Guide.SettingsClose }, 0 );
+		UIGuideHandler.Instance.StartGuideFlow( new int[ 4 ] { (int)UIGuideHandler.GuideTexts.WelcomeEve, (int)UIGuideHandler.GuideTexts.StoryFragments, (int)UIGuideHandler.GuideTexts.FirstGate, (int)UIGuideHandler.GuideTexts.EnterGate }, 0 );
 	}
 }

@@ -1082,7 +1082,7 @@ public class PlayerController : MonoBehaviour
         }
 
 
-        if (newTrack.IsEndPiece && newTrack.EndPiece.type == UsableEndPiece.Type.Visual)
+        if (newTrack.IsEndPiece && newTrack.EndPiece.type == LevelEndPiece.Type.Portal)
         {
             // A visual end piece fades to white and only then reports the level as completed.
             newTrack.EndPiece.FadeToWhite(() => { EnvironmentState.Instance.LevelCompleted(true); });

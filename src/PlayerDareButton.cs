@@ -5,6 +5,7 @@ using System.Linq;
 
 using Facebook.Unity;
 using UnityEngine.UI;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// Dare button for challenging a friend to beat the current endless-mode score, with a friend list

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BezierController;
-using SymbolDetection;
+using static SymbolDetection;
 using UnityEngine.SceneManagement;
 
 public class PlayerMovement : MonoBehaviour 
@@ -297,7 +297,7 @@ public class PlayerMovement : MonoBehaviour
 		while(Speed != GameSettings.PLAYER_BASE_SPEED)
 		{
 			// Bailing out if player dies or level fails
-			if(PlayerController.IsAlive != PlayerController.LiveState.Normal || SceneManager.GetActiveScene().buildIndex != GameSettings.Scenes.Level)
+			if(PlayerController.IsAlive != PlayerController.LiveState.Alive || SceneManager.GetActiveScene().buildIndex != GameSettings.Scenes.Level)
 			{
 				SetSpeedMultiplier(0f);
 				break;
@@ -658,7 +658,7 @@ public class PlayerMovement : MonoBehaviour
 		}
 	}
 	
-	public void Levitate(LevitationHeight height, bool shouldLevitate)
+	public void Levitate(LevitationHeight height, bool shouldLevitate = true)
 	{
 		Levitating[(int)height] = shouldLevitate;
 		string animationType = "levitate";

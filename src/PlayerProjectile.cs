@@ -45,9 +45,9 @@ public class PlayerProjectile : MonoBehaviour {
 
 		Soldevia.MathFunc.IsBetween(trackPath, transform.position, out pointIndex, out secondPointIndex);
 			
-		// Homing needs the Hunt body equipped and this object's exact type to be HuntProjectile;
+		// Homing needs the Hunter body equipped and this object's exact type to be HuntProjectile;
 		// subclasses only follow the track.
-		if (Soldevia.PlayerPrefs.GetActiveCustomizationItemForSlot(Customization.Slot.Body) == (int)Customization.BodyDesign.Hunt && this.GetType() == typeof(HuntProjectile)) {
+		if (Soldevia.PlayerPrefs.GetActiveCustomizationItemForSlot(Customization.Slot.Body) == (int)CustomizationItem.ID.HUNTER_BODY && this.GetType() == typeof(HuntProjectile)) {
 			if (!Homing()) {
 				// The offset between the two bracketing path points, added to the position, aims
 				// one segment ahead along the track.

@@ -515,7 +515,7 @@ public class PlayerRunStats : MonoBehaviour {
 
         collectedTokens = 0;
 
-        collectedPowerUps = new int[(int)PowerUp.PowerUpType.MAXIMUM];
+        collectedPowerUps = new int[System.Enum.GetNames(typeof(PowerUp.PowerUpType)).Length];
         activatedSymbolPowers = new int[System.Enum.GetNames(typeof(SymbolDetection.Power)).Length];
 
         drawnShapes = new List<int[]>();

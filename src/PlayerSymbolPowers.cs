@@ -21,10 +21,6 @@ public class PlayerSymbolPowers {
         cooldowns = new float[System.Enum.GetNames(typeof(SymbolDetection.Power)).Length];
         cooldowns[(int)SymbolDetection.Power.LOLLIPOP] = 380f;
         cooldowns[(int)SymbolDetection.Power.TRIANGLE_DEFENCE] = 500f;
-        cooldowns[(int)SymbolDetection.Power.TRIANGLE_SPEED] = 280f;
-        cooldowns[(int)SymbolDetection.Power.STAR_OBSTACLE_HIT] = 0f;
-        cooldowns[(int)SymbolDetection.Power.TRI_ENEMY_HIT] = 280f;
-        cooldowns[(int)SymbolDetection.Power.TRIANGLE_STORY_FRAGMENT] = 500f;
         // The arrays are sized to the power enum, so every per-power lookup below relies on each
         // power's value being a valid index.
         if (activationDistances == null) // initialization hasn't taken place yet, so we initialize our stuff here.
@@ -138,9 +134,9 @@ public class PlayerSymbolPowers {
 
     public void OnObjectDestroyed() {
         if (IsActive(SymbolDetection.Power.TRIANGLE_DEFENCE)) {
-			if (PlayerController.Instance.Customization.CustomRegalia == (int)Collectable.Type.DashExtenderLong) {
+			if (PlayerController.Instance.Customization.CustomRegalia == (int)CustomizationItem.ID.HUNTER_REGALIA) {
                 ExtendPowerDuration(SymbolDetection.Power.TRIANGLE_DEFENCE, ObjectDestroyDashExtensionLong);
-			} else if (PlayerController.Instance.Customization.CustomRegalia == (int)Collectable.Type.DashExtender) {
+			} else if (PlayerController.Instance.Customization.CustomRegalia == (int)CustomizationItem.ID.STAR_REGALIA) {
                 ExtendPowerDuration(SymbolDetection.Power.TRIANGLE_DEFENCE, ObjectDestroyDashExtension);
 			}
 		}

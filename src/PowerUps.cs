@@ -133,14 +133,14 @@ public class PowerUps {
 				return activated;
 			}
 		}else {
-			if(Tutorial.Instance.CurrentStep != Tutorial.Step.NA) {
+			if(Tutorial.Instance.CurrentStep != Tutorial.Step.NoTutorial) {
 				return activated;
 			}
 		}
 
 		var spPowerUps = GameObject.Find("Collectables").transform.FindChild("PowerUps");
 		var activatedPowerUp = Soldevia.PlayerPrefs.GetActivePowerUp();
-		if(activatedPowerUp != null && activatedPowerUp.id != ItemID.NA) {
+		if(activatedPowerUp != null && activatedPowerUp.id != 0) {
 			
 			if(Soldevia.PlayerPrefs.GetItemCount(activatedPowerUp) > 0 && activeMajor == PowerUp.PowerUpType.None) {
 				// When UseCooldowns is false, the cooldown is ignored entirely.

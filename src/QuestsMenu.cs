@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
 using Soldevia;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// Shows three global quest slots (slot numbers 1-3 go to UI rows 0-2) and one social quest in row

@@ -6,6 +6,7 @@ using Soldevia;
 using UnityEngine;
 using UnityEngine.UI;
 using Social = Soldevia.Social;
+using Image = UnityEngine.UI.Image;
 
 public class RankingMenu : TabbedMenu {
 

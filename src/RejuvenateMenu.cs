@@ -1,14 +1,13 @@
 using System;
 using Facebook.Unity;
 using LevelDecoder;
-using LevelDecoder.Players;
 using Soldevia;
-using Soldevia.iRate;
 using OnePF;
 using UnityEngine;
 using UnityEngine.UI;
 using PlayerPrefs = Soldevia.PlayerPrefs;
 using Social = Soldevia.Social;
+using Image = UnityEngine.UI.Image;
 
 public class RejuvenateMenu : Menu {
 
@@ -107,7 +106,7 @@ public class RejuvenateMenu : Menu {
             // Becomes false once the run is declined, by timeout or by choice, and then selects
             // the end-of-run screen for the level type.
             if (!WaitRejuvenateDecision) {
-                Level level = Loader.levelToLoad;
+                LevelFile level = Loader.levelToLoad;
 
                 if (level.meta.type == LevelType.Story) {
                     new LevelEndHandler().Execute(false);
@@ -228,7 +227,7 @@ public class RejuvenateMenu : Menu {
                             PlayerRunStats.collectedStoryFragments -= collectedUsedForCost;
                         }
 
-                        if (Loader.levelToLoad.meta.type.Equals(LevelType.Infinity)) {
+                        if (Loader.levelToLoad.meta.type.Equals(LevelType.Infinite)) {
                             AnalyticsManager.Instance.SendAnalytic("StoryFragmentContinueInfinity");
                         }
                         else if (Loader.levelToLoad.meta.type.Equals(LevelType.Story)) {

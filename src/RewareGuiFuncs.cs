@@ -1,4 +1,4 @@
-using Soldevia.Menu;
+using static Soldevia.Menu;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
@@ -120,7 +120,7 @@ public class RewareGuiFuncs : MonoBehaviour
 
 		// With no fragments the HUD closes at once. Otherwise the collect popup decides when it
 		// closes.
-		if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Normal || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge)
+		if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge)
 		{
 			if(PlayerRunStats.collectedStoryFragments == 0)
 			{
@@ -192,7 +192,7 @@ public class RewareGuiFuncs : MonoBehaviour
 			// Example: if the last entry is 5, the popup shows "x 10".
 			amount = LevelQuests.ChallengeRewards[LevelQuests.ChallengeRewards.Length - 1] * 2;
 		}
-		else if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Normal || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge)
+		else if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge)
 		{
 			amount = PlayerRunStats.collectedStoryFragments;
 		}
@@ -330,8 +330,8 @@ public class RewareGuiFuncs : MonoBehaviour
 
 	private void CheckDareUIGuide()
 	{
-		// The dare guide appears only on Normal levels that score above the limit.
-		if(PlayerRunStats.GetScore() > GameSettings.DARE_SCORE_LIMIT && LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Normal)
+		// The dare guide appears only on Infinite levels that score above the limit.
+		if(PlayerRunStats.GetScore() > GameSettings.DARE_SCORE_LIMIT && LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
 		{
 			UIGuideHandler.Instance.StartGuideFlow(new int[] { 22 }, 1f);
 		}

@@ -459,12 +459,12 @@ public class Shape {
             }
             return;
         } else if (ShapeType == Type.LINE) {
-            // Uses the atan2 from the last point to the first, so a stroke drawn to the right
+            // Uses the atan2 from the last point to the first, so a stroke drawn to the left
             // comes out near 0 and is reported LEFT, as the labels here show.
             float linearity = Mathf.Atan2(Simplifyed[0].y - Simplifyed[Simplifyed.Count - 1].y,Simplifyed[0].x - Simplifyed[Simplifyed.Count - 1].x);
             if (linearity.InRange(-facingDirectionLeftRotation,facingDirectionLeftRotation)) { // rotation left
                 Facing = Direction.LEFT;
-            } else if (linearity.InRange(-facingDirectionRightRotation,facingDirectionRightRotation,true)) {   // rotation right
+            } else if (!linearity.InRange(-facingDirectionRightRotation,facingDirectionRightRotation,true)) {   // rotation right
                 Facing = Direction.RIGHT;
             } else if (linearity < 0) {
                 Facing = Direction.UP;

@@ -302,10 +302,6 @@ public class ShapeTest : MonoBehaviour
         cnt = counter.GetComponent<Text>();
         cnt.text += " " + detectedResult.count[(int)Shape.Type.TRIANGLE];
 
-        counter = this.transform.FindChild("LollipopCounter").gameObject;
-        cnt = counter.GetComponent<Text>();
-        cnt.text += " " + detectedResult.count[(int)Shape.Type.LOLLIPOP];
-
         counter = this.transform.FindChild("SpiralCounter").gameObject;
         cnt = counter.GetComponent<Text>();
         cnt.text += " " + detectedResult.count[(int)Shape.Type.SPIRAL];
@@ -333,7 +329,7 @@ public class ShapeTest : MonoBehaviour
     {
 		Soldevia.Image.ScreenHeight = shapePath.height;
 		Soldevia.Image.ScreenWidth = shapePath.width;
-        shapePath.shape = new Shape(shapePath.imagePoints);
+        shapePath.shape = new Shape(shapePath.imagePoints, null);
         Shape.Type detectedType = shapePath.shape.ShapeType;
         // NCO outcomes are only counted for recognized shapes. The per-type count below always
         // increments.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Assets.Scripts.Interfaces;
 
 public class Shield : MonoBehaviour
 {

@@ -9,6 +9,7 @@ using Facebook.Unity;
 using Soldevia;
 using Social = Soldevia.Social;
 using PlayerPrefs = Soldevia.PlayerPrefs;
+using Image = UnityEngine.UI.Image;
 
 public class SocialMenu : Soldevia.Menu
 {

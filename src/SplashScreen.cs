@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Soldevia;
 
 using LevelDecoder;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// Fades from the first logo to the second while the cloud object and resources load, then moves to

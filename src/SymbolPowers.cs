@@ -1,5 +1,4 @@
 using UnityEngine;
-using Soldevia.Analytics;
 using System;
 
 /// <summary>
@@ -65,7 +64,7 @@ public class SymbolPowers
 		// Example: a power activated at 300 with duration 150 reports true beyond 450. Only
 		// LastPower is set here; clearing ActivePower is left to the caller.
 		if(ActivePower != SymbolDetection.Power.NONE) 
-			if((PlayerMovement.Instance.Distance - powerActivationDistance > powerDuration) || (PlayerController.IsAlive != PlayerController.AliveStatus.ALIVE)){
+			if((PlayerMovement.Instance.Distance - powerActivationDistance > powerDuration) || (PlayerController.IsAlive != PlayerController.LiveState.Alive)){
 				LastPower = ActivePower;
 				return true;
 			}
@@ -107,18 +106,18 @@ public class SymbolPowers
 			InGameGUI.Instance.SetActiveShieldSymbol(true);
 			
 			PlayerController.Instance.Animator.SetBool("dash", true);
-			// Costume bonuses scale the level-based duration. With WIZARD, 3 steps become 3.75.
-			if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.POUCH){
+			// Costume bonuses scale the level-based duration. With WARRIOR_BODY, 3 steps become 3.75.
+			if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.CHAIN_BODY){
 				powerDuration = powerDuration * 1.05f;
 				
-			}else if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.WIZARD){
+			}else if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.WARRIOR_BODY){
 				powerDuration = powerDuration * 1.25f;
 				
-			}else if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.ZOMBIE){
+			}else if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.STAR_BODY){
 
 				// chance to turn off shield collider
 				shieldCollider.SetActive(UnityEngine.Random.Range(0, 2) == 0);
-			}else if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.CIRCUS){
+			}else if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.HUNTER_BODY){
 				shieldCollider.SetActive(true);
 			}
 			
@@ -140,10 +139,10 @@ public class SymbolPowers
 			AudioManager.Instance.Play(AudioClipSettingsBank.Instance.LeafSymbol);
 			
 			// edit duration if special dress is equipped
-			if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.ROCKSTAR){
+			if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.INSECT_BODY){
 				powerDuration = powerDuration * 1.1f;
 				
-			}else if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.BAG){
+			}else if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.NATURE_BODY){
 				powerDuration = powerDuration * 1.25f;
 			}
 			
@@ -172,16 +171,16 @@ public class SymbolPowers
 		}
 		
 		if(ActivePower != SymbolDetection.Power.NONE){
-			// BIKER triggers on 1 roll in 4; SAMURAI triggers on 3 in 20 (15%). A forced
+			// ICE_BODY triggers on 1 roll in 4; PRINCESS_BODY triggers on 3 in 20 (15%). A forced
 			// deactivation never grants this.
-			if(PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.BIKER && UnityEngine.Random.Range(0, 4) == 0
-			   || PlayerController.Instance.Customization.CustomDress == (int)GameData.Data.CustomDataIndex.SAMURAI && UnityEngine.Random.Range(0, 20) < 3)
+			if(PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.ICE_BODY && UnityEngine.Random.Range(0, 4) == 0
+			   || PlayerController.Instance.Customization.CustomDress == (int)CustomizationItem.ID.PRINCESS_BODY && UnityEngine.Random.Range(0, 20) < 3)
 				if(!forced){
 					PlayerController.Instance.SetImmortality(true);
 					PlayerController.Instance.ResetImmortality(4f);
 				}
 			
-		}else if(ActivePower == SymbolDetection.Power.LOLLIPOP && PlayerController.IsAlive == PlayerController.AliveStatus.ALIVE && !forced){
+		}else if(ActivePower == SymbolDetection.Power.LOLLIPOP && PlayerController.IsAlive == PlayerController.LiveState.Alive && !forced){
 			PlayerController.Instance.SetImmortality(false);
 			PlayerController.Instance.ResetImmortality(2f);
 		}
@@ -204,7 +203,7 @@ public class SymbolPowers
 			// keeps its arc.
 			if(PlayerMovement.Instance.Jumping == false){
 				PlayerMovement.Instance.Gravity = GameSettings.PLAYER_GRAVITY;
-				if(PlayerController.IsAlive == PlayerController.AliveStatus.ALIVE)
+				if(PlayerController.IsAlive == PlayerController.LiveState.Alive)
 					PlayerMovement.Instance.SetSpeedMultiplier(1f);
 				
 			}else{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Soldevia;
 using UnityEngine;
 using UnityEngine.UI;
+using Image = UnityEngine.UI.Image;
 
 public class SymbolsMenu : Menu {
 

@@ -105,7 +105,7 @@ public class Tap : Gesture {
         RaycastHit hit;
 
         // If in main menu and tapping on george
-        if(!UIGuideHandler.Instance.uiGuideRunning && MenuManager.enabledMenu != null && MenuManager.enabledMenu.type == Soldevia.Menu.Type.Main) {
+        if(!UIGuideHandler.Instance.uiGuideRunning && MenuManager.enabledMenu != null && MenuManager.enabledMenu.type == Soldevia.Menu.Type.None) {
             // Poking the tagged character on the main menu uses up the tap, so neither single nor
             // double tap fires.
             if(Physics.Raycast(touchRay, out hit)) {

@@ -66,7 +66,7 @@ public class ThemeSwitcher : ISeedable
 		{
 			if (CurrentThemeToBuild == null)
 			{
-				if (levelType == LevelDecoder.LevelType.Infinity || levelType == LevelDecoder.LevelType.Challenge)
+				if (levelType == LevelDecoder.LevelType.Infinite || levelType == LevelDecoder.LevelType.Challenge)
 				{
 					themeType = infinityThemeOrder[0];
 				}
@@ -79,7 +79,7 @@ public class ThemeSwitcher : ISeedable
 					themeType = Theme.ThemeType.JapanNature;
 				}
 			}
-			else if (levelType == LevelDecoder.LevelType.Infinity || levelType == LevelDecoder.LevelType.Challenge)
+			else if (levelType == LevelDecoder.LevelType.Infinite || levelType == LevelDecoder.LevelType.Challenge)
 			{
 				// A theme deferred by the previous call is built now and cleared, so it is used
 				// exactly once and the cycle index does not advance.

@@ -114,7 +114,7 @@ public class TrackEditor : MonoBehaviour {
     for (int i = 0; i < ObstacleData[index].Length; i++) {
       ObstacleData[index][i] = Theme.ObstacleTypes.None;
     }
-    track.ActivateObstacles(ObstacleData[index], (Theme.ObstacleArea)index);
+    track.ActivateObstacles(ObstacleData[index], index);
   }
 
 	public void ResetEnemyArea(TrackHandler track, int area) {
@@ -151,7 +151,7 @@ public class TrackEditor : MonoBehaviour {
 
 	public void AddObstacles(int obstacleArea, Theme.ObstacleTypes[] obstacles) {
 		ObstacleData [obstacleArea] = obstacles;
-		Track.ActivateObstacles (obstacles, (Theme.ObstacleArea)obstacleArea);
+		Track.ActivateObstacles (obstacles, obstacleArea);
 	}
 
 	public GameObject AddEnemy(int enemyArea, EnemyBarrack.EnemyTypes enemyType) {

@@ -215,7 +215,7 @@ public static class TrackEventDb {
 		// Movement is stopped for the landing and the speed restored after 1.8 seconds.
 		PlayerMovement.Instance.RestoreSpeedAfter (1.8f);
 
-		GameObject.Find ("CameraEpicLanding").GetComponent<CameraShaker> ().Shake ();
+		GameObject.Find ("CameraEpicLanding").GetComponent<CameraShaker> ().Shake (0.2f, 1.5f);
 	
 		GameObject.Find ("GroundHit").GetComponent<ParticleSystem> ().Play ();
 	
@@ -271,7 +271,7 @@ public static class TrackEventDb {
 	/// </summary>
 	public static void EndIntro() {
 		Camera.main.farClipPlane = 250F;
-		AudioManager.Instance.AddBackgroundMusicToPlay ("JapanNature");
+		AudioManager.Instance.AddBackgroundMusicToPlay ("JapanNature", false);
 		AudioManager.Instance.PlayNextBackgroundMusic ();
 		EffectManager.Instance.customSkyboxInUse = false;
 		EffectManager.Instance.customFogInUse = false;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using InGameExtensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -596,10 +595,10 @@ public class TrackExpander : MonoBehaviour, ISeedable
 		    && EnvironmentState.CurrentEncounter == null) {
 			LevelDecoder.TrackType nextPieceType;
 			// Challenge is chosen when a roll of 0 to 99 is under 60, so about 60 percent of the
-			// time; dare otherwise. If the theme lacks the rolled type, no new distance is rolled
+			// time; communal otherwise. If the theme lacks the rolled type, no new distance is rolled
 			// and the next piece tries again.
 			nextPieceType = randomizer.Next (0, 100) < ChallengeEncounterProbability ?
-				LevelDecoder.TrackType.ENCOUNTER_CHALLENGE : LevelDecoder.TrackType.ENCOUNTER_DARE;
+				LevelDecoder.TrackType.CHALLENGE : LevelDecoder.TrackType.COMMUNAL;
 			if (PieceRules.Instance.ThemeHasEncounter (themeSwitcher.CurrentThemeToBuild.Type, nextPieceType)) {
 				RandomizeEncounterDistance ();
 				return nextPieceType;
@@ -690,7 +689,7 @@ public class TrackExpander : MonoBehaviour, ISeedable
 	private void GetAvailableTracks ()
 	{
 		trackInitializer.UpdateUnlockedTracks ();
-		if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Normal ||
+		if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite ||
 		    LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge) {
 			trackInitializer.SetTrackListToUse (true);
 		} else {

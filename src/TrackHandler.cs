@@ -1087,7 +1087,7 @@ public class TrackHandler : MonoBehaviour, ISeedable
 
 	private void EnableChildObjects()
 	{
-		if (this.trackPieceType == TrackType.DEMIGOD && this.TrackTheme == Theme.ThemeType.Egypt)
+		if (this.trackPieceType == TrackType.DEMIGOD && this.TrackTheme == Theme.ThemeType.JapanTemple)
 		{
 			KomainuGroup group = this.transform.parent.GetComponentInChildren<KomainuGroup>();
 			group.CalculateSpawnDistances(this);

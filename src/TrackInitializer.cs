@@ -57,7 +57,7 @@ public class TrackInitializer : MonoBehaviour
                 }
                 else
                 { 
-                    Soldevia.ResourceManager.assetBundlesLoaded += AssetBundlesLoaded;
+                    ResourceManager.assetBundlesLoaded += AssetBundlesLoaded;
                 }
             }
         }
@@ -79,8 +79,6 @@ public class TrackInitializer : MonoBehaviour
 
         trackPieceOffset = 1;
 
-        Theme forestTheme = null;
-
         // None is not a real theme and has no resource to load.
         var themeList = new List<Theme.ThemeType>((Theme.ThemeType[])System.Enum.GetValues(typeof(Theme.ThemeType)));
         if (themeList.Contains(Theme.ThemeType.None))
@@ -92,20 +90,7 @@ public class TrackInitializer : MonoBehaviour
             Theme.ThemeType themeType = themeList[i];
             allTracks[themeType] = new List<TrackHandler>();
             Theme theme = InitializeTheme(themeType);
-
-            // Forest is held back and added last so it always sits at the end of themeList.
-            if (themeType != Theme.ThemeType.Forest)
-            {
-                this.themeList.Add(theme);
-            }
-            else
-            {
-                forestTheme = theme;
-            }
-        }
-        if (forestTheme != null)
-        {
-            this.themeList.Add(forestTheme);
+            this.themeList.Add(theme);
         }
 
         // Requires an object tagged "LevelConstructor" in the scene, otherwise this throws.
@@ -133,9 +118,9 @@ public class TrackInitializer : MonoBehaviour
         themeObjects.Add(originalTheme);
         Theme newTheme = DuplicateTrackPieces(themeObjects[themeObjects.Count - 1]);
 
-        // Only these two themes carry entrance and exit pieces; each copy is moved to the origin
+        // Only this theme carries entrance and exit pieces; each copy is moved to the origin
         // and tracked like a normal piece.
-        if (newTheme.Type == Theme.ThemeType.Forest || newTheme.Type == Theme.ThemeType.JapanDream)
+        if (newTheme.Type == Theme.ThemeType.JapanDream)
         {
             Transform entrance = originalTheme.transform.FindChild("Entrance");
             entrance = (Instantiate<GameObject>(entrance.gameObject)).transform;
@@ -187,10 +172,6 @@ public class TrackInitializer : MonoBehaviour
         foreach (var pair in allTracks)
         {
             var themeType = pair.Key;
-
-            // In Challenge levels the Forest theme counts as unlocked even when the player has not
-            // unlocked it, and then every regular piece of it is offered.
-            forestTheme = themeType == Theme.ThemeType.Forest && LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Challenge;
 
             if (!Soldevia.PlayerPrefs.IsThemeUnlocked(themeType) && !forestTheme)
             {
@@ -395,9 +376,9 @@ public class TrackInitializer : MonoBehaviour
 
                 for (int j = 0; j < demiGodGroup.childCount; ++j)
                 {
-                    // Block guardians use a second level of positions; each one loses its
+                    // Kappa guardians use a second level of positions; each one loses its
                     // MeshRenderer so only the guardian placed there is drawn.
-                    if (demigod.type == Demigod.DemiGodType.Block)
+                    if (demigod.type == Demigod.Type.Kappa)
                     {
                         for (int k = 0; k < demiGodGroup.GetChild(j).childCount; ++k)
                         {

@@ -69,8 +69,7 @@ public class UIGuide {
 
         bool showSpeaker = true;
         // These guides hide the speaker picture, though it is still assigned.
-        if(guideText == UIGuideHandler.GuideTexts.WritingHobby ||
-               guideText == UIGuideHandler.GuideTexts.StoryFragments ||
+        if(guideText == UIGuideHandler.GuideTexts.StoryFragments ||
                guideText == UIGuideHandler.GuideTexts.FixGate ||
                guideText == UIGuideHandler.GuideTexts.EnterGate ||
                guideText == UIGuideHandler.GuideTexts.InfinityLocked ||
@@ -79,7 +78,7 @@ public class UIGuide {
         {
             showSpeaker = false;
         }
-            ((LevelIntroMenu)MenuManager.Instance.GetMenu(Menu.Type.LevelIntro)).ToggleSpeakerImageAndBubble(false);
+            ((LevelIntroMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro)).ToggleSpeakerImageAndBubble(false);
         Sprite speakerSprite = Resources.Load<Sprite>("Textures/SpeakerImages/GeorgeTutorial");
         uiGuide.transform.FindChild("FlairImage").GetComponent<Image>().sprite = speakerSprite;
         uiGuide.transform.FindChild("FlairImage").gameObject.SetActive(showSpeaker); 
@@ -99,7 +98,7 @@ public class UIGuide {
         bool showChallengeFocus = guideText == UIGuideHandler.GuideTexts.Challenges || guideText == UIGuideHandler.GuideTexts.NewChallenge;
         uiGuide.transform.FindChild("ChallengeFocus").gameObject.SetActive(showChallengeFocus);
         uiGuide.transform.FindChild("BackgroundCover").gameObject.SetActive(!showChallengeFocus);
-        ((FittingRoom)MenuManager.Instance.GetMenu(Menu.Type.FittingRoom)).ShowEve(false);
+        ((FittingRoom)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.FittingRoom)).ShowEve(false);
     }
 
     public void CloseGuide()
@@ -109,7 +108,7 @@ public class UIGuide {
         Gestures.Instance.tap.RemoveSingleTapListener(new Gesture.TapDelegate(CloseGuide));
         UIGuideActive = false;
         MonoBehaviour.Destroy(uiGuide);
-        ((FittingRoom)MenuManager.Instance.GetMenu(Menu.Type.FittingRoom)).ShowEve(true);
+        ((FittingRoom)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.FittingRoom)).ShowEve(true);
         // Chains to the next queued hint once this one is gone.
         UIGuideHandler.Instance.ShowNextGuide();
     }

@@ -356,7 +356,7 @@ public class UIGuideHandler : MonoBehaviour
     /// </summary>
     /// <param name="guideTextsToShow">The IDs of the tutorials and tips to be shown</param>
     /// <param name="delay">Duration of pause before starting the guiding flow</param>
-    public void StartGuideFlow(int[] guideTextsToShow, float delay)
+    public void StartGuideFlow(int[] guideTextsToShow, float delay = 0f)
     {
         // While a flow runs, new requests are merged into its queue instead of restarting it, so
         // input blocking and the current guide stay untouched.

@@ -1,4 +1,4 @@
-using Soldevia.Menu;
+using static Soldevia.Menu;
 using UnityEngine;
 
 public class UnlockLevelFuncs : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using SimpleJSON;
-using LevelDecoder.GoalSettings;
 using Soldevia;
 
 namespace LevelDecoder

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Theme;
+using static Theme;
 using SimpleJSON;
 
 namespace LevelDecoder

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Theme;
+using static Theme;
 using UnityEngine;
 
 namespace LevelDecoder

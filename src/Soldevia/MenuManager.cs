@@ -5,6 +5,7 @@ using LevelDecoder;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Soldevia;
+using Image = UnityEngine.UI.Image;
 
 /// <summary>
 /// Keeps one persistent instance that holds one menu slot per Menu.Type and tracks which menu is on

@@ -270,10 +270,10 @@ namespace Soldevia
             if (profile != null)
                 profile.ProfilePicture = picture;
 
-            if (image == null || image.GetComponent<Image>() == null)
+            if (image == null || image.GetComponent<UnityEngine.UI.Image>() == null)
                 yield break;
 
-            image.GetComponent<Image>().sprite = picture;
+            image.GetComponent<UnityEngine.UI.Image>().sprite = picture;
         }
         
             

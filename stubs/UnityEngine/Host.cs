@@ -162,6 +162,9 @@ namespace UnityEngine
             fixedAccumulator = 0;
             Exceptions.Clear();
             Time.ResetClock();
+            Input.Clear();
+            RenderSettings.Reset();
+            AudioListener.volume = 1f;
         }
 
         #endregion
@@ -201,6 +204,7 @@ namespace UnityEngine
             ResumeCoroutines(s => s.waitingFor is WaitForEndOfFrame);
 
             RunDestroys();
+            Input.EndFrame();
         }
 
         static bool IsReadyAfterUpdate(CoroutineState s)
