@@ -55,6 +55,7 @@ namespace UnityEngine
         static List<KeyValuePair<float, Object>> delayedDestroys = new List<KeyValuePair<float, Object>>();
         static List<Object> endOfFrameDestroys = new List<Object>();
         static List<MonoBehaviour> deferredAwakes;
+        static List<Component> deferredFills;
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 
         static SceneEntry activeScene = new SceneEntry { name = "", buildIndex = -1 };
@@ -150,6 +151,7 @@ namespace UnityEngine
             delayedDestroys = new List<KeyValuePair<float, Object>>();
             endOfFrameDestroys = new List<Object>();
             deferredAwakes = null;
+            deferredFills = null;
             scenesByName.Clear();
             scenesByIndex.Clear();
             prefabs.Clear();
@@ -371,7 +373,8 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(go);
             go.components.Add(c);
-            if (fillReferences) FillReferences(c, 0);
+            if (fillReferences && deferredFills != null) deferredFills.Add(c);
+            else if (fillReferences) FillReferences(c, 0);
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)
             {
@@ -554,6 +557,16 @@ namespace UnityEngine
                 return null;
             }
             if (depth >= 2) return null;
+            if (typeof(Component).IsAssignableFrom(fieldType) && fieldType.Assembly != typeof(Host).Assembly)
+            {
+                // A reference to one of the project's behaviours points at the one the scene holds;
+                // none is invented where the scene holds none.
+                if (IsAsset(owner)) return null;
+                foreach (GameObject go in LiveObjects())
+                    foreach (Component held in go.components)
+                        if (!held.destroyed && fieldType.IsInstanceOfType(held)) return held;
+                return null;
+            }
             if (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))
             {
                 GameObject go;
@@ -992,6 +1005,7 @@ namespace UnityEngine
             Time.SceneLoaded();
             List<MonoBehaviour> outer = deferredAwakes;
             deferredAwakes = new List<MonoBehaviour>();
+            deferredFills = new List<Component>();
             try
             {
                 if (entry.build != null) entry.build();
@@ -1000,6 +1014,11 @@ namespace UnityEngine
             {
                 ReportException(e);
             }
+            // References are filled once the whole scene stands, so they can point at what it holds.
+            List<Component> toFill = deferredFills;
+            deferredFills = null;
+            foreach (Component c in toFill)
+                if (!c.destroyed) FillReferences(c, 0);
             List<MonoBehaviour> toAwake = deferredAwakes;
             deferredAwakes = outer;
             foreach (MonoBehaviour mb in toAwake)

@@ -1,0 +1,132 @@
+// The engine's part of the start: the scenes that the code loads, with their build indices
+// (GameSettings.Scenes) and the root objects, holding the project's behaviours, that the code shows
+// each scene holds (GameObject.Find names, tags, singletons set in Awake), and the prefab that the
+// code instantiates for its cloud service. What else a scene held is answered by the stand-in
+// engine with blank placeholders. Holds no game logic.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class GameScenes
+{
+    /// <summary>A fresh engine: data in dataFolder, the Resources of this checkout, the scenes registered.</summary>
+    public static void Setup(string dataFolder)
+    {
+        Host.Reset();
+        Directory.CreateDirectory(dataFolder);
+        Application.persistentDataPath = dataFolder;
+        Resources.Folder = FindResources();
+
+        Host.RegisterScene("SplashScreen", GameSettings.Scenes.SplashScreen, BuildSplashScreen);
+        Host.RegisterScene("LoadingScreen", GameSettings.Scenes.LoadingScreen, BuildLoadingScreen);
+        Host.RegisterScene("MainMenu", GameSettings.Scenes.MainMenu, BuildMainMenu);
+        Host.RegisterScene("Level", GameSettings.Scenes.Level, BuildLevel);
+        Host.RegisterPrefab("Prefabs/SoldeviaCloud", "Server", go =>
+        {
+            go.tag = "Server";
+            Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
+        });
+        LevelModels.Register();
+    }
+
+    static string FindResources()
+    {
+        for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            if (Directory.Exists(Path.Combine(dir.FullName, "Resources", "Levels"))) return Path.Combine(dir.FullName, "Resources");
+        throw new DirectoryNotFoundException("No Resources folder above " + AppContext.BaseDirectory);
+    }
+
+    static void BuildSplashScreen()
+    {
+        Host.CreateSceneObject("AudioManager", null, typeof(AudioManager));
+        Host.CreateSceneObject("EffectManager", null, typeof(EffectManager));
+        Host.CreateSceneObject("MainBezierController", null, typeof(MainBezierController));
+        Host.CreateSceneObject("ProductManager", null, typeof(ProductManager));
+        Host.CreateSceneObject("SplashScreen", null, typeof(SplashScreen));
+    }
+
+    static void BuildLoadingScreen()
+    {
+        Host.CreateSceneObject("LoadingScreen", null, typeof(LoadingScreen));
+    }
+
+    static void BuildMainMenu()
+    {
+        if (PlayerController.Instance == null) BuildPersistentObjects();
+        GameObject camera = Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(MenuCameraController), typeof(MainMenu));
+        GameObject gates = Host.CreateSceneObject("Gates", "Gates");
+        for (int i = 0; i < Gates.GateFixCosts.Length; i++) Host.CreateSceneChild(gates.transform, "Gate" + i, typeof(Gate));
+        gates.AddComponent<Gates>();
+        Host.CreateSceneObject("George", "George", typeof(GeorgeController));
+    }
+
+    /// <summary>The player, the level constructor and the in-game GUI, which live on across scenes.</summary>
+    static void BuildPersistentObjects()
+    {
+        GameObject root = Host.CreateSceneObject("PlayerDontDestroyOnLoad", null);
+        Host.CreateSceneChild(root.transform, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
+            typeof(SymbolDetection), typeof(BoxCollider)).tag = "Player";
+        Host.CreateSceneChild(root.transform, "LevelConstructor", typeof(ObstaclePool), typeof(TrackInitializer), typeof(EnvironmentState),
+            typeof(Tutorial), typeof(Ads), typeof(EnemyBarrack)).tag = "LevelConstructor";
+        GameObject gui = Host.CreateSceneChild(root.transform, "InGameGUI", typeof(InGameGUI), typeof(InGameGUISwitcher), typeof(Gestures),
+            typeof(UIGuideHandler), typeof(IntroduceElement));
+        Host.CreateSceneChild(gui.transform, "DistanceMeter", typeof(DistanceMeter));
+        BuildMenus(gui);
+    }
+
+    /// <summary>The menus MenuManager holds, each a child of the GUI with its menu behaviour and type.</summary>
+    static void BuildMenus(GameObject gui)
+    {
+        MenuManager manager = (MenuManager)Host.AddPrefabComponent(gui, typeof(MenuManager));
+        Menu(manager, gui, "none", "None", typeof(Soldevia.Menu), Soldevia.Menu.Type.None);
+        Menu(manager, gui, "menuSelectButtons", "MenuSelectButtons", typeof(Soldevia.Menu), Soldevia.Menu.Type.MenuSelectButtons);
+        Menu(manager, gui, "libraryMenu", "LibraryMenu", typeof(LibraryMenu), Soldevia.Menu.Type.Library);
+        Menu(manager, gui, "itemsMenu", "ItemsMenu", typeof(ItemsMenu), Soldevia.Menu.Type.Items);
+        Menu(manager, gui, "settingsMenu", "SettingsMenu", typeof(SettingsMenu), Soldevia.Menu.Type.Settings);
+        Menu(manager, gui, "socialMenu", "SocialMenu", typeof(SocialMenu), Soldevia.Menu.Type.Social);
+        Menu(manager, gui, "levelIntroMenu", "LevelIntroMenu", typeof(LevelIntroMenu), Soldevia.Menu.Type.LevelIntro);
+        Menu(manager, gui, "cheatMenu", "CheatMenu", typeof(CheatMenu), Soldevia.Menu.Type.Cheats);
+        Menu(manager, gui, "rejuvenateMenu", "RejuvenateMenu", typeof(RejuvenateMenu), Soldevia.Menu.Type.Rejuvenate);
+        Menu(manager, gui, "deadMenu", "DeadMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Dead);
+        Menu(manager, gui, "pauseMenu", "PauseMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Pause);
+        Menu(manager, gui, "dareFriendList", "DareFriendList", typeof(Soldevia.Menu), Soldevia.Menu.Type.DareFriends);
+        Menu(manager, gui, "creditsMenu", "CreditsMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Credits);
+        Menu(manager, gui, "helpMenu", "HelpMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Help);
+        Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
+        Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
+    }
+
+    /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>
+    static void Menu(MenuManager manager, GameObject gui, string field, string name, Type menuType, Soldevia.Menu.Type type)
+    {
+        GameObject menu = Host.CreateSceneChild(gui.transform, name, menuType);
+        menu.SetActive(false);
+        menu.GetComponent<Soldevia.Menu>().type = type;
+        if (menu.GetComponent<TabbedMenu>() != null)
+        {
+            Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabToggles", 3);
+            Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabContent", 3);
+        }
+        typeof(MenuManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, menu);
+    }
+
+    /// <summary>Fills an array field of a scene component with count objects held under it.</summary>
+    static void Held(Component owner, Type declaring, string field, int count)
+    {
+        FieldInfo f = declaring.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        Type element = f.FieldType.GetElementType();
+        Array items = Array.CreateInstance(element, count);
+        for (int i = 0; i < count; i++)
+        {
+            GameObject held = Host.CreateSceneChild(owner.transform, field + i);
+            items.SetValue(element == typeof(GameObject) ? (object)held : held.GetComponent(element), i);
+        }
+        f.SetValue(owner, items);
+    }
+
+    static void BuildLevel()
+    {
+        Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(CameraFollow), typeof(PlayerRunStats));
+    }
+}

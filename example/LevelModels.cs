@@ -1,0 +1,62 @@
+// The engine's part of the start: what the level-model prefabs in Resources hold, in their plainest
+// working form, as the code reads them (Theme.cs, TrackInitializer.cs, ObstaclePool.cs): a Theme of
+// its type with a "PathSet" of track pieces, each with a "Path" child whose TrackHandler has the
+// piece's type and whose mesh is the centre line the runner follows (straight, 100 units), a
+// "PlatformSet" and a "BlockSet" of obstacles named after their types. Holds no game logic.
+using System;
+using System.Reflection;
+using LevelDecoder;
+using UnityEngine;
+
+public static class LevelModels
+{
+    /// <summary>The piece types every theme holds; encounters only where PieceRules places them.</summary>
+    static readonly TrackType[] pieces =
+    {
+        TrackType.STRAIGHT, TrackType.HILLDOWN, TrackType.HILLUP, TrackType.TURNLEFT, TrackType.TURNRIGHT,
+        TrackType.JUMP, TrackType.TRIPLEJUMP, TrackType.CHASE, TrackType.CHALLENGE, TrackType.COMMUNAL
+    };
+
+    public static void Register()
+    {
+        foreach (Theme.ThemeType type in Enum.GetValues(typeof(Theme.ThemeType)))
+        {
+            if (type == Theme.ThemeType.None) continue;
+            Theme.ThemeType themeType = type;
+            Host.RegisterPrefab("levelmodels/" + type + "Theme", null, go => BuildTheme(go, themeType));
+        }
+        Host.RegisterPrefab("levelmodels/IntroPiece", null, go => Piece(go.transform, TrackType.INTRO));
+    }
+
+    static void BuildTheme(GameObject go, Theme.ThemeType type)
+    {
+        Theme theme = (Theme)Host.AddPrefabComponent(go, typeof(Theme));
+        typeof(Theme).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(theme, type);
+        Transform pathSet = Host.CreateSceneChild(go.transform, "PathSet").transform;
+        foreach (TrackType piece in pieces) Piece(Host.CreateSceneChild(pathSet, piece.ToString()).transform, piece);
+        if (type == Theme.ThemeType.JapanDream)
+        {
+            Piece(Host.CreateSceneChild(go.transform, "Entrance").transform, TrackType.ENTRANCE);
+            Piece(Host.CreateSceneChild(go.transform, "Exit").transform, TrackType.EXIT);
+        }
+        Transform platforms = Host.CreateSceneChild(go.transform, "PlatformSet").transform;
+        Host.CreateSceneChild(platforms, Theme.ObstacleTypes.Platform.ToString());
+        Host.CreateSceneChild(platforms, Theme.ObstacleTypes.HousePlatform.ToString());
+        Transform blocks = Host.CreateSceneChild(go.transform, "BlockSet").transform;
+        foreach (Theme.ObstacleTypes obstacle in new[] { Theme.ObstacleTypes.SingleLow, Theme.ObstacleTypes.SingleHigh, Theme.ObstacleTypes.DoubleHigh })
+            Host.CreateSceneChild(blocks, obstacle.ToString()).tag = "Obstacle";
+        Host.CreateSceneChild(blocks, Theme.ObstacleTypes.Smashable.ToString()).tag = "Smashable";
+    }
+
+    /// <summary>A track piece: its "Path" with the piece's type and a straight centre line.</summary>
+    static void Piece(Transform piece, TrackType type)
+    {
+        GameObject path = Host.CreateSceneChild(piece, "Path", typeof(MeshFilter), typeof(TrackHandler));
+        path.GetComponent<TrackHandler>().trackPieceType = type;
+        Mesh line = new Mesh { name = type + "Path" };
+        Vector3[] vertices = new Vector3[5];
+        for (int i = 0; i < vertices.Length; i++) vertices[i] = new Vector3(0, 0, 25 * i);
+        line.vertices = vertices;
+        path.GetComponent<MeshFilter>().sharedMesh = line;
+    }
+}
