@@ -6,6 +6,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public static class GameScenes
@@ -30,11 +31,13 @@ public static class GameScenes
         LevelModels.Register();
     }
 
-    static string FindResources()
+    /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
+    static string FindResources([CallerFilePath] string sourceFile = "")
     {
-        for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            if (Directory.Exists(Path.Combine(dir.FullName, "Resources", "Levels"))) return Path.Combine(dir.FullName, "Resources");
-        throw new DirectoryNotFoundException("No Resources folder above " + AppContext.BaseDirectory);
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, Path.GetDirectoryName(sourceFile) })
+            for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                if (Directory.Exists(Path.Combine(dir.FullName, "Resources", "Levels"))) return Path.Combine(dir.FullName, "Resources");
+        throw new DirectoryNotFoundException("No Resources folder above " + Directory.GetCurrentDirectory());
     }
 
     static void BuildSplashScreen()
@@ -49,12 +52,13 @@ public static class GameScenes
     static void BuildLoadingScreen()
     {
         Host.CreateSceneObject("LoadingScreen", null, typeof(LoadingScreen));
+        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera)));
     }
 
     static void BuildMainMenu()
     {
         if (PlayerController.Instance == null) BuildPersistentObjects();
-        GameObject camera = Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(MenuCameraController), typeof(MainMenu));
+        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(MenuCameraController), typeof(MainMenu)));
         GameObject gates = Host.CreateSceneObject("Gates", "Gates");
         for (int i = 0; i < Gates.GateFixCosts.Length; i++) Host.CreateSceneChild(gates.transform, "Gate" + i, typeof(Gate));
         gates.AddComponent<Gates>();
@@ -127,6 +131,7 @@ public static class GameScenes
 
     static void BuildLevel()
     {
-        Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(CameraFollow), typeof(PlayerRunStats));
+        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(CameraFollow), typeof(PlayerRunStats),
+            typeof(UnityStandardAssets.ImageEffects.Grayscale)));
     }
 }

@@ -108,6 +108,13 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>The object holds only what it holds now: lookups on it get no placeholders.</summary>
+        public static GameObject Seal(GameObject go)
+        {
+            go.sceneHeld = false;
+            return go;
+        }
+
         /// <summary>A child that the scene or prefab holds under parent.</summary>
         public static GameObject CreateSceneChild(Transform parent, string name, params Type[] componentTypes)
         {
@@ -574,9 +581,11 @@ namespace UnityEngine
                     go = PlaceholderChild(owner.transform, name).gameObject;
                 else
                 {
-                    go = new GameObject(name);
-                    go.sceneHeld = true;
-                    go.placeholderOwner = owner;
+                    // A blank holder stands for what the object sat under in the scene.
+                    GameObject holder = new GameObject(name + " parent");
+                    holder.sceneHeld = true;
+                    holder.placeholderOwner = owner;
+                    go = PlaceholderChild(holder.transform, name).gameObject;
                 }
                 if (fieldType == typeof(GameObject)) return go;
                 if (fieldType == typeof(Transform) || fieldType == typeof(RectTransform)) return go.transform;
@@ -1024,9 +1033,13 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in toAwake)
                 if (mb.gameObject.activeInHierarchy && !IsAsset(mb.gameObject)) AwakeAndEnable(mb);
             Debug.Log("[engine] scene loaded: " + entry.name + " (build index " + entry.buildIndex + ")");
-            foreach (MonoBehaviour b in behaviours.ToArray())
+            // Behaviours added while the message goes round get it too.
+            for (int i = 0; i < behaviours.Count; i++)
+            {
+                MonoBehaviour b = behaviours[i];
                 if (b.awoken && !b.destroyed && b.enabledValue && b.gameObject.activeInHierarchy && !IsAsset(b.gameObject))
                     Send(b, "OnLevelWasLoaded", entry.buildIndex);
+            }
             if (SceneLoaded != null) SceneLoaded(entry.name);
         }
 
