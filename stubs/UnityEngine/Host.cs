@@ -151,6 +151,11 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets coroutines, invokes and registered scenes: a fresh engine.</summary>
         public static void Reset()
         {
+            // What the game holds is destroyed as on quitting, so the game's singletons let go of it.
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && go.transform.parentValue == null) DestroyNow(go);
+            foreach (GameObject prefab in loadedPrefabs.Values) MarkDestroyed(prefab.transform);
+            Application.QuitRequested = false;
             objects = new List<GameObject>();
             behaviours = new List<MonoBehaviour>();
             coroutines = new List<CoroutineState>();
