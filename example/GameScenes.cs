@@ -69,7 +69,9 @@ public static class GameScenes
     static void BuildPersistentObjects()
     {
         GameObject root = Host.CreateSceneObject("PlayerDontDestroyOnLoad", null);
-        Host.CreateSceneChild(root.transform, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
+        // The player rides the follower that PlayerMovement moves along the track.
+        Transform pathFollower = Host.CreateSceneChild(root.transform, "PathFollower").transform;
+        Host.CreateSceneChild(pathFollower, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
             typeof(SymbolDetection), typeof(BoxCollider)).tag = "Player";
         Host.CreateSceneChild(root.transform, "LevelConstructor", typeof(ObstaclePool), typeof(TrackInitializer), typeof(EnvironmentState),
             typeof(Tutorial), typeof(Ads), typeof(EnemyBarrack)).tag = "LevelConstructor";

@@ -44,7 +44,9 @@ public class MainBezierController : MonoBehaviour
             return;
         }
 
-        float step = GameTime.deltaTime;
+        // An introduction stalls the environment but flies the camera's follower to the element
+        // (IntroduceElement stops every other follower itself), so then followers run on Time.
+        float step = IntroduceElement.Instance != null && IntroduceElement.Instance.IntroductionInProgress ? Time.deltaTime : GameTime.deltaTime;
         for (int i = 0; i < followers.Count; i++)
         {
             followers[i].distance += followers[i].speed * step;

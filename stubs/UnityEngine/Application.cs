@@ -44,6 +44,8 @@ namespace UnityEngine
             QuitRequested = true;
             Console.WriteLine("[engine] Application.Quit");
             Host.SendToAll("OnApplicationQuit");
+            // The engine writes the preferences to disk when the application quits.
+            PlayerPrefs.Save();
         }
     }
 
