@@ -29,6 +29,9 @@ public static class GameScenes
             Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
         });
         LevelModels.Register();
+        Host.RegisterPrefab("Enemies/Tengling", null,
+            go => ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling);
+        StoryFinale.Register();
     }
 
     /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
@@ -131,7 +134,7 @@ public static class GameScenes
 
     static void BuildLevel()
     {
-        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(CameraFollow), typeof(PlayerRunStats),
+        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(AudioListener), typeof(CameraFollow), typeof(PlayerRunStats),
             typeof(UnityStandardAssets.ImageEffects.Grayscale)));
     }
 }

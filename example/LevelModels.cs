@@ -2,7 +2,9 @@
 // working form, as the code reads them (Theme.cs, TrackInitializer.cs, ObstaclePool.cs): a Theme of
 // its type with a "PathSet" of track pieces, each with a "Path" child whose TrackHandler has the
 // piece's type and whose mesh is the centre line the runner follows (straight, 100 units), a
-// "PlatformSet" and a "BlockSet" of obstacles named after their types. Holds no game logic.
+// "PlatformSet" and a "BlockSet" of obstacles named after their types. The end pieces that TrackInitializer puts
+// under the level constructor: "LevelEndPiece", a portal, and "SymbolAltar", an altar holding the
+// symbols it can unlock (LevelEndPiece.cs, TrackHandler.CreateEndPiece). Holds no game logic.
 using System;
 using System.Reflection;
 using LevelDecoder;
@@ -26,6 +28,13 @@ public static class LevelModels
             Host.RegisterPrefab("levelmodels/" + type + "Theme", null, go => BuildTheme(go, themeType));
         }
         Host.RegisterPrefab("levelmodels/IntroPiece", null, go => Piece(go.transform, TrackType.INTRO));
+        Host.RegisterPrefab("levelmodels/LevelEndPiece", null, go => EndPiece(go, LevelEndPiece.Type.Portal));
+        Host.RegisterPrefab("levelmodels/SymbolAltar", null, go =>
+        {
+            EndPiece(go, LevelEndPiece.Type.Altar);
+            Host.CreateSceneChild(go.transform, "LeafSymbol");
+            Host.CreateSceneChild(go.transform, "ShieldSymbol");
+        });
     }
 
     static void BuildTheme(GameObject go, Theme.ThemeType type)
@@ -53,10 +62,18 @@ public static class LevelModels
     {
         GameObject path = Host.CreateSceneChild(piece, "Path", typeof(MeshFilter), typeof(TrackHandler));
         path.GetComponent<TrackHandler>().trackPieceType = type;
+        GameObject areas = Host.CreateSceneChild(piece, "EnemySpawnAreas");
+        areas.tag = "EnemySpawnArea";
+        Host.CreateSceneChild(areas.transform, "Area0");
         Mesh line = new Mesh { name = type + "Path" };
         Vector3[] vertices = new Vector3[5];
         for (int i = 0; i < vertices.Length; i++) vertices[i] = new Vector3(0, 0, 25 * i);
         line.vertices = vertices;
         path.GetComponent<MeshFilter>().sharedMesh = line;
+    }
+
+    static void EndPiece(GameObject go, LevelEndPiece.Type type)
+    {
+        ((LevelEndPiece)Host.AddPrefabComponent(go, typeof(LevelEndPiece))).type = type;
     }
 }

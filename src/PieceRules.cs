@@ -164,7 +164,7 @@ public class PieceRules
         // without a category is matched by its own name.
         bool considerCategory = pieceSet.Category != string.Empty;
 
-        // Only the first two entries of previousPieceSets are checked. An empty list never counts
+        // Only the last two entries of previousPieceSets are checked. An empty list never counts
         // as too recent.
         for (int i = 0; i < MinDistanceBetweenSamePieceCategory; i++)
         {
@@ -175,14 +175,14 @@ public class PieceRules
 
             if(considerCategory)
             {
-                if (previousPieceSets[i].Category == pieceSet.Category)
+                if (previousPieceSets[previousPieceSets.Count - 1 - i].Category == pieceSet.Category)
                 {
                     return true;
                 }
             }
             else
             {
-                if (previousPieceSets[i].Name == pieceSet.Name)
+                if (previousPieceSets[previousPieceSets.Count - 1 - i].Name == pieceSet.Name)
                 {
                     return true;
                 }
