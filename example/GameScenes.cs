@@ -29,8 +29,11 @@ public static class GameScenes
             Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
         });
         LevelModels.Register();
-        Host.RegisterPrefab("Enemies/Tengling", null,
-            go => ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling);
+        Host.RegisterPrefab("Enemies/Tengling", null, go =>
+        {
+            go.tag = "Tenglin";
+            ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling;
+        });
         StoryFinale.Register();
     }
 

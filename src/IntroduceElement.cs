@@ -233,6 +233,7 @@ public class IntroduceElement : MonoBehaviour
         if (ElementReached)
         {
             InGameGUISwitcher.Instance.ToggleHUD(InGameGUISwitcher.HUD.Introduction, true);
+            Gestures.Instance.tap.AddSingleTapListener(StopIntroduction);
             Animator animator = elementToIntroduce.transform.GetComponentInChildren<Animator>();
             if (animator != null && elementToIntroduce.data.animatorTrigger != string.Empty)
                 animator.SetTrigger(elementToIntroduce.data.animatorTrigger);

@@ -49,6 +49,16 @@ public class RunTests : GameTest
         Host.RunFrames(20);
     }
 
+    /// <summary>Runs until the player is on the track; a tap closes an enemy's introduction card, as the player would.</summary>
+    static bool RunUntilTrack(int track, int maxFrames)
+    {
+        return Host.RunUntil(() =>
+        {
+            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf) Tap();
+            return CurrentTrackNumber() >= track;
+        }, maxFrames);
+    }
+
     static void TapGate()
     {
         Camera.main.GetComponent<MainMenu>().HandleSingleTap();
@@ -111,9 +121,9 @@ public class RunTests : GameTest
         RunUntilScene("Level");
         Assert.Equal(LevelType.Infinite, Loader.levelToLoad.meta.type);
 
-        Assert.True(Host.RunUntil(() => CurrentTrackNumber() >= 4, 2000));
+        Assert.True(RunUntilTrack(4, 2000));
         int score = PlayerRunStats.GetScore();
-        Assert.True(Host.RunUntil(() => CurrentTrackNumber() >= 9, 3000));
+        Assert.True(RunUntilTrack(9, 3000));
 
         Assert.True(PlayerRunStats.GetScore() > score);
         Assert.True(PlayerMovement.Instance.Distance > 800);
