@@ -29,6 +29,9 @@ public static class GameScenes
             Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
         });
         LevelModels.Register();
+        // The minor enemy that the track pieces in Resources place.
+        Host.RegisterPrefab("Enemies/Tengling", null,
+            go => ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling);
     }
 
     /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
@@ -60,7 +63,9 @@ public static class GameScenes
         if (PlayerController.Instance == null) BuildPersistentObjects();
         Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(MenuCameraController), typeof(MainMenu)));
         GameObject gates = Host.CreateSceneObject("Gates", "Gates");
-        for (int i = 0; i < Gates.GateFixCosts.Length; i++) Host.CreateSceneChild(gates.transform, "Gate" + i, typeof(Gate));
+        // The gates stand on a ring, 45 degrees and about 30 units apart.
+        for (int i = 0; i < Gates.GateFixCosts.Length; i++)
+            Host.CreateSceneChild(gates.transform, "Gate" + i, typeof(Gate)).transform.position = Quaternion.Euler(0, 45 * i, 0) * new Vector3(0, 0, 40);
         gates.AddComponent<Gates>();
         Host.CreateSceneObject("George", "George", typeof(GeorgeController));
     }
@@ -99,6 +104,19 @@ public static class GameScenes
         Menu(manager, gui, "helpMenu", "HelpMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Help);
         Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
+        LevelSelectButtons(gui.transform.Find("LevelIntroMenu").GetComponent<LevelIntroMenu>());
+    }
+
+    /// <summary>A level button per level of the longest chapter; each toggle shows its level's info when switched.</summary>
+    static void LevelSelectButtons(LevelIntroMenu menu)
+    {
+        Transform buttons = Host.CreateSceneChild(menu.transform, "LevelSelectButtons").transform;
+        for (int i = 0; i < 6; i++)
+        {
+            int level = i;
+            Host.CreateSceneChild(buttons, "LevelButton" + (i + 1), typeof(UnityEngine.UI.Toggle))
+                .GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => menu.ShowLevelInfo(level));
+        }
     }
 
     /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>

@@ -53,6 +53,9 @@ public static class LevelModels
     {
         GameObject path = Host.CreateSceneChild(piece, "Path", typeof(MeshFilter), typeof(TrackHandler));
         path.GetComponent<TrackHandler>().trackPieceType = type;
+        GameObject areas = Host.CreateSceneChild(piece, "EnemySpawnAreas");
+        areas.tag = "EnemySpawnArea";
+        Host.CreateSceneChild(areas.transform, "Area0");
         Mesh line = new Mesh { name = type + "Path" };
         Vector3[] vertices = new Vector3[5];
         for (int i = 0; i < vertices.Length; i++) vertices[i] = new Vector3(0, 0, 25 * i);

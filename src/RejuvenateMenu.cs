@@ -113,8 +113,8 @@ public class RejuvenateMenu : Menu {
                 }
                 else if (Cloud.Instance.levelName == "endlessIntroNewInfinity") {
                     InGameGUI.Instance.GoToMainMenu();
-                    // Set back to true here, so the main menu transition runs only once.
-                    waitRejuvenateDecision = true;
+                    // Back to waiting, timer restarted, so the main menu transition runs only once.
+                    Init();
                 }
                 else {
                     InGameGUI.Instance.ShowDeadGUI();
