@@ -1,0 +1,302 @@
+using System.Collections.Generic;
+using System.Reflection;
+using LevelDecoder;
+using Soldevia;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Prefs = Soldevia.PlayerPrefs;
+
+/// <summary>Jobs 1–6: the start, the loading screen, the intro, the gate ring, gate repair, a story level.</summary>
+public class StartTests : GameTest
+{
+    static MainMenu Menu { get { return Camera.main.GetComponent<MainMenu>(); } }
+
+    /// <summary>The scenes loaded during the test, in order.</summary>
+    readonly List<string> scenes = new List<string>();
+
+    public StartTests()
+    {
+        // What a new launch starts with: these statics outlive the previous test's game.
+        PlayerRunStats.chapter = -1;
+        ProductManager.skuDetails = null;
+        ProductManager.skuResult = null;
+        Host.SceneLoaded += scenes.Add;
+    }
+
+    public override void Dispose()
+    {
+        Host.SceneLoaded -= scenes.Add;
+        base.Dispose();
+    }
+
+    [Fact]
+    public void StartReachesMainMenuWithGatesAndFirstRunIntroScreen()
+    {
+        StartGame();
+        Assert.Equal(new[] { "SplashScreen", "LoadingScreen", "MainMenu" }, scenes);
+
+        Gates gates = GameObject.FindGameObjectWithTag("Gates").GetComponent<Gates>();
+        Assert.Same(gates, Menu.gates);
+        Assert.Equal(0, gates.CurrentGate.GateId);
+        Assert.Same(gates.transform.GetChild(7).GetComponent<Gate>(), gates.CurrentGate.PrevGate);
+        Assert.Equal(0, Prefs.FirstRun);
+        Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.SPIRAL));
+        Assert.True(Prefs.IsInfinityUnlocked());
+        Assert.Equal(1, Prefs.GetUnlockedLevels(1, 1));
+        Assert.Equal(0, Prefs.StoryFragments);
+        Assert.True(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
+        Assert.True(PlayerRunStats.introSequenceRunning);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void LoadingScreenCarriesLevelDataToLevelAndBackToMainMenu()
+    {
+        StartGame();
+        scenes.Clear();
+        Prefs.IncreaseRejuvenateCost();
+
+        LoadingScreen.enterToLoadingScreen("Level", "Story/1-1");
+        RunUntilScene("Level");
+        Assert.Equal(new[] { "LoadingScreen", "Level" }, scenes);
+        Assert.Equal(GameSettings.Scenes.MainMenu, LoadingScreen.previousScene);
+        Assert.Equal(Resources.Load<TextAsset>("Levels/Story/1-1").text, Cloud.Instance.levelData);
+        Assert.Equal("Story/1-1", Cloud.Instance.levelName);
+        Assert.False(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
+        Assert.Equal(0, Prefs.ShowStartScreen);
+        Assert.Equal(1, Prefs.RejuvenateCost);
+        Host.RunFrames(60);
+
+        LoadingScreen.enterToLoadingScreen("MainMenu");
+        RunUntilScene("MainMenu");
+        Host.RunFrames(30);
+        Assert.Equal(new[] { "LoadingScreen", "Level", "LoadingScreen", "MainMenu" }, scenes);
+        Assert.Equal(GameSettings.Scenes.Level, LoadingScreen.previousScene);
+        Assert.NotNull(Menu.gates.CurrentGate);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FirstLaunchIntroTeachesSwipesAndJumpsThenReturnsToMainMenuWithFirstRunSet()
+    {
+        StartGame();
+        TouchScreen(0);
+        RunUntilScene("Level");
+        Assert.Equal("endlessIntroNewInfinity", Cloud.Instance.levelName);
+        Assert.True(PlayerRunStats.introSequenceRunning);
+
+        SwipeWhenRunnerWaits(Tutorial.Step.SwipeLeft, Swipe.Direction.LEFT);
+        SwipeWhenRunnerWaits(Tutorial.Step.SwipeRight, Swipe.Direction.RIGHT);
+        SwipeWhenRunnerWaits(Tutorial.Step.Jump, Swipe.Direction.UP);
+        SwipeWhenRunnerWaits(Tutorial.Step.Jump, Swipe.Direction.UP);
+        Assert.Equal(2, PlayerRunStats.LaneChanges);
+        Assert.Equal(2, PlayerRunStats.Jumps);
+        Assert.True(Host.RunUntil(() => Prefs.FirstRun == 1, 1800), "EndIntro not reached");
+        Assert.True(Prefs.IntroSequenceCompleted);
+        Assert.False(PlayerRunStats.introSequenceRunning);
+
+        // Past the intro's own pieces a fall is no longer forgiven: the continue offer shows and,
+        // left unanswered, times out into one trip back to the main menu.
+        Host.RunUntil(() => PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt, 600);
+        Hit("FallingPit");
+        Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120));
+        scenes.Clear();
+        RunUntilScene("MainMenu");
+        Host.RunFrames(30);
+        Assert.Equal(new[] { "LoadingScreen", "MainMenu" }, scenes);
+        Assert.Equal(1, Prefs.FirstRun);
+        Assert.False(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void SwipesWalkAroundTheGateRingAndBackKeyQuits()
+    {
+        ReturningPlayer();
+        StartGame();
+        Gates gates = Menu.gates;
+        Assert.Equal(0, gates.CurrentGate.GateId);
+        Assert.False(Gestures.Instance.InputBlocked());
+
+        TouchScreen(-300);
+        Assert.Equal(1, gates.CurrentGate.GateId);
+        TouchScreen(-300);                          // still walking to gate 1: refused
+        Assert.Equal(1, gates.CurrentGate.GateId);
+        WalkToGate();
+        TouchScreen(300);
+        WalkToGate();
+        TouchScreen(300);                           // the ring wraps from the infinity gate to chapter 7
+        Assert.Equal(7, gates.CurrentGate.GateId);
+        Assert.Equal(7, PlayerRunStats.chapter);
+
+        Input.PressKey("escape");
+        Host.Frame();
+        Assert.Equal(1, Popup.PopupCount);
+        Press(Popup.PopupStack[0], "AcceptMessageButton");
+        Assert.True(Application.QuitRequested);
+        Assert.Equal(7, Prefs.GetLastGate());
+        Assert.Equal(1, Prefs.ShowStartScreen);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FixingSecondGateSpendsFragmentsAndUnlocksChapter()
+    {
+        ReturningPlayer();
+        Prefs.StoryFragments = Gates.GateFixCosts[2];
+        StartGame();
+        Gate gate = GoToGate(2);
+        Assert.Equal("TAP TO FIX", TapText(gate));
+
+        TouchScreen(0);
+        Assert.Equal(1, Popup.PopupCount);
+        Press(Popup.PopupStack[0], "AcceptMessageButton");
+        Assert.Equal(0, Prefs.StoryFragments);
+        Assert.Equal(1, Prefs.GetUnlockedLevels(1, 2));
+        Assert.Equal("Story/2-1", gate.SelectedLevel);
+        Assert.Equal("TAP TO ENTER", TapText(gate));
+        Assert.Equal("TAP TO FIX", TapText(gate.NextGate));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void GateFixShortOfFragmentsOffersBundleAndUnpaidPurchaseUnlocksNothing()
+    {
+        OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\": \"storyfragments_50\", \"description\": \"50 Story Fragments\", \"price\": \"1.99\"}"));
+        ReturningPlayer();
+        Prefs.UnlockLevel(1, 2, 1);
+        Prefs.StoryFragments = 6;
+        StartGame();
+        GoToGate(3);
+
+        TouchScreen(0);
+        Assert.Equal(1, Popup.PopupCount);
+        Assert.Equal("You are missing 14 Story Fragments.\nBuy 50 Story Fragments for 1.99?",
+            Popup.PopupStack[0].transform.FindChild("MessageDescription").GetComponent<UnityEngine.UI.Text>().text);
+        Press(Popup.PopupStack[0], "AcceptMessageButton");
+        Assert.Equal(6, Prefs.StoryFragments);
+        Assert.Equal(0, Prefs.GetUnlockedLevels(1, 3));
+
+        TouchScreen(-300);                          // chapter 4 while chapter 3 is broken: no offer
+        WalkToGate();
+        TouchScreen(0);
+        Assert.Equal(0, Popup.PopupCount);
+        Assert.Equal(0, Prefs.GetUnlockedLevels(1, 4));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void LevelSelectOnFirstGateStartsStoryLevelOne()
+    {
+        ReturningPlayer();
+        StartGame();
+        GoToGate(1);
+
+        TouchScreen(0);
+        LevelIntroMenu intro = (LevelIntroMenu)MenuManager.enabledMenu;
+        Assert.Equal(Soldevia.Menu.Type.LevelIntro, intro.type);
+        Assert.Equal(1, PlayerRunStats.chapter);
+        Assert.Equal(0, intro.LoadedLevelIndex);
+        Assert.Equal("Story/1-1", Cloud.Instance.levelName);
+        Assert.Equal("Level 1-1", intro.transform.Find("LevelDescriptionBg/LevelDescriptionText").GetComponent<UnityEngine.UI.Text>().text);
+
+        intro.transform.Find("ControlButtons/ForwardButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        RunUntilScene("Level");
+        Host.RunFrames(30);
+        Assert.Equal(Resources.Load<TextAsset>("Levels/Story/1-1").text, Cloud.Instance.levelData);
+        Assert.Equal(LevelType.Story, Loader.levelToLoad.meta.type);
+        Assert.Equal(1, PlayerRunStats.level);
+        Assert.True(Prefs.PlayerStartedFirstRun);
+        Assert.True(PlayerMovement.Instance.Distance > 0);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void PlayOnceChapterTwoIsOpenGoesThroughCharmPick()
+    {
+        ReturningPlayer();
+        Prefs.UnlockLevel(1, 2, 1);
+        StartGame();
+        GoToGate(1);
+        TouchScreen(0);
+
+        MenuManager.enabledMenu.transform.Find("ControlButtons/ForwardButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        ItemsMenu items = (ItemsMenu)MenuManager.enabledMenu;
+        Assert.Equal(Soldevia.Menu.Type.Items, items.type);
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        items.LoadLevel();
+        RunUntilScene("Level");
+        Assert.Equal("Story/1-1", Cloud.Instance.levelName);
+        AssertNoExceptions();
+    }
+
+    /// <summary>Runs until the tutorial shows the step and the runner has stopped for it, then swipes.</summary>
+    static void SwipeWhenRunnerWaits(Tutorial.Step step, Swipe.Direction direction)
+    {
+        Assert.True(Host.RunUntil(() => Tutorial.Instance.CurrentStep == step && PlayerMovement.Instance.Speed == 0, 900), "runner not waiting for " + step);
+        PlayerController.Instance.HandleSwipe(direction);
+        Host.RunFrames(1);
+    }
+
+    /// <summary>The player runs into a hazard with this tag on the current track.</summary>
+    static void Hit(string tag)
+    {
+        GameObject hazard = new GameObject(tag + "0");
+        hazard.tag = tag;
+        hazard.transform.parent = PlayerController.Instance.CurrentTrack.transform;
+        typeof(PlayerController).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(PlayerController.Instance, new object[] { hazard.AddComponent<BoxCollider>() });
+    }
+
+    /// <summary>A player back after the intro who has seen the main menu's guides.</summary>
+    static void ReturningPlayer()
+    {
+        Prefs.FirstRun = 1;
+        Prefs.IntroSequenceCompleted = true;
+        foreach (int guide in System.Enum.GetValues(typeof(UIGuideHandler.GuideTexts))) Prefs.SetUIGuideTextShown(guide);
+        Prefs.PlayerEnteredFirstGate = true;
+        Prefs.PlayerStartedFirstRun = true;
+    }
+
+    /// <summary>Runs until the player has walked to the current gate's walk point.</summary>
+    static void WalkToGate()
+    {
+        Assert.True(Host.RunUntil(() => Vector3.Distance(PlayerController.Instance.playerTransform.position, PlayerMovement.Instance.mainMenuPosition.position) < 1f, 600));
+    }
+
+    /// <summary>A finger put down mid-screen and lifted dx pixels to the side (0: a tap), through the engine's touch input.</summary>
+    static void TouchScreen(float dx)
+    {
+        Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
+        Host.Frame();
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = start + new Vector2(dx, 0) });
+        Host.Frame();
+        Input.SetTouches();
+    }
+
+    /// <summary>Walks leftwards round the ring to the gate with this id.</summary>
+    static Gate GoToGate(int id)
+    {
+        while (Menu.gates.CurrentGate.GateId != id)
+        {
+            TouchScreen(-300);
+            WalkToGate();
+        }
+        return Menu.gates.CurrentGate;
+    }
+
+    static string TapText(Gate gate)
+    {
+        return gate.transform.FindChild("TitleCanvas").FindChild("TapText").GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    /// <summary>Presses a popup's button as a person would.</summary>
+    static void Press(GameObject popup, string button)
+    {
+        popup.transform.FindChild("ButtonGroup").FindChild(button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Host.Frame();
+    }
+}
+
