@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources, TextAsset and PlayerPrefs. A TextAsset is read from the
 // Resources folder that the host sets (Resources/<path>.txt, .json or .bytes); a missing one is
-// null. Art is a blank placeholder named after its path. PlayerPrefs are kept in a file under
-// Application.persistentDataPath, written by Save().
+// null. Like a project's several Resources folders, Folder may list more than one (joined by
+// Path.PathSeparator); they are searched in order. Art is a blank placeholder named after its
+// path. PlayerPrefs are kept in a file under Application.persistentDataPath, written by Save().
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,16 +28,17 @@ namespace UnityEngine
     {
         static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml" };
 
-        /// <summary>The folder that holds the game's Resources; the host sets it.</summary>
+        /// <summary>The folder(s) that hold the game's Resources, joined by Path.PathSeparator; the host sets it.</summary>
         public static string Folder { get; set; } = "Resources";
 
         static string TextFile(string path)
         {
-            foreach (string ext in textExtensions)
-            {
-                string file = Path.Combine(Folder, path + ext);
-                if (File.Exists(file)) return file;
-            }
+            foreach (string folder in Folder.Split(Path.PathSeparator))
+                foreach (string ext in textExtensions)
+                {
+                    string file = Path.Combine(folder, path + ext);
+                    if (File.Exists(file)) return file;
+                }
             return null;
         }
 
@@ -73,9 +75,10 @@ namespace UnityEngine
         {
             List<T> found = new List<T>();
             if (!typeof(T).IsAssignableFrom(typeof(TextAsset))) return found.ToArray();
-            string dir = Path.Combine(Folder, path);
-            if (!Directory.Exists(dir)) return found.ToArray();
-            List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+            List<string> files = new List<string>();
+            foreach (string folder in Folder.Split(Path.PathSeparator))
+                if (Directory.Exists(Path.Combine(folder, path)))
+                    files.AddRange(Directory.GetFiles(Path.Combine(folder, path), "*", SearchOption.AllDirectories));
             files.Sort(StringComparer.Ordinal);
             foreach (string file in files)
                 if (Array.IndexOf(textExtensions, Path.GetExtension(file)) >= 0)
