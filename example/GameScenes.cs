@@ -29,6 +29,7 @@ public static class GameScenes
             Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
         });
         LevelModels.Register();
+        RunPrefabs.Register();
     }
 
     /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
@@ -69,7 +70,9 @@ public static class GameScenes
     static void BuildPersistentObjects()
     {
         GameObject root = Host.CreateSceneObject("PlayerDontDestroyOnLoad", null);
-        Host.CreateSceneChild(root.transform, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
+        // The runner's path follower carries the player, who keeps her lane as a local offset.
+        Transform pathFollower = Host.CreateSceneChild(root.transform, "PathFollower").transform;
+        Host.CreateSceneChild(pathFollower, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
             typeof(SymbolDetection), typeof(BoxCollider)).tag = "Player";
         Host.CreateSceneChild(root.transform, "LevelConstructor", typeof(ObstaclePool), typeof(TrackInitializer), typeof(EnvironmentState),
             typeof(Tutorial), typeof(Ads), typeof(EnemyBarrack)).tag = "LevelConstructor";

@@ -1,8 +1,9 @@
 // The engine's part of the start: what the level-model prefabs in Resources hold, in their plainest
 // working form, as the code reads them (Theme.cs, TrackInitializer.cs, ObstaclePool.cs): a Theme of
 // its type with a "PathSet" of track pieces, each with a "Path" child whose TrackHandler has the
-// piece's type and whose mesh is the centre line the runner follows (straight, 100 units), a
-// "PlatformSet" and a "BlockSet" of obstacles named after their types. Holds no game logic.
+// piece's type and whose mesh is the centre line the runner follows (straight, 100 units) and an
+// "ObstacleGroup" of five obstacle rows (TrackHandler.cs), a "PlatformSet" and a "BlockSet" of
+// obstacles named after their types. Holds no game logic.
 using System;
 using System.Reflection;
 using LevelDecoder;
@@ -58,5 +59,10 @@ public static class LevelModels
         for (int i = 0; i < vertices.Length; i++) vertices[i] = new Vector3(0, 0, 25 * i);
         line.vertices = vertices;
         path.GetComponent<MeshFilter>().sharedMesh = line;
+        // The five obstacle rows along the piece that TrackHandler places obstacles on.
+        Transform rows = Host.CreateSceneChild(piece, "ObstacleGroup").transform;
+        rows.tag = "ObstacleGroup";
+        string[] rowNames = { "FirstObstacles", "SecondObstacles", "ThirdObstacles", "FourthObstacles", "FifthObstacles" };
+        for (int i = 0; i < rowNames.Length; i++) Host.CreateSceneChild(rows, rowNames[i]).transform.localPosition = new Vector3(0, 0, 10 + 20 * i);
     }
 }

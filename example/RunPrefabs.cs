@@ -1,0 +1,59 @@
+// The engine's part of a run: what the prefabs that a run instantiates hold, in their plainest
+// working form, as the code reads them. "prefabs/Collectables" (CollectableSpawner) holds a
+// mythion tagged "Collectable" that CollectablePool copies, and a "PowerUps" child with one charm
+// object per power-up item, named after the item and holding its PowerUp behaviour
+// (PowerUps.UseMajorPowerUp). Each god "Enemies/<GodType>" (EnemyBarrack.GetGod) holds a child
+// with the God behaviour and its Animator (Encounter.InitGod finds the God in the children;
+// God.SetOffsets moves its parent); a god's projectile is saved inactive (ChallengeEncounter).
+// Holds no game logic.
+using System;
+using UnityEngine;
+
+public static class RunPrefabs
+{
+    /// <summary>The charms of the shop's power-up list: item name, behaviour, power-up type.</summary>
+    static readonly Tuple<string, Type, PowerUp.PowerUpType>[] charms =
+    {
+        Tuple.Create("Mythion Magnet", typeof(MythionMagnet), PowerUp.PowerUpType.MythionMagnet),
+        Tuple.Create("Flashfreeze", typeof(Flashfreeze), PowerUp.PowerUpType.Flashfreeze),
+        Tuple.Create("Winged Leap", typeof(WingedLeap), PowerUp.PowerUpType.WingedLeap),
+        Tuple.Create("Ghostform", typeof(Ghostform), PowerUp.PowerUpType.Ghostform)
+    };
+
+    public static void Register()
+    {
+        Host.RegisterPrefab("prefabs/Collectables", null, BuildCollectables);
+        foreach (EnemyBarrack.GodTypes type in Enum.GetValues(typeof(EnemyBarrack.GodTypes)))
+        {
+            if (type == EnemyBarrack.GodTypes.None) continue;
+            EnemyBarrack.GodTypes godType = type;
+            Host.RegisterPrefab("Enemies/" + type, null, go => BuildGod(go, godType));
+        }
+        // A god's projectile is kept inactive: ChallengeEncounter pools copies and shoots the inactive ones.
+        foreach (string projectile in new[] { "AmaterasuProjectile", "TsukuyomiProjectile", "BakuProjectile" })
+            Host.RegisterPrefab("Projectiles/" + projectile, null, go => go.SetActive(false));
+    }
+
+    /// <summary>A mythion template the pool copies (CollectablePool finds it by its tag); the charm objects wait inactive until PowerUps.UseMajorPowerUp turns one on.</summary>
+    static void BuildCollectables(GameObject go)
+    {
+        GameObject mythion = Host.CreateSceneChild(go.transform, "Mythion");
+        mythion.tag = "Collectable";
+        ((Collectable)Host.AddPrefabComponent(mythion, typeof(Collectable))).type = Collectable.Type.Mythion;
+        Transform powerUps = Host.CreateSceneChild(go.transform, "PowerUps").transform;
+        foreach (Tuple<string, Type, PowerUp.PowerUpType> charm in charms)
+        {
+            GameObject item = Host.CreateSceneChild(powerUps, charm.Item1);
+            item.SetActive(false);
+            ((PowerUp)Host.AddPrefabComponent(item, charm.Item2)).powerUpType = charm.Item3;
+        }
+    }
+
+    static void BuildGod(GameObject go, EnemyBarrack.GodTypes type)
+    {
+        GameObject body = Host.CreateSceneChild(go.transform, type.ToString(), typeof(Animator), typeof(God));
+        God god = body.GetComponent<God>();
+        god.godType = type;
+        god.animator = body.GetComponent<Animator>();
+    }
+}
