@@ -473,6 +473,10 @@ public class ChallengeEncounter : Encounter
 			{
 				godScript.animator.SetTrigger("exit");
 			}
+			else
+			{
+				base.End(false);
+			}
 		}
 		else
 		{
