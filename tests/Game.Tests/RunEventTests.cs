@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using LevelDecoder;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+/// <summary>Jobs 10, 11 and 12: a god encounter, a charm, and death with what follows it.</summary>
+public class RunEventTests : GameTest
+{
+    readonly ITestOutputHelper output;
+    public RunEventTests(ITestOutputHelper output)
+    {
+        this.output = output;
+        // A fresh launch starts without the pool of pickups, which the spawner keeps in a static
+        // field; the one left by an earlier test holds the objects that test's engine destroyed.
+        typeof(CollectableSpawner).GetField("collectablePool", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    /// <summary>The tests' own Resources folder, merged with the game's as a project merges its Resources folders.</summary>
+    static string TestResources([CallerFilePath] string file = "") { return Path.Combine(Path.GetDirectoryName(file), "TestResources"); }
+
+    /// <summary>A returning player: past the intro, the endless gate open, the god challenge seen before.</summary>
+    static void ReturningPlayer()
+    {
+        Soldevia.PlayerPrefs.FirstRun = 1;
+        Soldevia.PlayerPrefs.UnlockInfinity();
+        Soldevia.PlayerPrefs.SetUIGuideTextShown((int)UIGuideHandler.GuideTexts.WelcomeEve);
+        Soldevia.PlayerPrefs.SetElementIntroduced("CHALLENGE");
+    }
+
+    /// <summary>From the start to a running level, with the calls a tap on the endless gate makes (MainMenu.PlayInfinity), then the items menu's play.</summary>
+    void StartLevel(string name)
+    {
+        Resources.Folder += Path.PathSeparator + TestResources();
+        ReturningPlayer();
+        StartGame();
+        Soldevia.Cloud.Instance.ClearLevelData();
+        Soldevia.Cloud.Instance.levelName = name;
+        Difficulty.Instance.Reset();
+        Core.Clear();
+        Assert.True(Core.ParseLevelData("Levels/" + name));
+        PlayerRunStats.chapter = 0;
+        PlayerRunStats.level = 0;
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("Level");
+        Host.RunFrames(10);
+    }
+
+    /// <summary>The number of projectiles each shot of a god launched.</summary>
+    readonly List<int> volleys = new List<int>();
+
+    /// <summary>Runs frames and plays the gods' animations as the engine would: a set trigger starts its clip, whose event calls the God.</summary>
+    bool RunWithGodAnimations(Func<bool> until, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (until()) return true;
+            Host.Frame();
+            foreach (God god in UnityEngine.Object.FindObjectsOfType<God>())
+            {
+                if (god.animator.GetBool("shoot"))
+                {
+                    god.animator.ResetTrigger("shoot");
+                    Transform projectiles = god.transform.parent.Find("GodObstacleParent");
+                    int flying = ActiveChildren(projectiles);
+                    Host.Send(god, "OnShootAnimation");
+                    volleys.Add(ActiveChildren(projectiles) - flying);
+                }
+                if (god.animator.GetBool("exit"))
+                {
+                    god.animator.ResetTrigger("exit");
+                    god.OnExitAnimationEnd();
+                }
+            }
+        }
+        return until();
+    }
+
+    static int ActiveChildren(Transform parent)
+    {
+        int count = 0;
+        foreach (Transform child in parent) if (child.gameObject.activeSelf) count++;
+        return count;
+    }
+
+    [Fact]
+    public void GodChallengeStartsOnItsPieceAndEndsWhenTheGodLeaves()
+    {
+        Item magnet = Lists.Instance.GetItemByID(1, Item.Type.PowerUp);
+        Soldevia.PlayerPrefs.AddItemCount(magnet, 1);
+        Soldevia.PlayerPrefs.SetActivePowerUp(magnet);
+        StartLevel("Custom/GodEncounter");
+
+        Assert.True(RunWithGodAnimations(() => Encounter.inProgress, 900), "the encounter did not begin");
+        ChallengeEncounter challenge = Assert.IsType<ChallengeEncounter>(EnvironmentState.CurrentEncounter);
+        Assert.Equal(LevelDecoder.TrackType.CHALLENGE, PlayerController.Instance.CurrentTrack.trackPieceType);
+        God god = UnityEngine.Object.FindObjectOfType<God>();
+        Assert.Equal(EnemyBarrack.GodTypes.Amaterasu, god.godType);
+        PlayerController.Instance.HandleDoubleTap();
+        Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(magnet));
+
+        Assert.True(RunWithGodAnimations(() => volleys.Count >= 3, 900), "the god did not attack");
+        Assert.All(volleys, launched => Assert.Equal(5, launched));
+        Assert.True(RunWithGodAnimations(() => EnvironmentState.CurrentEncounter == null, 1800), "the encounter did not end");
+        Assert.False(Encounter.inProgress);
+        Assert.False(god.gameObject.activeInHierarchy);
+        Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
+        AssertNoExceptions();
+    }
+
+    /// <summary>Runs until the player reaches the first placed object with the tag, then raises the trigger contact the physics engine would.</summary>
+    static void RunInto(string tag)
+    {
+        GameObject thing = null;
+        Assert.True(Host.RunUntil(() => (thing = Array.Find(GameObject.FindGameObjectsWithTag(tag), go => go.transform.parent != null)) != null, 300), "no " + tag + " placed");
+        Transform player = PlayerController.Instance.playerTransform;
+        Assert.True(Host.RunUntil(() => Mathf.Abs(player.position.z - thing.transform.position.z) < 1f, 900), thing.name + " not reached");
+        Assert.Equal(thing.transform.position.x, player.position.x, 1);
+        Host.Send(PlayerController.Instance, "OnTriggerEnter", thing.GetComponent<Collider>());
+    }
+
+    static RejuvenateMenu Rejuvenate { get { return (RejuvenateMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Rejuvenate); } }
+
+    static void PressPopupButton(string button)
+    {
+        Popup.PopupStack[Popup.PopupStack.Count - 1].transform.Find("ButtonGroup/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
+    [Fact]
+    public void DoubleTapUsesTheEquippedCharmWhichCarriesThePlayerThroughABarricade()
+    {
+        Item ghostform = Lists.Instance.GetItemByID(3, Item.Type.PowerUp);
+        Soldevia.PlayerPrefs.AddItemCount(ghostform, 2);
+        Soldevia.PlayerPrefs.SetActivePowerUp(ghostform);
+        StartLevel("Custom/Barricade");
+        Host.RunFrames(60);
+
+        PlayerController.Instance.HandleDoubleTap();
+        Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(ghostform));
+        Assert.Equal(PowerUp.PowerUpType.Ghostform, PlayerController.Instance.powerUps.activeMajor);
+        Host.RunFrames(10);
+        Assert.True(PlayerMovement.Instance.Levitating[(int)PlayerMovement.LevitationHeight.Low]);
+
+        RunInto("Smashable");
+        Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
+        Assert.True(Host.RunUntil(() => PlayerController.Instance.powerUps.activeMajor == PowerUp.PowerUpType.None, 900), "the charm never ended");
+        Host.RunFrames(10);
+        Assert.False(PlayerController.Instance.Immortality);
+        Assert.False(PlayerMovement.Instance.Levitating[(int)PlayerMovement.LevitationHeight.Low]);
+        Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(ghostform));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DeathOffersAContinueThatSpendsStoryFragmentsAndTheRunGoesOn()
+    {
+        Soldevia.PlayerPrefs.StoryFragments = 20;
+        StartLevel("Custom/Barricade");
+        int cost = Soldevia.PlayerPrefs.RejuvenateCost, bank = Soldevia.PlayerPrefs.StoryFragments;
+
+        RunInto("Collectable");
+        RunInto("Smashable");
+        Assert.Equal(PlayerController.LiveState.Hit, PlayerController.IsAlive);
+        Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120), "no continue offered");
+        Assert.False(EnvironmentState.UpdateEnvironment);
+
+        Rejuvenate.Rejuvenate((int)RejuvenateMenu.RejuvenateType.StoryFragments);
+        Assert.Equal(bank - cost, Soldevia.PlayerPrefs.StoryFragments);
+        Assert.True(Soldevia.PlayerPrefs.RejuvenateCost > cost);
+        Assert.True(Host.RunUntil(() => PlayerController.IsAlive == PlayerController.LiveState.Alive, 300), "not revived");
+        float distance = PlayerMovement.Instance.Distance;
+        Host.RunFrames(60);
+        Assert.True(PlayerMovement.Instance.Distance > distance);
+        Assert.Equal(1, PlayerRunStats.CollectedMythions);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void GivingUpBanksTheRunAndRetryStartsItAgain()
+    {
+        StartLevel("Custom/Barricade");
+        int mythions = Soldevia.PlayerPrefs.Mythions;
+        int levelLoads = 0;
+        Host.SceneLoaded += name => { if (name == "Level") levelLoads++; };
+
+        RunInto("Collectable");
+        RunInto("Smashable");
+        Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120), "no continue offered");
+        Rejuvenate.Rejuvenate((int)RejuvenateMenu.RejuvenateType.No);
+        Assert.Equal(mythions + 1, Soldevia.PlayerPrefs.Mythions);
+        Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 60), "no game-over screen");
+
+        InGameGUI.Instance.Retry();
+        Assert.True(Host.RunUntil(() => levelLoads == 1, 300), "the level was not loaded again");
+        Host.RunFrames(60);
+        Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
+        Assert.Equal(0, PlayerRunStats.CollectedMythions);
+        Assert.InRange(PlayerMovement.Instance.Distance, 1f, 60f);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void PauseStopsTheRunAndQuittingReachesTheMainMenu()
+    {
+        StartLevel("Custom/Barricade");
+        RunInto("Collectable");
+        int mythions = Soldevia.PlayerPrefs.Mythions;
+
+        InGameGUI.Instance.Pause();
+        Host.RunFrames(2);
+        float distance = PlayerMovement.Instance.Distance;
+        Host.RunFrames(120);
+        Assert.Equal(distance, PlayerMovement.Instance.Distance);
+        Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Pause));
+
+        InGameGUI.Instance.Pause();
+        Assert.True(Host.RunUntil(() => PlayerMovement.Instance.Distance > distance, 600), "the run did not resume");
+
+        InGameGUI.Instance.Pause();
+        InGameGUI.Instance.GoToMainMenu();
+        Assert.Equal(1, Popup.PopupCount);
+        PressPopupButton("AcceptMessageButton");
+        RunUntilScene("MainMenu");
+        Assert.Equal(mythions, Soldevia.PlayerPrefs.Mythions);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AContinueThePlayerCannotPayForLeavesHerDownAndTheOfferRunsOut()
+    {
+        StartLevel("Custom/Barricade");
+        RunInto("Smashable");
+        Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120), "no continue offered");
+
+        Rejuvenate.Rejuvenate((int)RejuvenateMenu.RejuvenateType.StoryFragments);
+        Assert.Equal(1, Popup.PopupCount);
+        Host.RunFrames(600);
+        Assert.Equal(PlayerController.LiveState.Hit, PlayerController.IsAlive);
+        Assert.True(Rejuvenate.WaitRejuvenateDecision, "the offer ran out while the popup was open");
+        Assert.Equal(0, Soldevia.PlayerPrefs.StoryFragments);
+
+        PressPopupButton("AcceptMessageButton");
+        Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 600), "the offer did not run out");
+        Assert.Equal(PlayerController.LiveState.Hit, PlayerController.IsAlive);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DoubleTapWithoutAChargeLeftDoesNothing()
+    {
+        Item ghostform = Lists.Instance.GetItemByID(3, Item.Type.PowerUp);
+        Soldevia.PlayerPrefs.SetActivePowerUp(ghostform);
+        StartLevel("Custom/Barricade");
+        Host.RunFrames(60);
+
+        PlayerController.Instance.HandleDoubleTap();
+        Assert.Equal(PowerUp.PowerUpType.None, PlayerController.Instance.powerUps.activeMajor);
+        Assert.Equal(0, Soldevia.PlayerPrefs.GetItemCount(ghostform));
+        RunInto("Smashable");
+        Assert.Equal(PlayerController.LiveState.Hit, PlayerController.IsAlive);
+        AssertNoExceptions();
+    }
+}
