@@ -36,6 +36,7 @@ public static class GameScenes
             ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling;
         });
         StoryFinale.Register();
+        RunPrefabs.Register();
     }
 
     /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
