@@ -72,17 +72,101 @@ public class CloudTests : GameTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void AcceptedDareLoadsItsLevelFromTheCloudWithItsSeedAndScoreToBeat()
+    {
+        ParseObject sent = SendDareToThisPlayer(12345, 1500);
+        ReturningPlayer();
+        StartGame();
+
+        // The dares of a signed-in player, as MainMenu.CheckMessagesAndDares fetches them.
+        Cloud.Instance.GetAvailableChallenges();
+        Host.RunFrames(2);
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        Transform item = ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId);
+        Assert.Equal("You have been dared!\nScore to beat is 1500", item.Find("ItemDescription").GetComponent<Text>().text);
+
+        item.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Items));
+        Assert.Equal(GameSettings.DARE_RUNNING, Soldevia.PlayerPrefs.DareCase);
+
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("Level");
+        Host.RunFrames(10);
+        Assert.Equal(LevelType.Challenge, Loader.levelToLoad.meta.type);
+        Assert.Equal(12345, Loader.levelToLoad.Seed);
+        Assert.Equal(12345, EnvironmentState.Instance.LevelSeed);
+        Assert.Equal(1500, EnvironmentState.Instance.dareHandler.ScoreToBeat);
+        Assert.Equal(sent.ObjectId, EnvironmentState.Instance.dareHandler.ChallengeObject.ObjectId);
+
+        // Started dares are not offered again.
+        Assert.Equal(1, Rows(LevelChallenge.name).Single().Get<int>("PlayCount"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void ChosenDailyDareLoadsItsSeedAndIsMarkedPlayedForToday()
+    {
+        ParseObject daily = SendDareToThisPlayer(777, 2500, DailyDareSubmit.ClassName);
+        daily[DailyDareSubmit.Used] = true;
+        daily.SaveAsync().Wait();
+        ReturningPlayer();
+        StartGame();
+
+        // MainMenu fetched the daily dare; the social menu opens on its Dares tab.
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        social.ShowMenu();
+        Host.RunFrames(2);
+        Transform item = social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel/NoDare");
+        Assert.Equal("Friend One\nScore to beat: 2500", item.Find("ItemDescription").GetComponent<Text>().text);
+
+        item.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("Level");
+        Host.RunFrames(10);
+        Assert.True(Cloud.Instance.dailyDare);
+        Assert.Equal(777, EnvironmentState.Instance.LevelSeed);
+        Assert.Equal(2500, EnvironmentState.Instance.dareHandler.ScoreToBeat);
+        Assert.Equal(DateTime.Today, Soldevia.PlayerPrefs.GetDailyDarePlayed().Date);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CollectedMessageGivesItsRewardsAndIsNotFetchedAgain()
+    {
+        ParseObject sent = SaveRow(Messages.name, Messages.Title, "Gift", Messages.Message, "Thanks for playing", Messages.MessageToId, SystemInfo.deviceUniqueIdentifier,
+            Messages.RewardType, new List<object> { "Mythion", "FlashFreeze" }, Messages.RewardAmount, new List<object> { 300, 2 });
+        SaveRow(Messages.name, Messages.Message, "Not yours", Messages.MessageToId, "someone-else");
+        ReturningPlayer();
+        StartGame();
+        int mythions = Soldevia.PlayerPrefs.Mythions;
+
+        // The messages of a signed-in player, as MainMenu.CheckMessagesAndDares fetches them.
+        Cloud.Instance.GetMessages();
+        Host.RunFrames(2);
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        Assert.Single(social.messageObjects);
+        Transform item = ItemWithId(social.transform.Find("FbLoggedIn/MessagesScrollRectBackground/MessagesScrollRectPanel"), sent.ObjectId);
+        Assert.Equal("Gift", item.Find("ItemName").GetComponent<Text>().text);
+        Assert.Equal("Collect", item.Find("ItemBuyButton/ItemButtonContent/ItemPrice").GetComponent<Text>().text);
+
+        item.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal(mythions + 300, Soldevia.PlayerPrefs.Mythions);
+        Assert.Equal(2, Soldevia.PlayerPrefs.GetItemCount(Item.Type.PowerUp, (int)Item.ID.FLASHFREEZE));
+
+        Cloud.Instance.GetMessages();
+        Host.RunFrames(2);
+        Assert.Empty(social.messageObjects);
+        AssertNoExceptions();
+    }
+
     /// <summary>A returning player runs the Endless World briefly, dies and declines to continue; answers the run's score.</summary>
     int PlayInfinityUntilDead()
     {
-        Soldevia.PlayerPrefs.FirstRun = 1;
-        Soldevia.PlayerPrefs.SetLastGate(0);
-        Soldevia.PlayerPrefs.UnlockLevel(1, 1, 1);
-        foreach (UIGuideHandler.GuideTexts guide in new[] { UIGuideHandler.GuideTexts.WelcomeEve, UIGuideHandler.GuideTexts.EnterGate,
-            UIGuideHandler.GuideTexts.StartRun, UIGuideHandler.GuideTexts.Mythions, UIGuideHandler.GuideTexts.BuyAndEquipPowerUp })
-            Soldevia.PlayerPrefs.SetUIGuideTextShown((int)guide);
-        Soldevia.PlayerPrefs.PlayerEnteredFirstGate = true;
-        Soldevia.PlayerPrefs.PlayerStartedFirstRun = true;
+        ReturningPlayer();
         StartGame();
 
         Camera.main.GetComponent<MainMenu>().HandleSingleTap();
@@ -99,6 +183,35 @@ public class CloudTests : GameTest
         ((RejuvenateMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Rejuvenate)).Rejuvenate((int)RejuvenateMenu.RejuvenateType.No);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 10));
         return score;
+    }
+
+    /// <summary>A player past the intro and the first guides (shop visited), standing at the Endless World gate.</summary>
+    static void ReturningPlayer()
+    {
+        Soldevia.PlayerPrefs.FirstRun = 1;
+        Soldevia.PlayerPrefs.SetLastGate(0);
+        Soldevia.PlayerPrefs.UnlockLevel(1, 1, 1);
+        foreach (UIGuideHandler.GuideTexts guide in new[] { UIGuideHandler.GuideTexts.WelcomeEve, UIGuideHandler.GuideTexts.EnterGate,
+            UIGuideHandler.GuideTexts.StartRun, UIGuideHandler.GuideTexts.Mythions, UIGuideHandler.GuideTexts.BuyAndEquipPowerUp })
+            Soldevia.PlayerPrefs.SetUIGuideTextShown((int)guide);
+        Soldevia.PlayerPrefs.PlayerEnteredFirstGate = true;
+        Soldevia.PlayerPrefs.PlayerStartedFirstRun = true;
+    }
+
+    /// <summary>A dare from a friend to this player, saved as SendDareToCloud saves it.</summary>
+    static ParseObject SendDareToThisPlayer(int seed, int score, string className = LevelChallenge.name)
+    {
+        string level = "{\"Meta\":{\"Time\":\"1.1.2020\",\"Version\":\"3\",\"Length\":\"0\",\"Creator\":\"Friend One\",\"Score\":\"" + score
+            + "\",\"Type\":\"Challenge\",\"Seed\":\"" + seed + "\"}}";
+        return SaveRow(className, LevelChallenge.LevelData, new ParseFile("level.txt", System.Text.Encoding.UTF8.GetBytes(level)),
+            LevelChallenge.Version, 3, LevelChallenge.ChallengeFromId, "friend-1", LevelChallenge.ChallengeFromName, "Friend One",
+            LevelChallenge.Score, score, LevelChallenge.ChallengeToId, SystemInfo.deviceUniqueIdentifier, LevelChallenge.ChallengeToName, "Me",
+            LevelChallenge.LevelSeed, seed);
+    }
+
+    static Transform ItemWithId(Transform panel, string id)
+    {
+        return Enumerable.Range(0, panel.childCount).Select(i => panel.GetChild(i)).Single(c => c.Find("ItemID").GetComponent<Text>().text == id);
     }
 
     static List<ParseObject> Rows(string className)
