@@ -100,6 +100,11 @@ namespace Soldevia
         /// The progress snapshot of a player not logged in to Facebook, one row per session.
         /// </summary>
         private ParseObject anonymousData;
+        /// <summary>
+        /// The player's non-consumables row, once GetExistingNonConsumableParseObject has looked
+        /// it up (after the sign-in); until then a fresh install does not overwrite it.
+        /// </summary>
+        private Task<ParseObject> nonConsumablesRow;
 
         /// <summary>
         /// The player's id in the cloud: the Facebook user id, or this device's id when logged out.
@@ -487,20 +492,24 @@ namespace Soldevia
         /// Saves the player's progress to the cloud: the non-consumables (owned items, unlocks,
         /// completed quests) that PlayerPrefs.AddNonConsumablesFromCloud merges back, and a
         /// snapshot of all prefs (PlayerSaveData for a Facebook player, AnonymousData otherwise).
+        /// The non-consumables go only to the row GetExistingNonConsumableParseObject looked up.
         /// </summary>
         public void UpdateNonConsumablesToCloud()
         {
             string snapshot = PlayerPrefs.ConvertPlayerPrefsToJSON();
             Dictionary<string, object> nonConsumables = CollectNonConsumables();
 
-            WhenDone(OwnRow(PlayerSaveData.NonConsumables, PlayerSaveData.FBID, PlayerId), row =>
+            if (nonConsumablesRow != null)
             {
-                foreach (KeyValuePair<string, object> pair in nonConsumables)
+                WhenDone(nonConsumablesRow, row =>
                 {
-                    row[pair.Key] = pair.Value;
-                }
-                WhenDone(row.SaveAsync(), () => { });
-            });
+                    foreach (KeyValuePair<string, object> pair in nonConsumables)
+                    {
+                        row[pair.Key] = pair.Value;
+                    }
+                    WhenDone(row.SaveAsync(), () => { });
+                });
+            }
 
             if (FB.IsLoggedIn)
             {
@@ -526,7 +535,7 @@ namespace Soldevia
         /// </summary>
         public void GetExistingNonConsumableParseObject()
         {
-            OwnRow(PlayerSaveData.NonConsumables, PlayerSaveData.FBID, PlayerId);
+            nonConsumablesRow = OwnRow(PlayerSaveData.NonConsumables, PlayerSaveData.FBID, PlayerId);
         }
 
         /// <summary>

@@ -163,6 +163,39 @@ public class CloudTests : GameTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void ProgressSavedToTheCloudIsRestoredOnAFreshDevice()
+    {
+        ReturningPlayer();
+        Soldevia.PlayerPrefs.UnlockLevel(1, 2, 3);
+        Soldevia.PlayerPrefs.UnlockSymbol(SymbolDetection.Power.TRIANGLE_DEFENCE);
+        Soldevia.PlayerPrefs.UnlockTheme(Theme.ThemeType.JapanWater);
+        StartGame();
+        // A signed-in player's row is looked up at the Facebook start, then progress is saved.
+        Cloud.Instance.GetExistingNonConsumableParseObject();
+        Cloud.Instance.UpdateNonConsumablesToCloud();
+        Host.RunFrames(2);
+        Assert.Single(Rows(PlayerSaveData.NonConsumables));
+
+        // A fresh install: no prefs, the intro played, then the same player signs in and restores.
+        UnityEngine.PlayerPrefs.DeleteAll();
+        UnityEngine.PlayerPrefs.Save();
+        GameScenes.Setup(DataFolder);
+        ReturningPlayer();
+        StartGame();
+        Assert.Equal(0, Soldevia.PlayerPrefs.GetUnlockedLevels(1, 2));
+        Cloud.Instance.GetExistingNonConsumableParseObject();
+        Cloud.Instance.GetNonConsumablesFromCloud();
+        RunUntilScene("LoadingScreen");
+        RunUntilScene("MainMenu");
+
+        Assert.Equal(3, Soldevia.PlayerPrefs.GetUnlockedLevels(1, 2));
+        Assert.True(Soldevia.PlayerPrefs.IsSymbolUnlocked(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Assert.True(Soldevia.PlayerPrefs.IsThemeUnlocked(Theme.ThemeType.JapanWater));
+        Assert.Single(Rows(PlayerSaveData.NonConsumables));
+        AssertNoExceptions();
+    }
+
     /// <summary>A returning player runs the Endless World briefly, dies and declines to continue; answers the run's score.</summary>
     int PlayInfinityUntilDead()
     {
