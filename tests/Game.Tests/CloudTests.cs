@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using LevelDecoder;
 using Parse;
 using SimpleJSON;
@@ -196,8 +198,68 @@ public class CloudTests : GameTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void PushSettingAndDailyRewardSaveThisDevicesPushRow()
+    {
+        StartGame();
+        // The first launch counted the daily reward as collected and sent the push data.
+        ParseObject push = Rows(PushData.name).Single();
+        Assert.Equal(Pushwoosh.Instance.HWID, push.Get<string>(PushData.HWID));
+        Assert.Equal(Pushwoosh.Instance.PushToken, push.Get<string>(PushData.PushToken));
+        Assert.True(push.Get<bool>(PushData.PushEnabled));
+        Assert.Equal(Soldevia.PlayerPrefs.GetDailyRewardCollected(), push.Get<DateTime>(PushData.DailyRewardCollected));
+
+        // The settings' push toggle turned off, with the handler it is bound to.
+        SettingsMenu settings = (SettingsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Settings);
+        settings.ToggleMenu();
+        Host.RunFrames(1);
+        Toggle toggle = (Toggle)typeof(SettingsMenu).GetField("enablePushNotifications", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(settings);
+        toggle.isOn = false;
+        settings.EnablePushNotifications();
+        Host.RunFrames(2);
+
+        push = Rows(PushData.name).Single();
+        Assert.False(push.Get<bool>(PushData.PushEnabled));
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, push.Get<string>(PushData.HWID));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void RunTelemetryAndDrawnShapeAreUploaded()
+    {
+        Soldevia.PlayerPrefs.UnlockSymbol(SymbolDetection.Power.TRIANGLE_DEFENCE);
+        int score = PlayInfinityUntilDead(() =>
+        {
+            // A stroke drawn in bullet time.
+            PlayerController.Instance.HandleSwipe(Swipe.Direction.DOWN);
+            Assert.True(PlayerController.Instance.bulletTime.IsActive);
+            Vector2[] stroke = { new Vector2(300, 1300), new Vector2(500, 1000), new Vector2(700, 700), new Vector2(800, 600) };
+            for (int i = 0; i < stroke.Length; i++)
+            {
+                Input.SetTouches(new Touch { position = stroke[i], phase = i == 0 ? TouchPhase.Began : i == stroke.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved });
+                Host.Frame();
+            }
+            Input.SetTouches();
+        });
+
+        // The run's record: a line of the local debug file and a row for the cloud.
+        JSONNode line = JSON.Parse(File.ReadAllLines(Path.Combine(DataFolder, "DebugData.txt")).Last());
+        Assert.Equal(score, line["score"].AsInt);
+        Assert.Equal(1, line["runNumber"].AsInt);
+        Assert.Equal(2, Soldevia.PlayerPrefs.GetDebugRunNumber());
+
+        // The save thread uploads the queued records.
+        Assert.True(SpinWait.SpinUntil(() => Rows(ShapeData.name).Count > 0 && Rows("DebugData").Count > 0, 5000));
+        ParseObject shape = Rows(ShapeData.name).Single();
+        Assert.Equal("EMPTY", shape.Get<string>("NCO"));
+        List<string> strokes = new WWW(shape.Get<ParseFile>(ShapeData.file).Url.AbsoluteUri).text.Split('\n').Select(l => l.Trim()).ToList();
+        Assert.Equal(3, strokes.IndexOf("#simplifyedData") - strokes.IndexOf("#originalData") - 1);
+        Assert.Contains(score, Rows("DebugData").Select(r => r.Get<int>("score")));
+        AssertNoExceptions();
+    }
+
     /// <summary>A returning player runs the Endless World briefly, dies and declines to continue; answers the run's score.</summary>
-    int PlayInfinityUntilDead()
+    int PlayInfinityUntilDead(Action duringRun = null)
     {
         ReturningPlayer();
         StartGame();
@@ -208,6 +270,7 @@ public class CloudTests : GameTest
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
         RunUntilScene("Level");
         Host.RunFrames(30);
+        if (duringRun != null) duringRun();
 
         PlayerController.Instance.Die(PlayerController.LiveState.Hit);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 200));
