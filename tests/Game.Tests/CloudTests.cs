@@ -11,13 +11,17 @@ using Soldevia;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>Jobs 24-27 and 31-33: dares, messages, highscores, progress, push data and telemetry in the cloud.</summary>
 public class CloudTests : GameTest
 {
-    readonly ITestOutputHelper output;
-    public CloudTests(ITestOutputHelper output) { this.output = output; }
+    public CloudTests()
+    {
+        // A fresh start has no popup or guide open; these statics outlive the engine reset.
+        Popup.PopupStack.Clear();
+        Popup.PopupCount = 0;
+        UIGuide.UIGuideActive = false;
+    }
 
     [Fact]
     public void DareToFriendAndDailyDareSubmitAreSavedWithTheRunsLevel()
@@ -96,7 +100,9 @@ public class CloudTests : GameTest
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
         RunUntilScene("Level");
         Host.RunFrames(10);
+        // The level file was read from its Url: its meta is the level's.
         Assert.Equal(LevelType.Challenge, Loader.levelToLoad.meta.type);
+        Assert.Equal("Friend One", Loader.levelToLoad.meta.playerName);
         Assert.Equal(12345, Loader.levelToLoad.Seed);
         Assert.Equal(12345, EnvironmentState.Instance.LevelSeed);
         Assert.Equal(1500, EnvironmentState.Instance.dareHandler.ScoreToBeat);
@@ -132,6 +138,13 @@ public class CloudTests : GameTest
         Assert.Equal(777, EnvironmentState.Instance.LevelSeed);
         Assert.Equal(2500, EnvironmentState.Instance.dareHandler.ScoreToBeat);
         Assert.Equal(DateTime.Today, Soldevia.PlayerPrefs.GetDailyDarePlayed().Date);
+
+        // The run ends short of the score to beat.
+        Host.RunFrames(20);
+        DieAndDecline();
+        Assert.Equal("Summary", PopupTitle());
+        Assert.Equal("You couldn't beat the daily dare created by Friend One.",
+            Popup.PopupStack.Last().transform.Find("MessageDescription").GetComponent<Text>().text);
         AssertNoExceptions();
     }
 
@@ -256,6 +269,72 @@ public class CloudTests : GameTest
         Assert.Equal(3, strokes.IndexOf("#simplifyedData") - strokes.IndexOf("#originalData") - 1);
         Assert.Contains(score, Rows("DebugData").Select(r => r.Get<int>("score")));
         AssertNoExceptions();
+
+        // Quitting ends the save thread.
+        Thread saveThread = (Thread)typeof(PlayerController).GetField("saveDataThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(PlayerController.Instance);
+        Application.Quit();
+        Assert.True(saveThread.Join(2000));
+    }
+
+    [Fact]
+    public void OutdatedDareIsDeletedInsteadOfPlayed()
+    {
+        ParseObject sent = SendDareToThisPlayer(12345, 1500);
+        sent[LevelChallenge.Version] = 1;
+        sent.SaveAsync().Wait();
+        ReturningPlayer();
+        StartGame();
+
+        Cloud.Instance.GetAvailableChallenges();
+        Host.RunFrames(2);
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId)
+            .Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal("Outdated dare", PopupTitle());
+        Assert.Empty(Rows(LevelChallenge.name));
+        Assert.Null(Cloud.Instance.challengeData);
+        Assert.False(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Items));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DareWithoutItsLevelFileReturnsToTheMainMenu()
+    {
+        ParseObject sent = SaveRow(LevelChallenge.name, LevelChallenge.Version, 3, LevelChallenge.ChallengeFromId, "friend-1",
+            LevelChallenge.ChallengeFromName, "Friend One", LevelChallenge.Score, 1500, LevelChallenge.ChallengeToId, SystemInfo.deviceUniqueIdentifier,
+            LevelChallenge.LevelSeed, 12345);
+        ReturningPlayer();
+        StartGame();
+        Cloud.Instance.GetAvailableChallenges();
+        Host.RunFrames(2);
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId)
+            .Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("LoadingScreen");
+        RunUntilScene("MainMenu");
+        Host.RunFrames(2);
+        Assert.Equal("No internet connection", PopupTitle());
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void LowerRunScoreKeepsThePlayersCloudHighscore()
+    {
+        StartGame();
+        Cloud.Instance.CheckHighScore(5000);
+        Host.RunFrames(2);
+        Cloud.Instance.CheckHighScore(10);
+        Host.RunFrames(2);
+        Assert.Equal(5000, Rows(Highscore.name).Single().Get<int>(Highscore.Score));
+        Cloud.Instance.CheckHighScore(6000);
+        Host.RunFrames(2);
+        Assert.Equal(6000, Rows(Highscore.name).Single().Get<int>(Highscore.Score));
+        AssertNoExceptions();
     }
 
     /// <summary>A returning player runs the Endless World briefly, dies and declines to continue; answers the run's score.</summary>
@@ -271,7 +350,12 @@ public class CloudTests : GameTest
         RunUntilScene("Level");
         Host.RunFrames(30);
         if (duringRun != null) duringRun();
+        return DieAndDecline();
+    }
 
+    /// <summary>The player dies and declines to continue; answers the run's score.</summary>
+    static int DieAndDecline()
+    {
         PlayerController.Instance.Die(PlayerController.LiveState.Hit);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 200));
         int score = PlayerRunStats.GetScore();
