@@ -39,6 +39,7 @@ public class LibraryMenu : Soldevia.Menu
 	private void OnEnable()
 	{
 		InitializeLists();
+		InitializeItems();
 		// InitializeLists must run first: UpdateStoryPieces reads the name arrays and the
 		// containers array it creates. Each enable reopens on the story tab.
 		SwitchMenu((int)Tab.STORY);

@@ -122,6 +122,10 @@ public class ProductManager : MonoBehaviour
             return;
         }
         initialized = true;
+        // Products and answers of an earlier connection are not this store's.
+        skuDetails = null;
+        skuResult = null;
+        gettingProducts = false;
 
         OpenIABEventManager.billingSupportedEvent += OnBillingSupported;
         OpenIABEventManager.billingNotSupportedEvent += OnBillingNotSupported;

@@ -3,6 +3,7 @@
 // and no purchase is paid, so every purchase fails.
 // Stand-in only, for tests: OpenIAB.StandInAddProduct(details) lists a product in the store, and
 // OpenIAB.StandInPayNext(sku) has the store take payment for the next purchase of that product.
+// There is one store per Application.persistentDataPath (a new data folder starts an empty store).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -55,9 +56,24 @@ namespace OnePF
     /// </summary>
     public static class OpenIAB
     {
-        static readonly List<SkuDetails> storeProducts = new List<SkuDetails>();
-        static readonly List<string> paidSkus = new List<string>();
-        static readonly List<Purchase> unconsumed = new List<Purchase>();
+        static string folder;
+        static List<SkuDetails> storeProducts;
+        static List<string> paidSkus;
+        static List<Purchase> unconsumed;
+
+        /// <summary>
+        /// Starts an empty store for a new data folder.
+        /// </summary>
+        static void Open()
+        {
+            if (storeProducts == null || folder != Application.persistentDataPath)
+            {
+                folder = Application.persistentDataPath;
+                storeProducts = new List<SkuDetails>();
+                paidSkus = new List<string>();
+                unconsumed = new List<Purchase>();
+            }
+        }
 
         /// <summary>
         /// Connects to the store: billing is supported.
@@ -72,6 +88,7 @@ namespace OnePF
         /// </summary>
         public static void queryInventory(string[] skus)
         {
+            Open();
             List<SkuDetails> found = storeProducts.FindAll(details => Array.IndexOf(skus, details.Sku) >= 0);
             OpenIABEventManager.RaiseQueryInventorySucceeded(new Inventory(found));
         }
@@ -82,6 +99,7 @@ namespace OnePF
         /// </summary>
         public static void purchaseProduct(string sku, string developerPayload = "")
         {
+            Open();
             if (!paidSkus.Remove(sku))
             {
                 OpenIABEventManager.RaisePurchaseFailed(1, "Purchase not paid: " + sku);
@@ -97,6 +115,7 @@ namespace OnePF
         /// </summary>
         public static void consumeProduct(Purchase purchase)
         {
+            Open();
             if (!unconsumed.Remove(purchase))
             {
                 OpenIABEventManager.RaiseConsumePurchaseFailed("Product not owned: " + purchase.Sku);
@@ -110,6 +129,7 @@ namespace OnePF
         /// </summary>
         public static void StandInAddProduct(SkuDetails details)
         {
+            Open();
             storeProducts.Add(details);
         }
 
@@ -118,6 +138,7 @@ namespace OnePF
         /// </summary>
         public static void StandInPayNext(string sku)
         {
+            Open();
             paidSkus.Add(sku);
         }
     }

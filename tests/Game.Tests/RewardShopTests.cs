@@ -81,4 +81,46 @@ public class RewardShopTests : GameTest
         Assert.Equal("eve_head_chain", PlayerController.Instance.transform.Find("Eve/eve_head").GetComponent<SkinnedMeshRenderer>().sharedMesh.name);
         AssertNoExceptions();
     }
+
+    [Fact]
+    public void SymbolUpgradeCostsItsPriceTimesTheLevel()
+    {
+        StartGame();
+        Prefs.Mythions = 2500;
+        Prefs.SetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE, 2);
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
+        Host.RunFrames(2);
+        LibraryMenu library = (LibraryMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library);
+        library.SwitchMenu(1);
+        int row = Lists.Instance.symbolsList.FindIndex(s => s.SymbolPower == SymbolDetection.Power.TRIANGLE_DEFENCE);
+
+        library.transform.Find("SymbolsScrollRectBackground/SymbolsScrollRectPanel").GetChild(row).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal(500, Prefs.Mythions);
+        Assert.Equal(3, Prefs.GetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void InAppPurchaseGrantsNothingUntilTheStoreIsPaid()
+    {
+        OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\":\"mythions_500\",\"title\":\"500 Mythions (Game)\",\"description\":\"500 Mythions\",\"price\":\"0,99\"}"));
+        StartGame();
+        Prefs.Mythions = 50;
+        ItemsMenu items = OpenItemsMenu();
+        // The currency tab lists the free video first, then the store's products.
+        items.UpdateCurrencies();
+        Button buy = items.transform.Find("tabContent2").GetComponent<ScrollRectList>().ScrollItems[1].container.Find("ItemBuyButton").GetComponent<Button>();
+
+        buy.onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal(50, Prefs.Mythions);
+
+        OnePF.OpenIAB.StandInPayNext("mythions_500");
+        buy.onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal(550, Prefs.Mythions);
+        AssertNoExceptions();
+    }
 }
