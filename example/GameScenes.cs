@@ -77,6 +77,8 @@ public static class GameScenes
             typeof(UIGuideHandler), typeof(IntroduceElement));
         Host.CreateSceneChild(gui.transform, "DistanceMeter", typeof(DistanceMeter));
         BuildMenus(gui);
+        // The end-of-level reward HUD, whose animator plays the reward (InGameGUISwitcher "RewardGui").
+        Host.CreateSceneChild(gui.transform, "RewardGui", typeof(Animator), typeof(RewareGuiFuncs));
     }
 
     /// <summary>The menus MenuManager holds, each a child of the GUI with its menu behaviour and type.</summary>
@@ -99,6 +101,14 @@ public static class GameScenes
         Menu(manager, gui, "helpMenu", "HelpMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Help);
         Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
+        LevelSelectButtons(gui.transform.Find("LevelIntroMenu"));
+    }
+
+    /// <summary>The level intro's level buttons, one per level of the longest chapter (LevelIntroMenu.FindElements).</summary>
+    static void LevelSelectButtons(Transform levelIntro)
+    {
+        Transform buttons = Host.CreateSceneChild(levelIntro, "LevelSelectButtons").transform;
+        for (int i = 1; i <= 6; i++) Host.CreateSceneChild(buttons, "Level" + i, typeof(UnityEngine.UI.Toggle));
     }
 
     /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>

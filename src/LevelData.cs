@@ -35,6 +35,7 @@ public static class LevelData
 		// Only one mythology bucket is created, so every level below must use mythologyIndex 1,
 		// which the code shifts to index 0. A second mythology would need its own Add here before
 		// any level can target it.
+		levelQuests.Clear();
 		levelQuests.Add(new List<List<LevelQuests>>());
 
 		// Seven chapter lists are made, matching chapters 1 to 7 below. A level with chapterIndex

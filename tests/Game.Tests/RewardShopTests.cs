@@ -7,6 +7,21 @@ using Prefs = Soldevia.PlayerPrefs;
 /// <summary>Jobs 13-18, 20, 22, 36: rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
 public class RewardShopTests : GameTest
 {
+    /// <summary>From the running main menu into a story level, as the level intro's play button does.</summary>
+    void PlayStoryLevel(int chapter, int level)
+    {
+        PlayerRunStats.mythology = 1;
+        PlayerRunStats.chapter = chapter;
+        PlayerRunStats.level = level;
+        Soldevia.Cloud.Instance.levelName = LevelData.levels[chapter][level - 1];
+        LevelDecoder.Core.Clear();
+        LevelDecoder.Core.ParseLevelData("Levels/" + Soldevia.Cloud.Instance.levelName);
+        PlayerRunStats.ResetRunStats();
+        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
+        RunUntilScene("Level");
+        Host.RunFrames(30);
+    }
+
     /// <summary>The main menu's shop, open on its charms tab.</summary>
     static ItemsMenu OpenItemsMenu()
     {
@@ -121,6 +136,91 @@ public class RewardShopTests : GameTest
         buy.onClick.Invoke();
         Host.RunFrames(2);
         Assert.Equal(550, Prefs.Mythions);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FinishedStoryLevelBanksCurrencyUnlocksAndRewards()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.UnlockLevel(1, 1, 2);
+        Assert.False(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
+        Assert.False(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
+        PlayStoryLevel(1, 2);
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
+        PlayerRunStats stats = Camera.main.GetComponent<PlayerRunStats>();
+        stats.MythionCollected(40);
+        stats.StoryFragmentCollected(3);
+
+        // The altar's tap.
+        EnvironmentState.Instance.LevelCompleted(true);
+        Host.RunFrames(30);
+
+        Assert.Equal(mythions + 40, Prefs.Mythions);
+        // The run's 3 and the level's first challenge, running through it.
+        Assert.Equal(fragments + 3 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Assert.Equal(3, Prefs.GetUnlockedLevels(1, 1));
+        Assert.True(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
+        Assert.True(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
+        Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.LevelIntro));
+        Assert.True(RewardSystem.GetInstance().RewardAnimator.GetBool("RewardMytheons"));
+        Parse.ParseObject saved = Parse.ParseObject.GetQuery("NonConsumables").FindAsync().Result.Single();
+        Assert.Equal(3, saved.Get<System.Collections.IList>("M1G1").Count);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CompletedChallengeIsRecordedRewardedAndClaimed()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.UnlockLevel(1, 1, 2);
+        PlayStoryLevel(1, 2);
+        int fragments = Prefs.StoryFragments;
+
+        EnvironmentState.Instance.LevelCompleted(true);
+        Host.RunFrames(5);
+        LevelQuests quests = LevelData.levelQuests[0][0][1];
+        Assert.True(quests.IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
+        Assert.Equal((int)Quests.QuestID.TiredFeet, LevelData.GetActiveChallenge(0, 0, 1).ID);
+        Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Assert.True(RewardSystem.GetInstance().challengeCompleted);
+
+        // The reward and challenge animations end; the collect popup is answered.
+        RewareGuiFuncs reward = InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Reward).GetComponent<RewareGuiFuncs>();
+        reward.EndRewarding();
+        reward.ShowStoryFragmentReward();
+        Host.RunFrames(2);
+        Transform popup = InGameGUI.Instance.transform.Find("PopupCollectRewardFragment(Clone)");
+        popup.Find("ButtonGroup/Collect").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(120);
+
+        Assert.False(RewardSystem.GetInstance().challengeCompleted);
+        Assert.False(InGameGUISwitcher.Instance.GetHUDEnabled(InGameGUISwitcher.HUD.Reward));
+        // Once the fragments are shown, the level the run unlocked plays its unlock.
+        Transform level3 = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("LevelSelectButtons/Level3");
+        Assert.True(level3.Find("GraphicLocked").GetComponent<Animator>().GetBool("UnlockLevel"));
+        Assert.True(level3.GetComponent<Toggle>().interactable);
+        Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FinishingAChaptersLastLevelUnlocksItsStoryPiece()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.UnlockLevel(1, 1, 3);
+        PlayStoryLevel(1, 3);
+        Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 1));
+
+        EnvironmentState.Instance.LevelCompleted(true);
+        Host.RunFrames(5);
+
+        Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 1));
+        Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 2));
+        Assert.Equal(3, Prefs.GetUnlockedLevels(1, 1));
         AssertNoExceptions();
     }
 }
