@@ -22,6 +22,33 @@ public class RewardShopTests : GameTest
         Host.RunFrames(30);
     }
 
+    /// <summary>A player past every tutorial, back in the main menu for the first time today.</summary>
+    void ReturnToMainMenuNextDay()
+    {
+        Prefs.FirstRun = 1;
+        foreach (UIGuideHandler.GuideTexts guide in System.Enum.GetValues(typeof(UIGuideHandler.GuideTexts)))
+            if (guide != UIGuideHandler.GuideTexts.DailyReward) Prefs.SetUIGuideTextShown((int)guide, true);
+        Prefs.PlayerEnteredFirstGate = Prefs.PlayerStartedFirstRun = Prefs.PlayerSelectedNextLevel = true;
+        Prefs.PlayerOpenedShop = Prefs.PlayerOpenedCustomization = true;
+        Prefs.UnlockLevel(1, 1, 1);
+        Prefs.SetDailyRewardCollected(System.DateTime.Now.AddDays(-1));
+        LoadingScreen.enterToLoadingScreen("MainMenu", null);
+        RunUntilScene("LoadingScreen");
+        RunUntilScene("MainMenu");
+    }
+
+    /// <summary>A tap on the screen.</summary>
+    static void Tap()
+    {
+        Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Began });
+        Host.Frame();
+        Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Ended });
+        Host.Frame();
+        Input.SetTouches();
+        Host.RunFrames(2);
+    }
+
     /// <summary>The main menu's shop, open on its charms tab.</summary>
     static ItemsMenu OpenItemsMenu()
     {
@@ -221,6 +248,30 @@ public class RewardShopTests : GameTest
         Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 1));
         Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 2));
         Assert.Equal(3, Prefs.GetUnlockedLevels(1, 1));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DailyRewardIsGivenOnceADay()
+    {
+        StartGame();
+        ReturnToMainMenuNextDay();
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
+        // George's daily reward guide shows; a tap closes it.
+        Host.RunFrames(120);
+        Tap();
+        Host.RunFrames(10);
+
+        Assert.Equal(mythions + GameSettings.DAILY_REWARD_MYTHIONS, Prefs.Mythions);
+        Assert.Equal(fragments + GameSettings.DAILY_REWARD_STORYFRAGMENTS, Prefs.StoryFragments);
+        Assert.Equal(System.DateTime.Today, Prefs.GetDailyRewardCollected().Date);
+
+        // Back in the main menu the same day: nothing more.
+        Camera.main.GetComponent<MainMenu>().CheckDailyReward();
+        Host.RunFrames(60);
+        Tap();
+        Host.RunFrames(10);
+        Assert.Equal(mythions + GameSettings.DAILY_REWARD_MYTHIONS, Prefs.Mythions);
         AssertNoExceptions();
     }
 }
