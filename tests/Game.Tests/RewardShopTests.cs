@@ -274,4 +274,54 @@ public class RewardShopTests : GameTest
         Assert.Equal(mythions + GameSettings.DAILY_REWARD_MYTHIONS, Prefs.Mythions);
         AssertNoExceptions();
     }
+
+    /// <summary>The control under the group whose label child reads label.</summary>
+    static T Labelled<T>(Transform group, string labelChild, string label) where T : Component
+    {
+        foreach (Transform child in group)
+            if (child.Find(labelChild).GetComponent<Text>().text == label) return child.GetComponent<T>();
+        throw new Xunit.Sdk.XunitException("no " + label);
+    }
+
+    [Fact]
+    public void CheatMenuButtonsAndTogglesChangeTheProgress()
+    {
+        StartGame();
+        Prefs.SetElementIntroduced("Kappa");
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Cheats);
+        Host.RunFrames(2);
+        Transform menu = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Cheats).transform;
+        System.Action<string> press = label => Labelled<Button>(menu.Find("ButtonGroup"), "Text", label).onClick.Invoke();
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
+
+        press("Give mythions");
+        press("Give story fragments");
+        press("Give power ups");
+        press("Unlock symbols");
+        press("All infinity unlocks");
+        press("Unlock Story Pieces");
+        press("Unlock all levels");
+        press("Reset introductions");
+        Labelled<Toggle>(menu.Find("CheckBoxSection/ToggleGroup"), "Label", "Immortality").isOn = true;
+        Labelled<Toggle>(menu.Find("CheckBoxSection/ToggleGroup"), "Label", "FPS display").isOn = true;
+
+        Assert.True(Prefs.Mythions > mythions);
+        Assert.True(Prefs.StoryFragments > fragments);
+        Assert.All(Lists.Instance.powerUpsList.Where(i => i.id != (int)Item.ID.FREE_POWERUP), i => Assert.True(i.Count > 0));
+        Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.CLEAR_PATH));
+        Assert.True(Prefs.IsThemeUnlocked(Theme.ThemeType.JapanDream) && Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanDream));
+        Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 7));
+        Assert.Equal(6, Prefs.GetUnlockedLevels(1, 7));
+        Assert.False(Prefs.IsElementIntroduced("Kappa"));
+        Assert.True(Prefs.ImmortalityCheat && Prefs.ShowFPS);
+
+        // A new player: currency, unlocks and the level challenges' progress start over.
+        LevelData.levelQuests[0][0][0].NextQuest(true);
+        press("Reset playerprefs");
+        Assert.Equal(0, Prefs.Mythions);
+        Assert.Equal(0, Prefs.GetUnlockedLevels(1, 7));
+        Assert.False(Prefs.IsSymbolUnlocked(SymbolDetection.Power.CLEAR_PATH));
+        Assert.False(LevelData.levelQuests[0][0][0].IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
+        AssertNoExceptions();
+    }
 }
