@@ -4,10 +4,12 @@
 // code instantiates for its cloud service. What else a scene held is answered by the stand-in
 // engine with blank placeholders. Holds no game logic.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class GameScenes
 {
@@ -102,13 +104,37 @@ public static class GameScenes
         Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
         LevelSelectButtons(gui.transform.Find("LevelIntroMenu"));
+        QuestsPage(gui.transform.Find("LibraryMenu").GetComponent<LibraryMenu>());
+    }
+
+    /// <summary>The library's quests tab: the quests menu with a row per global quest slot and one for the social quest.</summary>
+    static void QuestsPage(LibraryMenu library)
+    {
+        GameObject page = Host.CreateSceneChild(library.transform, "QuestsMenu", typeof(QuestsMenu));
+        page.SetActive(false);
+        typeof(LibraryMenu).GetField("questsMenu", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(library, page);
+        QuestsMenu quests = page.GetComponent<QuestsMenu>();
+        quests.questTitles = new List<Text>();
+        quests.questDescriptions = new List<Text>();
+        quests.questIcons = new List<Image>();
+        quests.progressBars = new List<Image>();
+        quests.progressBarsNumerals = new List<Text>();
+        for (int row = 0; row < 4; row++)
+        {
+            Transform item = Host.CreateSceneChild(page.transform, "Quest" + row).transform;
+            quests.questTitles.Add(Host.CreateSceneChild(item, "Title", typeof(Text)).GetComponent<Text>());
+            quests.questDescriptions.Add(Host.CreateSceneChild(item, "Description", typeof(Text)).GetComponent<Text>());
+            quests.questIcons.Add(Host.CreateSceneChild(item, "Icon", typeof(Image)).GetComponent<Image>());
+            quests.progressBars.Add(Host.CreateSceneChild(item, "ProgressBar", typeof(Image)).GetComponent<Image>());
+            quests.progressBarsNumerals.Add(Host.CreateSceneChild(item, "Progress", typeof(Text)).GetComponent<Text>());
+        }
     }
 
     /// <summary>The level intro's level buttons, one per level of the longest chapter (LevelIntroMenu.FindElements).</summary>
     static void LevelSelectButtons(Transform levelIntro)
     {
         Transform buttons = Host.CreateSceneChild(levelIntro, "LevelSelectButtons").transform;
-        for (int i = 1; i <= 6; i++) Host.CreateSceneChild(buttons, "Level" + i, typeof(UnityEngine.UI.Toggle));
+        for (int i = 1; i <= 6; i++) Host.CreateSceneChild(buttons, "Level" + i, typeof(Toggle));
     }
 
     /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>

@@ -926,9 +926,8 @@ namespace Soldevia {
         
         public static string GetQuestCooldown(string prefix, int slot)
         {
-            // When unset, this returns the current time as DateTime.ToBinary text, so an unset
-            // cooldown reads as "now" on every call.
-            return UnityEngine.PlayerPrefs.GetString(prefix + "Slot_" + slot + "_Cooldown", DateTime.Now.ToBinary().ToString());
+            // When unset, this returns an empty string: the slot has no cooldown.
+            return UnityEngine.PlayerPrefs.GetString(prefix + "Slot_" + slot + "_Cooldown", string.Empty);
         }
         
         public static void SetQuestCooldown(string prefix, int slot, string value)
@@ -938,8 +937,8 @@ namespace Soldevia {
         
         public static int GetActiveQuest(string prefix, int slot)
         {
-            // 18 is the same default that ResetLevelChallenges writes back.
-            return UnityEngine.PlayerPrefs.GetInt(prefix + "Active_" + slot, 18);
+            // When unset, the slot is free (0); level challenges then activate their first one.
+            return UnityEngine.PlayerPrefs.GetInt(prefix + "Active_" + slot, 0);
         }
         
         public static void SetActiveQuest(string prefix, int slot, int questID)

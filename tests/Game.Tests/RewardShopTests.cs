@@ -324,4 +324,40 @@ public class RewardShopTests : GameTest
         Assert.False(LevelData.levelQuests[0][0][0].IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
         AssertNoExceptions();
     }
+
+    [Fact]
+    public void GlobalQuestCompletedInTheLibraryIsRewarded()
+    {
+        StartGame();
+        // The last social quest was handed out yesterday.
+        Prefs.SetQuestLastActivated("Quest_Social_", System.DateTime.Now.AddDays(-1).Day);
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
+        Host.RunFrames(2);
+        LibraryMenu library = (LibraryMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library);
+        // The quests tab.
+        library.SwitchMenu(0);
+        Host.RunFrames(2);
+        Quest quest = GlobalQuests.GetInstance().GetQuestFromSlot(1);
+        Assert.NotEqual(0, quest.ID);
+        Assert.NotEqual(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
+        Assert.Equal(quest.Title, library.transform.Find("QuestsMenu/Quest0/Title").GetComponent<Text>().text);
+        Quest social = SocialQuests.GetInstance().GetQuestFromSlot(1);
+        Assert.NotEqual(0, social.ID);
+        Assert.Equal(social.Title, library.transform.Find("QuestsMenu/Quest3/Title").GetComponent<Text>().text);
+
+        // The quest's progress reaches its target; the tab is opened again and the reward collected.
+        quest.IncreaseProgress(quest.TargetProgress);
+        int mythions = Prefs.Mythions;
+        library.SwitchMenu(2);
+        library.SwitchMenu(0);
+        Host.RunFrames(2);
+        Popup.PopupStack.Last().transform.Find("ButtonGroup/AcceptMessageButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal(mythions + quest.RewardAmount, Prefs.Mythions);
+        // The other quests slide up; the freed last slot waits out its cooldown.
+        Assert.NotEqual(quest.ID, GlobalQuests.GetInstance().GetQuestFromSlot(1).ID);
+        Assert.Equal(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
+        AssertNoExceptions();
+    }
 }
