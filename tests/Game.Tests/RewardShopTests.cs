@@ -7,6 +7,13 @@ using Prefs = Soldevia.PlayerPrefs;
 /// <summary>Jobs 13-18, 20, 22, 36: rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
 public class RewardShopTests : GameTest
 {
+    public RewardShopTests()
+    {
+        // Popups of an earlier test's engine went with it.
+        Popup.PopupStack.Clear();
+        Popup.PopupCount = 0;
+    }
+
     /// <summary>From the running main menu into a story level, as the level intro's play button does.</summary>
     void PlayStoryLevel(int chapter, int level)
     {
@@ -88,7 +95,6 @@ public class RewardShopTests : GameTest
         StartGame();
         Prefs.Mythions = 150;
         ItemsMenu items = OpenItemsMenu();
-        int popups = Popup.PopupCount;
 
         CharmRow(items, Item.ID.GHOSTFORM).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
@@ -96,7 +102,7 @@ public class RewardShopTests : GameTest
         Assert.Equal(150, Prefs.Mythions);
         Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("PowerUp_3Count"));
         // The store lists no bundle to cover the shortfall, so the popup offers none.
-        Assert.Equal(popups + 1, Popup.PopupCount);
+        Assert.Equal(1, Popup.PopupCount);
         Assert.Equal("No internet connection", Popup.PopupStack.Last().transform.Find("MessageTitle").GetComponent<Text>().text);
         AssertNoExceptions();
     }
