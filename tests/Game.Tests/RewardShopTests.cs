@@ -177,10 +177,10 @@ public class RewardShopTests : GameTest
     {
         StartGame();
         Prefs.FirstRun = 1;
-        Prefs.UnlockLevel(1, 1, 2);
+        Prefs.UnlockLevel(1, 2, 1);
         Assert.False(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.False(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
-        PlayStoryLevel(1, 2);
+        PlayStoryLevel(2, 1);
         int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
         PlayerRunStats stats = Camera.main.GetComponent<PlayerRunStats>();
         stats.MythionCollected(40);
@@ -193,13 +193,13 @@ public class RewardShopTests : GameTest
         Assert.Equal(mythions + 40, Prefs.Mythions);
         // The run's 3 and the level's first challenge, running through it.
         Assert.Equal(fragments + 3 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
-        Assert.Equal(3, Prefs.GetUnlockedLevels(1, 1));
+        Assert.Equal(2, Prefs.GetUnlockedLevels(1, 2));
         Assert.True(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.True(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.LevelIntro));
         Assert.True(RewardSystem.GetInstance().RewardAnimator.GetBool("RewardMytheons"));
         Parse.ParseObject saved = Parse.ParseObject.GetQuery("NonConsumables").FindAsync().Result.Single();
-        Assert.Equal(3, saved.Get<System.Collections.IList>("M1G1").Count);
+        Assert.Equal(2, saved.Get<System.Collections.IList>("M1G2").Count);
         AssertNoExceptions();
     }
 
