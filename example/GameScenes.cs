@@ -81,6 +81,7 @@ public static class GameScenes
         BuildMenus(gui);
         // The end-of-level reward HUD, whose animator plays the reward (InGameGUISwitcher "RewardGui").
         Host.CreateSceneChild(gui.transform, "RewardGui", typeof(Animator), typeof(RewareGuiFuncs));
+        QuestsPage(gui.transform.Find("LibraryMenu").GetComponent<LibraryMenu>());
     }
 
     /// <summary>The menus MenuManager holds, each a child of the GUI with its menu behaviour and type.</summary>
@@ -103,8 +104,33 @@ public static class GameScenes
         Menu(manager, gui, "helpMenu", "HelpMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Help);
         Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
-        LevelSelectButtons(gui.transform.Find("LevelIntroMenu"));
-        QuestsPage(gui.transform.Find("LibraryMenu").GetComponent<LibraryMenu>());
+        LevelSelectButtons(gui.transform.Find("LevelIntroMenu").GetComponent<LevelIntroMenu>());
+    }
+
+    /// <summary>A level button per level of the longest chapter; each toggle shows its level's info when switched.</summary>
+    static void LevelSelectButtons(LevelIntroMenu menu)
+    {
+        Transform buttons = Host.CreateSceneChild(menu.transform, "LevelSelectButtons").transform;
+        for (int i = 0; i < 6; i++)
+        {
+            int level = i;
+            Host.CreateSceneChild(buttons, "LevelButton" + (i + 1), typeof(UnityEngine.UI.Toggle))
+                .GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => menu.ShowLevelInfo(level));
+        }
+    }
+
+    /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>
+    static void Menu(MenuManager manager, GameObject gui, string field, string name, Type menuType, Soldevia.Menu.Type type)
+    {
+        GameObject menu = Host.CreateSceneChild(gui.transform, name, menuType);
+        menu.SetActive(false);
+        menu.GetComponent<Soldevia.Menu>().type = type;
+        if (menu.GetComponent<TabbedMenu>() != null)
+        {
+            Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabToggles", 3);
+            Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabContent", 3);
+        }
+        typeof(MenuManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, menu);
     }
 
     /// <summary>The library's quests tab: the quests menu with a row per global quest slot and one for the social quest.</summary>
@@ -128,27 +154,6 @@ public static class GameScenes
             quests.progressBars.Add(Host.CreateSceneChild(item, "ProgressBar", typeof(Image)).GetComponent<Image>());
             quests.progressBarsNumerals.Add(Host.CreateSceneChild(item, "Progress", typeof(Text)).GetComponent<Text>());
         }
-    }
-
-    /// <summary>The level intro's level buttons, one per level of the longest chapter (LevelIntroMenu.FindElements).</summary>
-    static void LevelSelectButtons(Transform levelIntro)
-    {
-        Transform buttons = Host.CreateSceneChild(levelIntro, "LevelSelectButtons").transform;
-        for (int i = 1; i <= 6; i++) Host.CreateSceneChild(buttons, "Level" + i, typeof(Toggle));
-    }
-
-    /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>
-    static void Menu(MenuManager manager, GameObject gui, string field, string name, Type menuType, Soldevia.Menu.Type type)
-    {
-        GameObject menu = Host.CreateSceneChild(gui.transform, name, menuType);
-        menu.SetActive(false);
-        menu.GetComponent<Soldevia.Menu>().type = type;
-        if (menu.GetComponent<TabbedMenu>() != null)
-        {
-            Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabToggles", 3);
-            Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabContent", 3);
-        }
-        typeof(MenuManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, menu);
     }
 
     /// <summary>Fills an array field of a scene component with count objects held under it.</summary>

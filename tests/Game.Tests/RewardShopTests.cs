@@ -14,6 +14,13 @@ public class RewardShopTests : GameTest
         Popup.PopupCount = 0;
     }
 
+    public override void Dispose()
+    {
+        // A challenge reward the test's run left unclaimed goes with its engine.
+        RewardSystem.GetInstance().challengeCompleted = false;
+        base.Dispose();
+    }
+
     /// <summary>From the running main menu into a story level, as the level intro's play button does.</summary>
     void PlayStoryLevel(int chapter, int level)
     {
@@ -232,7 +239,7 @@ public class RewardShopTests : GameTest
         Assert.False(RewardSystem.GetInstance().challengeCompleted);
         Assert.False(InGameGUISwitcher.Instance.GetHUDEnabled(InGameGUISwitcher.HUD.Reward));
         // Once the fragments are shown, the level the run unlocked plays its unlock.
-        Transform level3 = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("LevelSelectButtons/Level3");
+        Transform level3 = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("LevelSelectButtons/LevelButton3");
         Assert.True(level3.Find("GraphicLocked").GetComponent<Animator>().GetBool("UnlockLevel"));
         Assert.True(level3.GetComponent<Toggle>().interactable);
         Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
