@@ -4,10 +4,12 @@
 // code instantiates for its cloud service. What else a scene held is answered by the stand-in
 // engine with blank placeholders. Holds no game logic.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class GameScenes
 {
@@ -89,6 +91,9 @@ public static class GameScenes
             typeof(UIGuideHandler), typeof(IntroduceElement));
         Host.CreateSceneChild(gui.transform, "DistanceMeter", typeof(DistanceMeter));
         BuildMenus(gui);
+        // The end-of-level reward HUD, whose animator plays the reward (InGameGUISwitcher "RewardGui").
+        Host.CreateSceneChild(gui.transform, "RewardGui", typeof(Animator), typeof(RewareGuiFuncs));
+        QuestsPage(gui.transform.Find("LibraryMenu").GetComponent<LibraryMenu>());
     }
 
     /// <summary>The menus MenuManager holds, each a child of the GUI with its menu behaviour and type.</summary>
@@ -138,6 +143,29 @@ public static class GameScenes
             Held(menu.GetComponent<TabbedMenu>(), typeof(TabbedMenu), "tabContent", 3);
         }
         typeof(MenuManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, menu);
+    }
+
+    /// <summary>The library's quests tab: the quests menu with a row per global quest slot and one for the social quest.</summary>
+    static void QuestsPage(LibraryMenu library)
+    {
+        GameObject page = Host.CreateSceneChild(library.transform, "QuestsMenu", typeof(QuestsMenu));
+        page.SetActive(false);
+        typeof(LibraryMenu).GetField("questsMenu", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(library, page);
+        QuestsMenu quests = page.GetComponent<QuestsMenu>();
+        quests.questTitles = new List<Text>();
+        quests.questDescriptions = new List<Text>();
+        quests.questIcons = new List<Image>();
+        quests.progressBars = new List<Image>();
+        quests.progressBarsNumerals = new List<Text>();
+        for (int row = 0; row < 4; row++)
+        {
+            Transform item = Host.CreateSceneChild(page.transform, "Quest" + row).transform;
+            quests.questTitles.Add(Host.CreateSceneChild(item, "Title", typeof(Text)).GetComponent<Text>());
+            quests.questDescriptions.Add(Host.CreateSceneChild(item, "Description", typeof(Text)).GetComponent<Text>());
+            quests.questIcons.Add(Host.CreateSceneChild(item, "Icon", typeof(Image)).GetComponent<Image>());
+            quests.progressBars.Add(Host.CreateSceneChild(item, "ProgressBar", typeof(Image)).GetComponent<Image>());
+            quests.progressBarsNumerals.Add(Host.CreateSceneChild(item, "Progress", typeof(Text)).GetComponent<Text>());
+        }
     }
 
     /// <summary>Fills an array field of a scene component with count objects held under it.</summary>

@@ -1,0 +1,376 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Prefs = Soldevia.PlayerPrefs;
+
+/// <summary>Jobs 13-18, 20, 22, 36: rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
+public class RewardShopTests : GameTest
+{
+    public RewardShopTests()
+    {
+        // Popups of an earlier test's engine went with it.
+        Popup.PopupStack.Clear();
+        Popup.PopupCount = 0;
+    }
+
+    public override void Dispose()
+    {
+        // A challenge reward the test's run left unclaimed goes with its engine.
+        RewardSystem.GetInstance().challengeCompleted = false;
+        base.Dispose();
+    }
+
+    /// <summary>From the running main menu into a story level, as the level intro's play button does.</summary>
+    void PlayStoryLevel(int chapter, int level)
+    {
+        PlayerRunStats.mythology = 1;
+        PlayerRunStats.chapter = chapter;
+        PlayerRunStats.level = level;
+        Soldevia.Cloud.Instance.levelName = LevelData.levels[chapter][level - 1];
+        LevelDecoder.Core.Clear();
+        LevelDecoder.Core.ParseLevelData("Levels/" + Soldevia.Cloud.Instance.levelName);
+        PlayerRunStats.ResetRunStats();
+        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
+        RunUntilScene("Level");
+        Host.RunFrames(30);
+    }
+
+    /// <summary>A player past every tutorial, back in the main menu for the first time today.</summary>
+    void ReturnToMainMenuNextDay()
+    {
+        Prefs.FirstRun = 1;
+        foreach (UIGuideHandler.GuideTexts guide in System.Enum.GetValues(typeof(UIGuideHandler.GuideTexts)))
+            if (guide != UIGuideHandler.GuideTexts.DailyReward) Prefs.SetUIGuideTextShown((int)guide, true);
+        Prefs.PlayerEnteredFirstGate = Prefs.PlayerStartedFirstRun = Prefs.PlayerSelectedNextLevel = true;
+        Prefs.PlayerOpenedShop = Prefs.PlayerOpenedCustomization = true;
+        Prefs.UnlockLevel(1, 1, 1);
+        Prefs.SetDailyRewardCollected(System.DateTime.Now.AddDays(-1));
+        LoadingScreen.enterToLoadingScreen("MainMenu", null);
+        RunUntilScene("LoadingScreen");
+        RunUntilScene("MainMenu");
+    }
+
+    /// <summary>A tap on the screen.</summary>
+    static void Tap()
+    {
+        Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Began });
+        Host.Frame();
+        Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Ended });
+        Host.Frame();
+        Input.SetTouches();
+        Host.RunFrames(2);
+    }
+
+    /// <summary>The main menu's shop, open on its charms tab.</summary>
+    static ItemsMenu OpenItemsMenu()
+    {
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Items);
+        Host.RunFrames(2);
+        return (ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items);
+    }
+
+    /// <summary>The row of the charm in the shop's charms list.</summary>
+    static Transform CharmRow(ItemsMenu items, Item.ID id)
+    {
+        ScrollRectList list = items.transform.Find("tabContent0").GetComponent<ScrollRectList>();
+        return list.ScrollItems.First(row => ((Item)row.item).id == (int)id).container;
+    }
+
+    [Fact]
+    public void BoughtCharmIsPaidCountedAndEquipped()
+    {
+        StartGame();
+        Prefs.Mythions = 500;
+        ItemsMenu items = OpenItemsMenu();
+        Transform row = CharmRow(items, Item.ID.FLASHFREEZE);
+
+        row.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        row.Find("ItemEquipToggle").GetComponent<Toggle>().isOn = true;
+        Host.RunFrames(2);
+
+        Assert.Equal(400, Prefs.Mythions);
+        Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("PowerUp_2Count"));
+        Assert.Equal((int)Item.ID.FLASHFREEZE, Prefs.GetActivePowerUp().id);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CharmDearerThanTheMythionsIsRefused()
+    {
+        StartGame();
+        Prefs.Mythions = 150;
+        ItemsMenu items = OpenItemsMenu();
+
+        CharmRow(items, Item.ID.GHOSTFORM).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal(150, Prefs.Mythions);
+        Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("PowerUp_3Count"));
+        // The store lists no bundle to cover the shortfall, so the popup offers none.
+        Assert.Equal(1, Popup.PopupCount);
+        Assert.Equal("No internet connection", Popup.PopupStack.Last().transform.Find("MessageTitle").GetComponent<Text>().text);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void BoughtCustomizationItemIsPaidOwnedAndWorn()
+    {
+        StartGame();
+        Prefs.Mythions = 1000;
+        // The fitting room is entered from the shop.
+        OpenItemsMenu();
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.FittingRoom);
+        Host.RunFrames(2);
+        FittingRoom room = (FittingRoom)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.FittingRoom);
+        // The head tab is open; the warrior helmet's row is chosen, then its buy button pressed.
+        ScrollRectList heads = room.transform.Find("tabContent1").GetComponent<ScrollRectList>();
+        heads.ScrollItems.First(row => ((Item)row.item).id == (int)CustomizationItem.ID.CHAIN_HEAD).container.GetComponent<Toggle>().isOn = true;
+        GameObject.Find("customizationItemBottom").transform.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal(400, Prefs.Mythions);
+        Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("Customization_16Count"));
+        Assert.Equal(16, UnityEngine.PlayerPrefs.GetInt("Customization_Head_Active"));
+        Assert.Equal("eve_head_chain", PlayerController.Instance.transform.Find("Eve/eve_head").GetComponent<SkinnedMeshRenderer>().sharedMesh.name);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void SymbolUpgradeCostsItsPriceTimesTheLevel()
+    {
+        StartGame();
+        Prefs.Mythions = 2500;
+        Prefs.SetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE, 2);
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
+        Host.RunFrames(2);
+        LibraryMenu library = (LibraryMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library);
+        library.SwitchMenu(1);
+        int row = Lists.Instance.symbolsList.FindIndex(s => s.SymbolPower == SymbolDetection.Power.TRIANGLE_DEFENCE);
+
+        library.transform.Find("SymbolsScrollRectBackground/SymbolsScrollRectPanel").GetChild(row).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal(500, Prefs.Mythions);
+        Assert.Equal(3, Prefs.GetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void InAppPurchaseGrantsNothingUntilTheStoreIsPaid()
+    {
+        OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\":\"mythions_500\",\"title\":\"500 Mythions (Game)\",\"description\":\"500 Mythions\",\"price\":\"0,99\"}"));
+        StartGame();
+        Prefs.Mythions = 50;
+        ItemsMenu items = OpenItemsMenu();
+        // The currency tab lists the free video first, then the store's products.
+        items.UpdateCurrencies();
+        Button buy = items.transform.Find("tabContent2").GetComponent<ScrollRectList>().ScrollItems[1].container.Find("ItemBuyButton").GetComponent<Button>();
+
+        buy.onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal(50, Prefs.Mythions);
+
+        OnePF.OpenIAB.StandInPayNext("mythions_500");
+        buy.onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal(550, Prefs.Mythions);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FinishedStoryLevelBanksCurrencyUnlocksAndRewards()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.UnlockLevel(1, 2, 1);
+        Assert.False(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
+        Assert.False(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
+        PlayStoryLevel(2, 1);
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
+        PlayerRunStats stats = Camera.main.GetComponent<PlayerRunStats>();
+        stats.MythionCollected(40);
+        stats.StoryFragmentCollected(3);
+
+        // The altar's tap.
+        EnvironmentState.Instance.LevelCompleted(true);
+        Host.RunFrames(30);
+
+        Assert.Equal(mythions + 40, Prefs.Mythions);
+        // The run's 3 and the level's first challenge, running through it.
+        Assert.Equal(fragments + 3 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Assert.Equal(2, Prefs.GetUnlockedLevels(1, 2));
+        Assert.True(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
+        Assert.True(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
+        Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.LevelIntro));
+        Assert.True(RewardSystem.GetInstance().RewardAnimator.GetBool("RewardMytheons"));
+        Parse.ParseObject saved = Parse.ParseObject.GetQuery("NonConsumables").FindAsync().Result.Single();
+        Assert.Equal(2, saved.Get<System.Collections.IList>("M1G2").Count);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CompletedChallengeIsRecordedRewardedAndClaimed()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.UnlockLevel(1, 1, 2);
+        PlayStoryLevel(1, 2);
+        int fragments = Prefs.StoryFragments;
+
+        EnvironmentState.Instance.LevelCompleted(true);
+        Host.RunFrames(5);
+        LevelQuests quests = LevelData.levelQuests[0][0][1];
+        Assert.True(quests.IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
+        Assert.Equal((int)Quests.QuestID.TiredFeet, LevelData.GetActiveChallenge(0, 0, 1).ID);
+        Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Assert.True(RewardSystem.GetInstance().challengeCompleted);
+
+        // The reward and challenge animations end; the collect popup is answered.
+        RewareGuiFuncs reward = InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Reward).GetComponent<RewareGuiFuncs>();
+        reward.EndRewarding();
+        reward.ShowStoryFragmentReward();
+        Host.RunFrames(2);
+        Transform popup = InGameGUI.Instance.transform.Find("PopupCollectRewardFragment(Clone)");
+        popup.Find("ButtonGroup/Collect").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(120);
+
+        Assert.False(RewardSystem.GetInstance().challengeCompleted);
+        Assert.False(InGameGUISwitcher.Instance.GetHUDEnabled(InGameGUISwitcher.HUD.Reward));
+        // Once the fragments are shown, the level the run unlocked plays its unlock.
+        Transform level3 = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("LevelSelectButtons/LevelButton3");
+        Assert.True(level3.Find("GraphicLocked").GetComponent<Animator>().GetBool("UnlockLevel"));
+        Assert.True(level3.GetComponent<Toggle>().interactable);
+        Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void FinishingAChaptersLastLevelUnlocksItsStoryPiece()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.UnlockLevel(1, 1, 3);
+        PlayStoryLevel(1, 3);
+        Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 1));
+
+        EnvironmentState.Instance.LevelCompleted(true);
+        Host.RunFrames(5);
+
+        Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 1));
+        Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 2));
+        Assert.Equal(3, Prefs.GetUnlockedLevels(1, 1));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DailyRewardIsGivenOnceADay()
+    {
+        StartGame();
+        ReturnToMainMenuNextDay();
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
+        // George's daily reward guide shows; a tap closes it.
+        Host.RunFrames(120);
+        Tap();
+        Host.RunFrames(10);
+
+        Assert.Equal(mythions + GameSettings.DAILY_REWARD_MYTHIONS, Prefs.Mythions);
+        Assert.Equal(fragments + GameSettings.DAILY_REWARD_STORYFRAGMENTS, Prefs.StoryFragments);
+        Assert.Equal(System.DateTime.Today, Prefs.GetDailyRewardCollected().Date);
+
+        // Back in the main menu the same day: nothing more.
+        Camera.main.GetComponent<MainMenu>().CheckDailyReward();
+        Host.RunFrames(60);
+        Tap();
+        Host.RunFrames(10);
+        Assert.Equal(mythions + GameSettings.DAILY_REWARD_MYTHIONS, Prefs.Mythions);
+        AssertNoExceptions();
+    }
+
+    /// <summary>The control under the group whose label child reads label.</summary>
+    static T Labelled<T>(Transform group, string labelChild, string label) where T : Component
+    {
+        foreach (Transform child in group)
+            if (child.Find(labelChild).GetComponent<Text>().text == label) return child.GetComponent<T>();
+        throw new Xunit.Sdk.XunitException("no " + label);
+    }
+
+    [Fact]
+    public void CheatMenuButtonsAndTogglesChangeTheProgress()
+    {
+        StartGame();
+        Prefs.SetElementIntroduced("Kappa");
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Cheats);
+        Host.RunFrames(2);
+        Transform menu = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Cheats).transform;
+        System.Action<string> press = label => Labelled<Button>(menu.Find("ButtonGroup"), "Text", label).onClick.Invoke();
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
+
+        press("Give mythions");
+        press("Give story fragments");
+        press("Give power ups");
+        press("Unlock symbols");
+        press("All infinity unlocks");
+        press("Unlock Story Pieces");
+        press("Unlock all levels");
+        press("Reset introductions");
+        Labelled<Toggle>(menu.Find("CheckBoxSection/ToggleGroup"), "Label", "Immortality").isOn = true;
+        Labelled<Toggle>(menu.Find("CheckBoxSection/ToggleGroup"), "Label", "FPS display").isOn = true;
+
+        Assert.True(Prefs.Mythions > mythions);
+        Assert.True(Prefs.StoryFragments > fragments);
+        Assert.All(Lists.Instance.powerUpsList.Where(i => i.id != (int)Item.ID.FREE_POWERUP), i => Assert.True(i.Count > 0));
+        Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.CLEAR_PATH));
+        Assert.True(Prefs.IsThemeUnlocked(Theme.ThemeType.JapanDream) && Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanDream));
+        Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 7));
+        Assert.Equal(6, Prefs.GetUnlockedLevels(1, 7));
+        Assert.False(Prefs.IsElementIntroduced("Kappa"));
+        Assert.True(Prefs.ImmortalityCheat && Prefs.ShowFPS);
+
+        // A new player: currency, unlocks and the level challenges' progress start over.
+        LevelData.levelQuests[0][0][0].NextQuest(true);
+        press("Reset playerprefs");
+        Assert.Equal(0, Prefs.Mythions);
+        Assert.Equal(0, Prefs.GetUnlockedLevels(1, 7));
+        Assert.False(Prefs.IsSymbolUnlocked(SymbolDetection.Power.CLEAR_PATH));
+        Assert.False(LevelData.levelQuests[0][0][0].IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void GlobalQuestCompletedInTheLibraryIsRewarded()
+    {
+        StartGame();
+        // The last social quest was handed out yesterday.
+        Prefs.SetQuestLastActivated("Quest_Social_", System.DateTime.Now.AddDays(-1).Day);
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
+        Host.RunFrames(2);
+        LibraryMenu library = (LibraryMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library);
+        // The quests tab.
+        library.SwitchMenu(0);
+        Host.RunFrames(2);
+        Quest quest = GlobalQuests.GetInstance().GetQuestFromSlot(1);
+        Assert.NotEqual(0, quest.ID);
+        Assert.NotEqual(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
+        Assert.Equal(quest.Title, library.transform.Find("QuestsMenu/Quest0/Title").GetComponent<Text>().text);
+        Quest social = SocialQuests.GetInstance().GetQuestFromSlot(1);
+        Assert.NotEqual(0, social.ID);
+        Assert.Equal(social.Title, library.transform.Find("QuestsMenu/Quest3/Title").GetComponent<Text>().text);
+
+        // The quest's progress reaches its target; the tab is opened again and the reward collected.
+        quest.IncreaseProgress(quest.TargetProgress);
+        int mythions = Prefs.Mythions;
+        library.SwitchMenu(2);
+        library.SwitchMenu(0);
+        Host.RunFrames(2);
+        Popup.PopupStack.Last().transform.Find("ButtonGroup/AcceptMessageButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+
+        Assert.Equal(mythions + quest.RewardAmount, Prefs.Mythions);
+        // The other quests slide up; the freed last slot waits out its cooldown.
+        Assert.NotEqual(quest.ID, GlobalQuests.GetInstance().GetQuestFromSlot(1).ID);
+        Assert.Equal(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
+        AssertNoExceptions();
+    }
+}
