@@ -44,6 +44,8 @@ namespace UnityEngine
             QuitRequested = true;
             Console.WriteLine("[engine] Application.Quit");
             Host.SendToAll("OnApplicationQuit");
+            // As the engine does, the preferences are written to disk after OnApplicationQuit.
+            PlayerPrefs.Save();
         }
     }
 

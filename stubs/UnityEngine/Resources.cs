@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Resources, TextAsset and PlayerPrefs. A TextAsset is read from the
 // Resources folder that the host sets (Resources/<path>.txt, .json or .bytes); a missing one is
 // null. Art is a blank placeholder named after its path. PlayerPrefs are kept in a file under
-// Application.persistentDataPath, written by Save().
+// Application.persistentDataPath, written by Save() and when the application quits.
 using System;
 using System.Collections.Generic;
 using System.IO;
