@@ -505,7 +505,7 @@ namespace Soldevia {
                         // possibly as "".
                         if(completed == null) continue;
 
-                        string[] strCompletedQuests = completed.Split(',');
+                        string[] strCompletedQuests = completed.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         int[] completedQuests = new int[strCompletedQuests.Length];
                         for (int i = 0; i < strCompletedQuests.Length; ++i) 
                         {
