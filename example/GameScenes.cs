@@ -29,6 +29,7 @@ public static class GameScenes
             Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
         });
         LevelModels.Register();
+        Collectables.Register();
     }
 
     /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
@@ -99,6 +100,14 @@ public static class GameScenes
         Menu(manager, gui, "helpMenu", "HelpMenu", typeof(Soldevia.Menu), Soldevia.Menu.Type.Help);
         Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
+        StoryRows(gui.transform.Find("LibraryMenu"));
+    }
+
+    /// <summary>The library's story list: a row per chapter of the first mythology (LibraryMenu.UpdateStoryPieces).</summary>
+    static void StoryRows(Transform library)
+    {
+        Transform panel = Host.CreateSceneChild(Host.CreateSceneChild(library, "StoryScrollRectBackground").transform, "StoryScrollRectPanel").transform;
+        for (int chapter = 1; chapter <= 7; chapter++) Host.CreateSceneChild(panel, "StoryPiece" + chapter);
     }
 
     /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>
