@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using LevelDecoder;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Prefs = Soldevia.PlayerPrefs;
+
+/// <summary>
+/// The resource part of job 1 (piece sets and difficulty data), job 19 (reading a story piece),
+/// job 31 (saving and loading progress) and job 37 (the editor's level and piece files).
+/// </summary>
+public class ProgressTests : GameTest
+{
+    [Fact]
+    public void StartFindsAPieceSetForEveryThemeAndDifficulty()
+    {
+        StartGame();
+
+        Assert.True(ResourceManager.Instance.resourcesLoaded);
+        Assert.Equal(new[] { "hills", "lanes", "turns" }, PieceDataStorage.Instance.pieceFiles.Keys.OrderBy(k => k));
+        Assert.Equal(6, Difficulty.Instance.difficultyLevels.Count);
+        foreach (Theme.ThemeType theme in Enum.GetValues(typeof(Theme.ThemeType)))
+        {
+            if (theme == Theme.ThemeType.None) continue;
+            foreach (int level in Difficulty.Instance.difficultyLevels.Keys)
+            {
+                Assert.NotEmpty(PieceDataStorage.Instance.GetPieceFiles(theme, level));
+                Assert.Equal(1f, Difficulty.Instance.difficultyLevels[level].themes.Values.Sum(), 3);
+            }
+        }
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void UnlockedStoryPieceIsReadInTheLibrary()
+    {
+        StartGame();
+        Prefs.SetStoryPieceStatus(1, 1, Prefs.StoryPieceStatus.Unlocked);
+        Assert.Equal(1, Prefs.UnreadStoryPieces());
+
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
+        Transform rows = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library).transform.Find("StoryScrollRectBackground/StoryScrollRectPanel");
+        Button read = rows.GetChild(0).Find("ItemBuyButton").GetComponent<Button>();
+        Button locked = rows.GetChild(1).Find("ItemBuyButton").GetComponent<Button>();
+        Assert.Equal("READ", rows.GetChild(0).Find("ItemBuyButton/Text").GetComponent<Text>().text);
+        Assert.False(locked.interactable);
+
+        read.onClick.Invoke();
+        Host.Frame();
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == "Story piece of chapter 1.");
+        Assert.Equal(Prefs.StoryPieceStatus.Read, Prefs.GetStoryPieceStatus(1, 1));
+        Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 2));
+        Assert.Equal(0, Prefs.UnreadStoryPieces());
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void ProgressSurvivesAQuitAndComesBackFromItsSnapshot()
+    {
+        StartGame();
+        Prefs.FirstRun = 1;
+        Prefs.AddMythions(250);
+        Prefs.UnlockSymbol(SymbolDetection.Power.TRIANGLE_DEFENCE);
+        Application.Quit();
+
+        // A new launch on the same device: the preferences come from the saved file.
+        GameScenes.Setup(DataFolder);
+        StartGame();
+        Assert.Equal(250, Prefs.Mythions);
+        Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.SPIRAL));
+        Assert.True(Prefs.IsThemeUnlocked(Theme.ThemeType.JapanNature));
+
+        string snapshot = Prefs.ConvertPlayerPrefsToJSON();
+        Prefs.InitializePlayerPrefs();
+        Assert.Equal(0, Prefs.Mythions);
+        Prefs.LoadPlayerPrefsFromJSON(snapshot);
+        Assert.Equal(250, Prefs.Mythions);
+        Assert.Equal(1, Prefs.FirstRun);
+        Assert.Empty(Prefs.GetCompletedQuests("LevelQuests_M1G1L1_"));
+        Assert.Equal(snapshot, Prefs.ConvertPlayerPrefsToJSON());
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void EditorSavesLevelAndPieceFilesThatReadBack()
+    {
+        CreateCloud();
+        Saver.Init(true);
+        Saver.levelToSave.SetLevelType(LevelType.Story);
+        Saver.levelToSave.AddTheme(Theme.ThemeType.JapanNature);
+        Saver.levelToSave.AddTrackPiece(TrackType.STRAIGHT, Theme.ThemeType.JapanNature);
+        Saver.levelToSave.AddTrackPiece(TrackType.TURNLEFT, Theme.ThemeType.JapanNature);
+        Saver.levelToSave.AddCollectables(new CollectableSpawn(1, 150, 0, Collectable.Type.Mythion));
+        Assert.Equal(1, Saver.SaveLevelDataLocal("editorLevel", false));
+
+        Loader.LoadLevelData(JSON.Parse(File.ReadAllText(GameSettings.LevelFilePath + "editorLevel.txt")));
+        Assert.Equal(LevelType.Story, Loader.levelToLoad.meta.type);
+        Assert.Equal(new[] { TrackType.STRAIGHT, TrackType.TURNLEFT }, Loader.levelToLoad.trackPieces.Select(p => p.Type));
+        Assert.Single(Loader.levelToLoad.collectableSpawns[Collectable.Type.Mythion]);
+
+        Saver.pieceToSave.Category = "editorPieces";
+        Saver.pieceToSave.SetDifficultyLimits(1, 3);
+        Saver.pieceToSave.AddTheme(Theme.ThemeType.JapanWater);
+        Saver.pieceToSave.AddTrackPiece(TrackType.HILLUP, Theme.ThemeType.JapanWater);
+        string path;
+        Assert.Equal(1, Saver.SavePieceDataLocal("editorPiece", false, out path));
+        try
+        {
+            Assert.Equal(2, Saver.SavePieceDataLocal("editorPiece", false, out path));
+            Assert.Equal(1, Saver.SavePieceDataLocal("editorPiece", true, out path));
+            Assert.Equal(0, Saver.SavePieceDataLocal("bad\0name", true, out path));
+
+            PieceFile piece = new PieceFile(new TextAsset(File.ReadAllText(PieceDataStorage.TrackPieceDirectory + "editorPiece.txt")));
+            Assert.Equal("editorPieces", piece.Category);
+            Assert.Equal(1, piece.MinDifficulty);
+            Assert.Equal(3, piece.MaxDifficulty);
+            Assert.Equal(new[] { Theme.ThemeType.JapanWater }, piece.themesToUse);
+            Assert.Equal(TrackType.HILLUP, piece.trackPieces.Single().Type);
+        }
+        finally
+        {
+            File.Delete(PieceDataStorage.TrackPieceDirectory + "editorPiece.txt");
+        }
+        AssertNoExceptions();
+    }
+}

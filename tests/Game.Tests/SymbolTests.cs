@@ -1,0 +1,192 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using LevelDecoder;
+using Parse;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Job 9: symbols drawn in a run trigger their powers; job 39: the shape-recognition tool.
+/// Strokes are drawn on the 1080×1920 screen (y up), a touch sample every 25 px.
+/// </summary>
+public class SymbolTests : GameTest
+{
+    static readonly List<Vector2> Triangle = Polyline(new Vector2(240, 1300), new Vector2(840, 1300), new Vector2(540, 700), new Vector2(240, 1300));
+    static readonly List<Vector2> Scribble = Polyline(new Vector2(450, 1000), new Vector2(780, 1350), new Vector2(320, 1250), new Vector2(700, 760),
+        new Vector2(560, 1390), new Vector2(300, 820), new Vector2(790, 1080), new Vector2(410, 700), new Vector2(640, 1200), new Vector2(350, 1100), new Vector2(760, 900));
+    static readonly List<Vector2> Spiral = ClockwiseSpiral();
+
+    [Fact]
+    public void DrawnSymbolsTriggerTheirPowersInARun()
+    {
+        PlayerController player = StartRun(SymbolDetection.Power.TRIANGLE_DEFENCE);
+
+        player.HandleSwipe(Swipe.Direction.DOWN);
+        Assert.True(player.bulletTime.IsActive);
+        Draw(Scribble);
+        Assert.True(player.bulletTime.IsActive, "a scribble ends no drawing");
+        Assert.False(player.SymbolPowers.IsActive(SymbolDetection.Power.TRIANGLE_DEFENCE));
+
+        Draw(Triangle);
+        Assert.True(player.SymbolPowers.IsActive(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Assert.False(player.bulletTime.IsActive);
+
+        // The spiral is drawn when a spiral power-up is picked up: the spawner places one ahead
+        // and the player runs into it.
+        CollectableSpawner spawner = GameObject.FindGameObjectWithTag("LevelConstructor").GetComponent<CollectableSpawner>();
+        spawner.StartCoroutine(spawner.SpawnCollectablesAtCurrentDistance(Collectable.Type.PowerUp, 1, 20));
+        Host.RunUntil(() => Object.FindObjectOfType<SpiralPower>() != null, 60);
+        Host.Send(Object.FindObjectOfType<SpiralPower>(), "OnTriggerEnter", player.GetComponent<Collider>());
+        Host.Frame();
+        Assert.True(player.bulletTime.IsActive);
+        Draw(Spiral);
+        Assert.True(PlayerRunStats.spiralSymbolActive, "the spiral starts the flight");
+        Assert.False(player.bulletTime.IsActive);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void SpiralWithoutItsPowerUpGivesNothing()
+    {
+        PlayerController player = StartRun(SymbolDetection.Power.TRIANGLE_DEFENCE);
+        player.HandleSwipe(Swipe.Direction.DOWN);
+        Draw(Spiral);
+        Assert.True(player.bulletTime.IsActive);
+        Assert.False(PlayerRunStats.spiralSymbolActive);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void DownSwipeOpensNoDrawingWithoutAUsableSymbol()
+    {
+        // Only the spiral is unlocked at first, and it is no slot power.
+        PlayerController player = StartRun();
+        player.HandleSwipe(Swipe.Direction.DOWN);
+        Assert.False(player.bulletTime.IsActive);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void ShapeTestToolClassifiesStrokeFilesAgainstTheirLabels()
+    {
+        SaveStrokeFile(Triangle, "TRIANGLE");
+        SaveStrokeFile(Spiral, "ELLIPSE");
+        SaveStrokeFile(Scribble, "EMPTY");
+        Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera));
+        GameObject toolObject = Host.CreateSceneObject("ShapeTest", null, typeof(ShapeTest));
+        ShapeTest tool = toolObject.GetComponent<ShapeTest>();
+        Host.Frame();
+
+        tool.CallCoroutine(tool);
+        WaitForFrames(() => false, 30);
+        tool.startShapeTest();
+        Text detected = toolObject.transform.Find("Detected Shape").GetComponent<Text>();
+        WaitForFrames(() => detected.text.StartsWith("Algorithm"), 600);
+
+        Assert.StartsWith("Algorithm TRIANGLE VS NCO TRIANGLE", detected.text);
+        Assert.Equal(" 1", Counter(toolObject, "TriangleCounter"));
+        Assert.Equal(" 1", Counter(toolObject, "SpiralCounter"));
+        Assert.Equal(" 1", Counter(toolObject, "NCO pass"));
+        Assert.Equal(" 1", Counter(toolObject, "NCO rejected"));
+        Assert.Equal(" 1", Counter(toolObject, "NCO empty"));
+        tool.DrawNext();
+        Assert.StartsWith("Algorithm SPIRAL VS NCO ELLIPSE", detected.text);
+        Assert.Equal(Color.red, detected.color);
+        AssertNoExceptions();
+    }
+
+    /// <summary>From a started game into the run of story level 1-1, as the level intro menu starts it.</summary>
+    PlayerController StartRun(params SymbolDetection.Power[] unlocked)
+    {
+        // The pool of collectables is static: it outlives the engine's reset between tests, which
+        // a new launch of the game would not.
+        typeof(CollectableSpawner).GetField("collectablePool", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        StartGame();
+        Soldevia.PlayerPrefs.FirstRun = 1;
+        foreach (SymbolDetection.Power power in unlocked) Soldevia.PlayerPrefs.UnlockSymbol(power);
+        PlayerRunStats.mythology = 1;
+        PlayerRunStats.chapter = 1;
+        PlayerRunStats.level = 1;
+        Soldevia.Cloud.Instance.levelName = "Story/1-1";
+        Core.Clear();
+        Core.ParseLevelData("Levels/Story/1-1");
+        Difficulty.Instance.Reset();
+        PlayerRunStats.ResetRunStats();
+        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
+        RunUntilScene("Level");
+        Host.RunFrames(30);
+        return PlayerController.Instance;
+    }
+
+    /// <summary>Puts a stroke's touches on the screen frame by frame, then lifts the finger.</summary>
+    static void Draw(List<Vector2> stroke)
+    {
+        for (int i = 0; i < stroke.Count; i++)
+        {
+            Input.SetTouches(new Touch { position = stroke[i], phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+            Host.Frame();
+        }
+        Input.SetTouches(new Touch { position = stroke[stroke.Count - 1], phase = TouchPhase.Ended });
+        Host.Frame();
+        Input.SetTouches();
+        Host.Frame();
+    }
+
+    /// <summary>A stroke file (#resolution, #originalData) as Parse ShapeData with its label.</summary>
+    static void SaveStrokeFile(List<Vector2> stroke, string label)
+    {
+        StringBuilder file = new StringBuilder("#resolution\n1080,1920\n#originalData\n");
+        int lastX = -1, lastY = -1;
+        foreach (Vector2 p in stroke)
+        {
+            int x = Mathf.RoundToInt(Soldevia.MathFunc.ScaleFromTo(p.x, 0, 1080, 0, 64));
+            int y = Mathf.RoundToInt(Soldevia.MathFunc.ScaleFromTo(p.y, 0, 1920, 0, 128));
+            if (x == lastX && y == lastY) continue;
+            file.Append(x).Append(',').Append(y).Append('\n');
+            lastX = x;
+            lastY = y;
+        }
+        ParseObject row = new ParseObject("ShapeData");
+        row["File"] = new ParseFile("stroke.txt", Encoding.UTF8.GetBytes(file.ToString()));
+        row["NCO"] = label;
+        row["UnityEditor"] = false;
+        row.SaveAsync().Wait();
+    }
+
+    static string Counter(GameObject tool, string name)
+    {
+        return tool.transform.Find(name).GetComponent<Text>().text;
+    }
+
+    /// <summary>Runs frames while Parse answers arrive on other threads.</summary>
+    static void WaitForFrames(System.Func<bool> condition, int maxFrames)
+    {
+        Host.RunUntil(() => { Thread.Sleep(1); return condition(); }, maxFrames);
+    }
+
+    static List<Vector2> Polyline(params Vector2[] corners)
+    {
+        List<Vector2> points = new List<Vector2> { corners[0] };
+        for (int c = 1; c < corners.Length; c++)
+        {
+            int steps = Mathf.CeilToInt(Vector2.Distance(corners[c - 1], corners[c]) / 25f);
+            for (int i = 1; i <= steps; i++) points.Add(Vector2.Lerp(corners[c - 1], corners[c], (float)i / steps));
+        }
+        return points;
+    }
+
+    /// <summary>Clockwise from the centre: (540 + 32t·cos(−t), 1000 + 32t·sin(−t)), t 0.5..4π.</summary>
+    static List<Vector2> ClockwiseSpiral()
+    {
+        List<Vector2> points = new List<Vector2>();
+        for (float t = 0.5f; t <= 4 * Mathf.PI; t += 0.005f)
+        {
+            Vector2 p = new Vector2(540 + 32 * t * Mathf.Cos(-t), 1000 + 32 * t * Mathf.Sin(-t));
+            if (points.Count == 0 || Vector2.Distance(p, points[points.Count - 1]) >= 25) points.Add(p);
+        }
+        return points;
+    }
+}
