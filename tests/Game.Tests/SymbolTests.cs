@@ -81,7 +81,8 @@ public class SymbolTests : GameTest
         Host.Frame();
 
         tool.CallCoroutine(tool);
-        WaitForFrames(() => false, 30);
+        FieldInfo shapesToLoad = typeof(ShapeTest).GetField("shapesToLoad", BindingFlags.Instance | BindingFlags.NonPublic);
+        WaitForFrames(() => (int)shapesToLoad.GetValue(tool) == 3, 600);
         tool.startShapeTest();
         Text detected = toolObject.transform.Find("Detected Shape").GetComponent<Text>();
         WaitForFrames(() => detected.text.StartsWith("Algorithm"), 600);
