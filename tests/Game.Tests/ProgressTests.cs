@@ -60,6 +60,8 @@ public class ProgressTests : GameTest
     [Fact]
     public void ProgressSurvivesAQuitAndComesBackFromItsSnapshot()
     {
+        // A new launch has UnlockAll off; a run of an earlier test in this process (EnvironmentState) left it on.
+        GameSettings.UnlockAll = false;
         StartGame();
         Prefs.FirstRun = 1;
         Prefs.AddMythions(250);
