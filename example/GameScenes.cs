@@ -117,6 +117,7 @@ public static class GameScenes
         Menu(manager, gui, "rankingMenu", "RankingMenu", typeof(RankingMenu), Soldevia.Menu.Type.Ranking);
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
         LevelSelectButtons(gui.transform.Find("LevelIntroMenu").GetComponent<LevelIntroMenu>());
+        StoryRows(gui.transform.Find("LibraryMenu"));
     }
 
     /// <summary>A level button per level of the longest chapter; each toggle shows its level's info when switched.</summary>
@@ -129,6 +130,13 @@ public static class GameScenes
             Host.CreateSceneChild(buttons, "LevelButton" + (i + 1), typeof(UnityEngine.UI.Toggle))
                 .GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => menu.ShowLevelInfo(level));
         }
+    }
+
+    /// <summary>The library's story list: a row per chapter of the first mythology (LibraryMenu.UpdateStoryPieces).</summary>
+    static void StoryRows(Transform library)
+    {
+        Transform panel = Host.CreateSceneChild(Host.CreateSceneChild(library, "StoryScrollRectBackground").transform, "StoryScrollRectPanel").transform;
+        for (int chapter = 1; chapter <= 7; chapter++) Host.CreateSceneChild(panel, "StoryPiece" + chapter);
     }
 
     /// <summary>A menu starts hidden until MenuManager shows it; a tabbed menu holds a toggle and a page per tab.</summary>

@@ -2,7 +2,7 @@
 // working form, as the code reads them. "prefabs/Collectables" (CollectableSpawner) holds a
 // mythion tagged "Collectable" that CollectablePool copies, and a "PowerUps" child with one charm
 // object per power-up item, named after the item and holding its PowerUp behaviour
-// (PowerUps.UseMajorPowerUp). Each god "Enemies/<GodType>" (EnemyBarrack.GetGod) holds a child
+// (PowerUps.UseMajorPowerUp), and the spiral pickup. Each god "Enemies/<GodType>" (EnemyBarrack.GetGod) holds a child
 // with the God behaviour and its Animator (Encounter.InitGod finds the God in the children;
 // God.SetOffsets moves its parent); a god's projectile is saved inactive (ChallengeEncounter).
 // Holds no game logic.
@@ -47,6 +47,14 @@ public static class RunPrefabs
             item.SetActive(false);
             ((PowerUp)Host.AddPrefabComponent(item, charm.Item2)).powerUpType = charm.Item3;
         }
+        // The spiral power-up that random power-up groups spawn (CollectableSpawner.Group); the
+        // pool keeps the Minor variants tagged "Collectable".
+        GameObject spiral = Host.CreateSceneChild(powerUps, "SpiralPower", typeof(SpiralPower));
+        spiral.tag = "Collectable";
+        SpiralPower power = spiral.GetComponent<SpiralPower>();
+        power.type = Collectable.Type.PowerUp;
+        power.powerUpType = PowerUp.PowerUpType.Spiral;
+        power.variant = PowerUp.Variant.Minor;
     }
 
     static void BuildGod(GameObject go, EnemyBarrack.GodTypes type)

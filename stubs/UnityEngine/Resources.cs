@@ -2,7 +2,8 @@
 // Resources folder that the host sets (Resources/<path>.txt, .json or .bytes); a missing one is
 // null. Like a project's several Resources folders, Folder may list more than one (joined by
 // Path.PathSeparator); they are searched in order. Art is a blank placeholder named after its
-// path. PlayerPrefs are kept in a file under Application.persistentDataPath, written by Save().
+// path. PlayerPrefs are kept in a file under Application.persistentDataPath, written by Save() and
+// when the application quits.
 using System;
 using System.Collections.Generic;
 using System.IO;

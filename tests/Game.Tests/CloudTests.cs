@@ -15,17 +15,10 @@ using Xunit;
 /// <summary>Jobs 24-27 and 31-33: dares, messages, highscores, progress, push data and telemetry in the cloud.</summary>
 public class CloudTests : GameTest
 {
-    public CloudTests()
-    {
-        // A fresh start has no popup or guide open; these statics outlive the engine reset.
-        Popup.PopupStack.Clear();
-        Popup.PopupCount = 0;
-        UIGuide.UIGuideActive = false;
-    }
-
     [Fact]
     public void DareToFriendAndDailyDareSubmitAreSavedWithTheRunsLevel()
     {
+        if (Relaunch()) return;
         int score = PlayInfinityUntilDead();
         Transform deadMenu = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Dead).transform;
 
@@ -60,6 +53,7 @@ public class CloudTests : GameTest
     [Fact]
     public void SubmittedRunScoreShowsWithItsRankInTheLeaderboard()
     {
+        if (Relaunch()) return;
         // Two other players' highscores, as CheckHighScore saves them.
         SaveRow(Highscore.name, Highscore.PlayerId, "rival", Highscore.PlayerName, "Rival", Highscore.Locale, "fi_FI", Highscore.Country, "fi", Highscore.Score, 100000);
         SaveRow(Highscore.name, Highscore.PlayerId, "beaten", Highscore.PlayerName, "Beaten", Highscore.Locale, null, Highscore.Country, null, Highscore.Score, 1);
@@ -81,6 +75,7 @@ public class CloudTests : GameTest
     [Fact]
     public void AcceptedDareLoadsItsLevelFromTheCloudWithItsSeedAndScoreToBeat()
     {
+        if (Relaunch()) return;
         ParseObject sent = SendDareToThisPlayer(12345, 1500);
         ReturningPlayer();
         StartGame();
@@ -116,6 +111,7 @@ public class CloudTests : GameTest
     [Fact]
     public void ChosenDailyDareLoadsItsSeedAndIsMarkedPlayedForToday()
     {
+        if (Relaunch()) return;
         ParseObject daily = SendDareToThisPlayer(777, 2500, DailyDareSubmit.ClassName);
         daily[DailyDareSubmit.Used] = true;
         daily.SaveAsync().Wait();
@@ -151,6 +147,7 @@ public class CloudTests : GameTest
     [Fact]
     public void CollectedMessageGivesItsRewardsAndIsNotFetchedAgain()
     {
+        if (Relaunch()) return;
         ParseObject sent = SaveRow(Messages.name, Messages.Title, "Gift", Messages.Message, "Thanks for playing", Messages.MessageToId, SystemInfo.deviceUniqueIdentifier,
             Messages.RewardType, new List<object> { "Mythion", "FlashFreeze" }, Messages.RewardAmount, new List<object> { 300, 2 });
         SaveRow(Messages.name, Messages.Message, "Not yours", Messages.MessageToId, "someone-else");
@@ -181,6 +178,7 @@ public class CloudTests : GameTest
     [Fact]
     public void ProgressSavedToTheCloudIsRestoredOnAFreshDevice()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         Soldevia.PlayerPrefs.UnlockLevel(1, 2, 3);
         Soldevia.PlayerPrefs.UnlockSymbol(SymbolDetection.Power.TRIANGLE_DEFENCE);
@@ -214,6 +212,7 @@ public class CloudTests : GameTest
     [Fact]
     public void PushSettingAndDailyRewardSaveThisDevicesPushRow()
     {
+        if (Relaunch()) return;
         StartGame();
         // The first launch counted the daily reward as collected and sent the push data.
         ParseObject push = Rows(PushData.name).Single();
@@ -240,6 +239,7 @@ public class CloudTests : GameTest
     [Fact]
     public void RunTelemetryAndDrawnShapeAreUploaded()
     {
+        if (Relaunch()) return;
         Soldevia.PlayerPrefs.UnlockSymbol(SymbolDetection.Power.TRIANGLE_DEFENCE);
         int score = PlayInfinityUntilDead(() =>
         {
@@ -279,6 +279,7 @@ public class CloudTests : GameTest
     [Fact]
     public void OutdatedDareIsDeletedInsteadOfPlayed()
     {
+        if (Relaunch()) return;
         ParseObject sent = SendDareToThisPlayer(12345, 1500);
         sent[LevelChallenge.Version] = 1;
         sent.SaveAsync().Wait();
@@ -302,6 +303,7 @@ public class CloudTests : GameTest
     [Fact]
     public void DareWithoutItsLevelFileReturnsToTheMainMenu()
     {
+        if (Relaunch()) return;
         ParseObject sent = SaveRow(LevelChallenge.name, LevelChallenge.Version, 3, LevelChallenge.ChallengeFromId, "friend-1",
             LevelChallenge.ChallengeFromName, "Friend One", LevelChallenge.Score, 1500, LevelChallenge.ChallengeToId, SystemInfo.deviceUniqueIdentifier,
             LevelChallenge.LevelSeed, 12345);
@@ -325,6 +327,7 @@ public class CloudTests : GameTest
     [Fact]
     public void LowerRunScoreKeepsThePlayersCloudHighscore()
     {
+        if (Relaunch()) return;
         StartGame();
         Cloud.Instance.CheckHighScore(5000);
         Host.RunFrames(2);

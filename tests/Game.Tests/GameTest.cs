@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -8,20 +13,72 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of the tests: a fresh stand-in engine with the scenes of the start registered and a data
-/// folder of its own; helpers to run the game as the start does and to drive it where a touch would.
+/// Base of the tests: each test is a launch of its own (a fresh copy of the game's assemblies, so
+/// no static state carries over), with the scenes of the start registered and a data folder of its
+/// own; helpers to run the game as the start does and to drive it where a touch would.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    /// <summary>True inside a test's own launch; the outer instance only hands the test over.</summary>
+    static readonly bool Launched = AssemblyLoadContext.GetLoadContext(typeof(GameTest).Assembly) != AssemblyLoadContext.Default;
+
     protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     protected GameTest()
     {
-        GameScenes.Setup(DataFolder);
+        if (Launched) GameScenes.Setup(DataFolder);
+    }
+
+    /// <summary>
+    /// Every test starts with <c>if (Relaunch()) return;</c>: outside its own launch this runs the
+    /// calling test in one and returns true.
+    /// </summary>
+    protected bool Relaunch([CallerMemberName] string test = "")
+    {
+        if (Launched) return false;
+        Launch launch = new Launch(Path.GetDirectoryName(GetType().Assembly.Location));
+        try
+        {
+            Type type = launch.LoadFromAssemblyName(GetType().Assembly.GetName()).GetType(GetType().FullName, true);
+            IDisposable instance = (IDisposable)Activator.CreateInstance(type);
+            try
+            {
+                Task run = type.GetMethod(test).Invoke(instance, null) as Task;
+                if (run != null) run.GetAwaiter().GetResult();
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+            finally
+            {
+                instance.Dispose();
+            }
+        }
+        finally
+        {
+            launch.Unload();
+        }
+        return true;
+    }
+
+    /// <summary>A launch: the game, the stand-ins, the start and these tests loaded afresh.</summary>
+    sealed class Launch : AssemblyLoadContext
+    {
+        static readonly string[] own = { "Game", "Stubs", "Example", "Game.Tests" };
+        readonly string folder;
+
+        public Launch(string folder) : base(true) { this.folder = folder; }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return Array.IndexOf(own, name.Name) >= 0 ? LoadFromAssemblyPath(Path.Combine(folder, name.Name + ".dll")) : null;
+        }
     }
 
     public virtual void Dispose()
     {
+        if (!Launched) return;
         Application.Quit();
         Host.Reset();
         try { Directory.Delete(DataFolder, true); } catch (IOException) { }

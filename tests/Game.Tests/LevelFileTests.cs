@@ -7,6 +7,7 @@ public class LevelFileTests : GameTest
     [Fact]
     public void StoryLevelDecodesPiecesThemesObstaclesAndCollectables()
     {
+        if (Relaunch()) return;
         CreateCloud();
         Assert.True(Core.ParseLevelData("Levels/Story/1-1"));
 

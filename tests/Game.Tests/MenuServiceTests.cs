@@ -74,6 +74,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void VideoAdIsNeverLoadedSoAWatchClosesAtOnceAndGivesOnlyTheFreeCharms()
     {
+        if (Relaunch()) return;
         StartGame();
         // No ad is ever loaded: this is what hides the continue-by-video and double-reward offers.
         Assert.False(Ads.IsVideoAdAvailable());
@@ -106,6 +107,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void FacebookSignInIsCancelledAndTheGameStaysSignedOut()
     {
+        if (Relaunch()) return;
         StartGame();
         SettingsMenu settings = Menu<SettingsMenu>(Type.Settings);
         settings.ToggleMenu();
@@ -127,6 +129,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void CancelledSignInFromTheRankingKeepsTheFriendInvitesHidden()
     {
+        if (Relaunch()) return;
         StartGame();
         MenuManager.Instance.EnableMenu(Type.Ranking);
         Host.RunFrames(2);
@@ -150,6 +153,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void InviteAndSharesGiveNothingWhileSignedOutAndTheTweetOpensItsIntent()
     {
+        if (Relaunch()) return;
         StartGame();
         GameObject inviteButton = new GameObject("InviteButton", typeof(Button), typeof(FriendInviteButton));
         GameObject tweetButton = new GameObject("TweetButton", typeof(Button), typeof(SoMePosting));
@@ -198,6 +202,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void RatePromptAfterSevenLevelStartsOpensTheStoreAndMarksTheGameRated()
     {
+        if (Relaunch()) return;
         StartSeventhLevelAndReturn();
         Assert.Equal("Like the game?", PopupTitle());
         Assert.Equal(0, Prefs.LevelsStarted);
@@ -213,6 +218,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void RatePromptPutOffLaterLeavesTheGameUnrated()
     {
+        if (Relaunch()) return;
         StartSeventhLevelAndReturn();
 
         string[] urls = OpenedUrls(() => PressPopup("ThirdOptionMessageButton"));
@@ -227,6 +233,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public async Task SettingsAreSavedAndReadBackAfterARestart()
     {
+        if (Relaunch()) return;
         // A player past the intro (the first launch starts from fresh preferences).
         UnityEngine.PlayerPrefs.SetInt("FirstRun", 1);
         StartGame();
@@ -272,6 +279,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void UIGuideFlowMarksEachGuideShownAsItIsClosed()
     {
+        if (Relaunch()) return;
         // A player back from the intro run.
         UnityEngine.PlayerPrefs.SetInt("FirstRun", 1);
         StartGame();
@@ -296,6 +304,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void GuidesAlreadyShownAreSkipped()
     {
+        if (Relaunch()) return;
         UnityEngine.PlayerPrefs.SetInt("FirstRun", 1);
         StartGame();
         Prefs.SetUIGuideTextShown((int)UIGuideHandler.GuideTexts.DareFriend, true);
@@ -312,6 +321,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void IntroRunTeachesASwipeAndStopsTheRunnerUntilItIsDone()
     {
+        if (Relaunch()) return;
         StartIntroRun();
         Assert.True(Host.RunUntil(() => Tutorial.Instance.CurrentStep == Tutorial.Step.SwipeLeft && PlayerMovement.Instance.Speed == 0, 900), "no swipe step");
         Transform guide = InGameGUI.Instance.transform.Find("AliveGUI/Tutorial/SwipeLeft");
@@ -332,6 +342,7 @@ public class MenuServiceTests : GameTest
     [Fact]
     public void FirstSightingOfAnElementPausesShowsItsCardAndMarksItIntroduced()
     {
+        if (Relaunch()) return;
         StartIntroRun();
         Host.RunFrames(10);
         Transform player = PlayerController.Instance.playerTransform;

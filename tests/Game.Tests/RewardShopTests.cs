@@ -81,6 +81,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void BoughtCharmIsPaidCountedAndEquipped()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.Mythions = 500;
         ItemsMenu items = OpenItemsMenu();
@@ -99,6 +100,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void CharmDearerThanTheMythionsIsRefused()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.Mythions = 150;
         ItemsMenu items = OpenItemsMenu();
@@ -117,6 +119,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void BoughtCustomizationItemIsPaidOwnedAndWorn()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.Mythions = 1000;
         // The fitting room is entered from the shop.
@@ -140,6 +143,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void SymbolUpgradeCostsItsPriceTimesTheLevel()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.Mythions = 2500;
         Prefs.SetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE, 2);
@@ -160,6 +164,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void InAppPurchaseGrantsNothingUntilTheStoreIsPaid()
     {
+        if (Relaunch()) return;
         OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\":\"mythions_500\",\"title\":\"500 Mythions (Game)\",\"description\":\"500 Mythions\",\"price\":\"0,99\"}"));
         StartGame();
         Prefs.Mythions = 50;
@@ -182,6 +187,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void FinishedStoryLevelBanksCurrencyUnlocksAndRewards()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.FirstRun = 1;
         Prefs.UnlockLevel(1, 2, 1);
@@ -213,6 +219,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void CompletedChallengeIsRecordedRewardedAndClaimed()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.FirstRun = 1;
         Prefs.UnlockLevel(1, 1, 2);
@@ -249,6 +256,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void FinishingAChaptersLastLevelUnlocksItsStoryPiece()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.FirstRun = 1;
         Prefs.UnlockLevel(1, 1, 3);
@@ -267,6 +275,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void DailyRewardIsGivenOnceADay()
     {
+        if (Relaunch()) return;
         StartGame();
         ReturnToMainMenuNextDay();
         int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
@@ -299,6 +308,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void CheatMenuButtonsAndTogglesChangeTheProgress()
     {
+        if (Relaunch()) return;
         StartGame();
         Prefs.SetElementIntroduced("Kappa");
         MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Cheats);
@@ -341,6 +351,7 @@ public class RewardShopTests : GameTest
     [Fact]
     public void GlobalQuestCompletedInTheLibraryIsRewarded()
     {
+        if (Relaunch()) return;
         StartGame();
         // The last social quest was handed out yesterday.
         Prefs.SetQuestLastActivated("Quest_Social_", System.DateTime.Now.AddDays(-1).Day);

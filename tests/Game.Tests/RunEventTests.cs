@@ -11,15 +11,6 @@ using Xunit.Abstractions;
 /// <summary>Jobs 10, 11 and 12: a god encounter, a charm, and death with what follows it.</summary>
 public class RunEventTests : GameTest
 {
-    readonly ITestOutputHelper output;
-    public RunEventTests(ITestOutputHelper output)
-    {
-        this.output = output;
-        // A fresh launch starts without the pool of pickups, which the spawner keeps in a static
-        // field; the one left by an earlier test holds the objects that test's engine destroyed.
-        typeof(CollectableSpawner).GetField("collectablePool", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
-
     /// <summary>The tests' own Resources folder, merged with the game's as a project merges its Resources folders.</summary>
     static string TestResources([CallerFilePath] string file = "") { return Path.Combine(Path.GetDirectoryName(file), "TestResources"); }
 
@@ -90,6 +81,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void GodChallengeStartsOnItsPieceAndEndsWhenTheGodLeaves()
     {
+        if (Relaunch()) return;
         Item magnet = Lists.Instance.GetItemByID(1, Item.Type.PowerUp);
         Soldevia.PlayerPrefs.AddItemCount(magnet, 1);
         Soldevia.PlayerPrefs.SetActivePowerUp(magnet);
@@ -133,6 +125,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void DoubleTapUsesTheEquippedCharmWhichCarriesThePlayerThroughABarricade()
     {
+        if (Relaunch()) return;
         Item ghostform = Lists.Instance.GetItemByID(3, Item.Type.PowerUp);
         Soldevia.PlayerPrefs.AddItemCount(ghostform, 2);
         Soldevia.PlayerPrefs.SetActivePowerUp(ghostform);
@@ -158,6 +151,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void DeathOffersAContinueThatSpendsStoryFragmentsAndTheRunGoesOn()
     {
+        if (Relaunch()) return;
         Soldevia.PlayerPrefs.StoryFragments = 20;
         StartLevel("Custom/Barricade");
         int cost = Soldevia.PlayerPrefs.RejuvenateCost, bank = Soldevia.PlayerPrefs.StoryFragments;
@@ -182,6 +176,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void GivingUpBanksTheRunAndRetryStartsItAgain()
     {
+        if (Relaunch()) return;
         StartLevel("Custom/Barricade");
         int mythions = Soldevia.PlayerPrefs.Mythions;
         int levelLoads = 0;
@@ -206,6 +201,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void PauseStopsTheRunAndQuittingReachesTheMainMenu()
     {
+        if (Relaunch()) return;
         StartLevel("Custom/Barricade");
         RunInto("Collectable");
         int mythions = Soldevia.PlayerPrefs.Mythions;
@@ -232,6 +228,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void AContinueThePlayerCannotPayForLeavesHerDownAndTheOfferRunsOut()
     {
+        if (Relaunch()) return;
         StartLevel("Custom/Barricade");
         RunInto("Smashable");
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120), "no continue offered");
@@ -252,6 +249,7 @@ public class RunEventTests : GameTest
     [Fact]
     public void DoubleTapWithoutAChargeLeftDoesNothing()
     {
+        if (Relaunch()) return;
         Item ghostform = Lists.Instance.GetItemByID(3, Item.Type.PowerUp);
         Soldevia.PlayerPrefs.SetActivePowerUp(ghostform);
         StartLevel("Custom/Barricade");

@@ -11,7 +11,6 @@ public class RunTests : GameTest
     /// <summary>A player past the intro and every menu guide, so the main menu opens plainly on the last gate.</summary>
     static void ReturningPlayer()
     {
-        PlayerRunStats.chapter = -1;
         Soldevia.PlayerPrefs.FirstRun = 1;
         foreach (UIGuideHandler.GuideTexts guide in Enum.GetValues(typeof(UIGuideHandler.GuideTexts)))
             Soldevia.PlayerPrefs.SetUIGuideTextShown((int)guide);
@@ -73,6 +72,7 @@ public class RunTests : GameTest
     [Fact]
     public void StoryLevelRunsToItsEndAndUnlocksTheNextLevel()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         Soldevia.PlayerPrefs.UnlockLevel(1, 1, 1);
         StartGame();
@@ -90,6 +90,7 @@ public class RunTests : GameTest
     [Fact]
     public void SymbolAltarHoldsThePlayerUntilATapThenUnlocksTheShield()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         Soldevia.PlayerPrefs.UnlockLevel(1, 1, 2);
         StartGame();
@@ -111,6 +112,7 @@ public class RunTests : GameTest
     [Fact]
     public void EndlessTrackKeepsBuildingPieceSetsAheadAndTheScoreGrows()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         Soldevia.PlayerPrefs.UnlockInfinity();
         Soldevia.PlayerPrefs.SetLastGate(0);
@@ -142,6 +144,7 @@ public class RunTests : GameTest
     [Fact]
     public void StoryFinaleCatchesAdamAndMarksTheStoryCompleted()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         for (int chapter = 1; chapter <= 7; chapter++)
             Soldevia.PlayerPrefs.UnlockLevel(1, chapter, LevelData.levels[chapter].Length);

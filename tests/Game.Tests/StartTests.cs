@@ -17,10 +17,6 @@ public class StartTests : GameTest
 
     public StartTests()
     {
-        // What a new launch starts with: these statics outlive the previous test's game.
-        PlayerRunStats.chapter = -1;
-        ProductManager.skuDetails = null;
-        ProductManager.skuResult = null;
         Host.SceneLoaded += scenes.Add;
     }
 
@@ -33,6 +29,7 @@ public class StartTests : GameTest
     [Fact]
     public void StartReachesMainMenuWithGatesAndFirstRunIntroScreen()
     {
+        if (Relaunch()) return;
         StartGame();
         Assert.Equal(new[] { "SplashScreen", "LoadingScreen", "MainMenu" }, scenes);
 
@@ -53,6 +50,7 @@ public class StartTests : GameTest
     [Fact]
     public void LoadingScreenCarriesLevelDataToLevelAndBackToMainMenu()
     {
+        if (Relaunch()) return;
         StartGame();
         scenes.Clear();
         Prefs.IncreaseRejuvenateCost();
@@ -80,6 +78,7 @@ public class StartTests : GameTest
     [Fact]
     public void FirstLaunchIntroTeachesSwipesAndJumpsThenReturnsToMainMenuWithFirstRunSet()
     {
+        if (Relaunch()) return;
         StartGame();
         TouchScreen(0);
         RunUntilScene("Level");
@@ -113,6 +112,7 @@ public class StartTests : GameTest
     [Fact]
     public void SwipesWalkAroundTheGateRingAndBackKeyQuits()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         StartGame();
         Gates gates = Menu.gates;
@@ -143,6 +143,7 @@ public class StartTests : GameTest
     [Fact]
     public void FixingSecondGateSpendsFragmentsAndUnlocksChapter()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         Prefs.StoryFragments = Gates.GateFixCosts[2];
         StartGame();
@@ -163,6 +164,7 @@ public class StartTests : GameTest
     [Fact]
     public void GateFixShortOfFragmentsOffersBundleAndUnpaidPurchaseUnlocksNothing()
     {
+        if (Relaunch()) return;
         OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\": \"storyfragments_50\", \"description\": \"50 Story Fragments\", \"price\": \"1.99\"}"));
         ReturningPlayer();
         Prefs.UnlockLevel(1, 2, 1);
@@ -189,6 +191,7 @@ public class StartTests : GameTest
     [Fact]
     public void LevelSelectOnFirstGateStartsStoryLevelOne()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         StartGame();
         GoToGate(1);
@@ -215,6 +218,7 @@ public class StartTests : GameTest
     [Fact]
     public void PlayOnceChapterTwoIsOpenGoesThroughCharmPick()
     {
+        if (Relaunch()) return;
         ReturningPlayer();
         Prefs.UnlockLevel(1, 2, 1);
         StartGame();
