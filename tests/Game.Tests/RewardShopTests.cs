@@ -205,8 +205,9 @@ public class RewardShopTests : GameTest
         Assert.True(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.LevelIntro));
         Assert.True(RewardSystem.GetInstance().RewardAnimator.GetBool("RewardMytheons"));
-        Parse.ParseObject saved = Parse.ParseObject.GetQuery("NonConsumables").FindAsync().Result.Single();
-        Assert.Equal(2, saved.Get<System.Collections.IList>("M1G2").Count);
+        // The player's progress is saved to the cloud.
+        Parse.ParseObject saved = Parse.ParseObject.GetQuery(Soldevia.AnonymousClass.name).FindAsync().Result.Single();
+        Assert.Equal(2, SimpleJSON.JSON.Parse(saved.Get<string>(Soldevia.AnonymousClass.data))["UnlockedLevels"][1][2].AsInt);
         AssertNoExceptions();
     }
 
