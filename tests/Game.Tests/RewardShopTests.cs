@@ -7,20 +7,6 @@ using Prefs = Soldevia.PlayerPrefs;
 /// <summary>Jobs 13-18, 20, 22, 36: rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
 public class RewardShopTests : GameTest
 {
-    public RewardShopTests()
-    {
-        // Popups of an earlier test's engine went with it.
-        Popup.PopupStack.Clear();
-        Popup.PopupCount = 0;
-    }
-
-    public override void Dispose()
-    {
-        // A challenge reward the test's run left unclaimed goes with its engine.
-        RewardSystem.GetInstance().challengeCompleted = false;
-        base.Dispose();
-    }
-
     /// <summary>From the running main menu into a story level, as the level intro's play button does.</summary>
     void PlayStoryLevel(int chapter, int level)
     {
