@@ -410,8 +410,4 @@ public class CloudTests : GameTest
         return row;
     }
 
-    static string PopupTitle()
-    {
-        return Popup.PopupStack.Last().transform.Find("MessageTitle").GetComponent<Text>().text;
-    }
 }

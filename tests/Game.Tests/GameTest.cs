@@ -104,6 +104,35 @@ public abstract class GameTest : IDisposable
         return Soldevia.Cloud.Instance;
     }
 
+    /// <summary>
+    /// Starts a story level as the menus do: MainMenu.OpenLevelSelect sets the run stats,
+    /// LevelIntroMenu.ShowLevelInfo parses the level, LevelIntroMenu.LoadLevel loads it.
+    /// </summary>
+    protected void PlayStoryLevel(int chapter, int level)
+    {
+        PlayerRunStats.mythology = 1;
+        PlayerRunStats.chapter = chapter;
+        PlayerRunStats.level = level;
+        Soldevia.Cloud.Instance.levelName = LevelData.levels[chapter][level - 1];
+        LevelDecoder.Core.Clear();
+        LevelDecoder.Core.ParseLevelData("Levels/" + Soldevia.Cloud.Instance.levelName);
+        Difficulty.Instance.Reset();
+        PlayerRunStats.ResetRunStats();
+        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
+        RunUntilScene("Level");
+    }
+
+    /// <summary>Presses a button of the popup on top, as a person would.</summary>
+    protected static void PressPopup(string button)
+    {
+        Popup.PopupStack[Popup.PopupStack.Count - 1].transform.Find("ButtonGroup/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
+    protected static string PopupTitle()
+    {
+        return Popup.PopupStack[Popup.PopupStack.Count - 1].transform.Find("MessageTitle").GetComponent<UnityEngine.UI.Text>().text;
+    }
+
     protected static void AssertNoExceptions()
     {
         Assert.True(Host.Exceptions.Count == 0, Host.Exceptions.Count == 0 ? "" : Host.Exceptions[0].ToString());

@@ -23,17 +23,6 @@ public class MenuServiceTests : GameTest
         return (T)menu.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
     }
 
-    /// <summary>Presses a button of the popup on top.</summary>
-    static void PressPopup(string button)
-    {
-        Popup.PopupStack.Last().transform.Find("ButtonGroup/" + button).GetComponent<Button>().onClick.Invoke();
-    }
-
-    static string PopupTitle()
-    {
-        return Popup.PopupStack.Last().transform.Find("MessageTitle").GetComponent<Text>().text;
-    }
-
     /// <summary>The URLs the action opens (the stand-in prints each one).</summary>
     static string[] OpenedUrls(Action action)
     {

@@ -7,21 +7,6 @@ using Prefs = Soldevia.PlayerPrefs;
 /// <summary>Jobs 13-18, 20, 22, 36: rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
 public class RewardShopTests : GameTest
 {
-    /// <summary>From the running main menu into a story level, as the level intro's play button does.</summary>
-    void PlayStoryLevel(int chapter, int level)
-    {
-        PlayerRunStats.mythology = 1;
-        PlayerRunStats.chapter = chapter;
-        PlayerRunStats.level = level;
-        Soldevia.Cloud.Instance.levelName = LevelData.levels[chapter][level - 1];
-        LevelDecoder.Core.Clear();
-        LevelDecoder.Core.ParseLevelData("Levels/" + Soldevia.Cloud.Instance.levelName);
-        PlayerRunStats.ResetRunStats();
-        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
-        RunUntilScene("Level");
-        Host.RunFrames(30);
-    }
-
     /// <summary>A player past every tutorial, back in the main menu for the first time today.</summary>
     void ReturnToMainMenuNextDay()
     {
@@ -180,6 +165,7 @@ public class RewardShopTests : GameTest
         Assert.False(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.False(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
         PlayStoryLevel(2, 1);
+        Host.RunFrames(30);
         int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
         PlayerRunStats stats = Camera.main.GetComponent<PlayerRunStats>();
         stats.MythionCollected(40);
@@ -211,6 +197,7 @@ public class RewardShopTests : GameTest
         Prefs.FirstRun = 1;
         Prefs.UnlockLevel(1, 1, 2);
         PlayStoryLevel(1, 2);
+        Host.RunFrames(30);
         int fragments = Prefs.StoryFragments;
 
         EnvironmentState.Instance.LevelCompleted(true);
@@ -248,6 +235,7 @@ public class RewardShopTests : GameTest
         Prefs.FirstRun = 1;
         Prefs.UnlockLevel(1, 1, 3);
         PlayStoryLevel(1, 3);
+        Host.RunFrames(30);
         Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 1));
 
         EnvironmentState.Instance.LevelCompleted(true);

@@ -117,11 +117,6 @@ public class RunEventTests : GameTest
 
     static RejuvenateMenu Rejuvenate { get { return (RejuvenateMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Rejuvenate); } }
 
-    static void PressPopupButton(string button)
-    {
-        Popup.PopupStack[Popup.PopupStack.Count - 1].transform.Find("ButtonGroup/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-    }
-
     [Fact]
     public void DoubleTapUsesTheEquippedCharmWhichCarriesThePlayerThroughABarricade()
     {
@@ -219,7 +214,7 @@ public class RunEventTests : GameTest
         InGameGUI.Instance.Pause();
         InGameGUI.Instance.GoToMainMenu();
         Assert.Equal(1, Popup.PopupCount);
-        PressPopupButton("AcceptMessageButton");
+        PressPopup("AcceptMessageButton");
         RunUntilScene("MainMenu");
         Assert.Equal(mythions, Soldevia.PlayerPrefs.Mythions);
         AssertNoExceptions();
@@ -240,7 +235,7 @@ public class RunEventTests : GameTest
         Assert.True(Rejuvenate.WaitRejuvenateDecision, "the offer ran out while the popup was open");
         Assert.Equal(0, Soldevia.PlayerPrefs.StoryFragments);
 
-        PressPopupButton("AcceptMessageButton");
+        PressPopup("AcceptMessageButton");
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 600), "the offer did not run out");
         Assert.Equal(PlayerController.LiveState.Hit, PlayerController.IsAlive);
         AssertNoExceptions();

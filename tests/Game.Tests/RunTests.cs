@@ -19,24 +19,6 @@ public class RunTests : GameTest
         Soldevia.PlayerPrefs.PlayerSelectedNextLevel = true;
     }
 
-    /// <summary>
-    /// Starts a story level as the menus do: MainMenu.OpenLevelSelect sets the run stats,
-    /// LevelIntroMenu.ShowLevelInfo parses the level, LevelIntroMenu.LoadLevel loads it.
-    /// </summary>
-    void PlayStoryLevel(int chapter, int level)
-    {
-        PlayerRunStats.mythology = 1;
-        PlayerRunStats.chapter = chapter;
-        PlayerRunStats.level = level;
-        Soldevia.Cloud.Instance.levelName = LevelData.levels[chapter][level - 1];
-        Core.Clear();
-        Core.ParseLevelData("Levels/" + Soldevia.Cloud.Instance.levelName);
-        Difficulty.Instance.Reset();
-        PlayerRunStats.ResetRunStats();
-        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
-        RunUntilScene("Level");
-    }
-
     /// <summary>A tap on the screen, read by Gestures; later than a double-tap window after the last one.</summary>
     static void Tap()
     {
