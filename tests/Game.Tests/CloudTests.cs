@@ -81,10 +81,7 @@ public class CloudTests : GameTest
         StartGame();
 
         // The dares of a signed-in player, as MainMenu.CheckMessagesAndDares fetches them.
-        Cloud.Instance.GetAvailableChallenges();
-        Host.RunFrames(2);
-        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
-        Transform item = ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId);
+        Transform item = FetchedDare(sent);
         Assert.Equal("You have been dared!\nScore to beat is 1500", item.Find("ItemDescription").GetComponent<Text>().text);
 
         item.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
@@ -286,11 +283,7 @@ public class CloudTests : GameTest
         ReturningPlayer();
         StartGame();
 
-        Cloud.Instance.GetAvailableChallenges();
-        Host.RunFrames(2);
-        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
-        ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId)
-            .Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        FetchedDare(sent).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
 
         Assert.Equal("Outdated dare", PopupTitle());
@@ -309,11 +302,7 @@ public class CloudTests : GameTest
             LevelChallenge.LevelSeed, 12345);
         ReturningPlayer();
         StartGame();
-        Cloud.Instance.GetAvailableChallenges();
-        Host.RunFrames(2);
-        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
-        ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId)
-            .Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        FetchedDare(sent).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
 
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
@@ -390,6 +379,15 @@ public class CloudTests : GameTest
             LevelChallenge.Version, 3, LevelChallenge.ChallengeFromId, "friend-1", LevelChallenge.ChallengeFromName, "Friend One",
             LevelChallenge.Score, score, LevelChallenge.ChallengeToId, SystemInfo.deviceUniqueIdentifier, LevelChallenge.ChallengeToName, "Me",
             LevelChallenge.LevelSeed, seed);
+    }
+
+    /// <summary>The dare's row in the social menu, once the player's dares are fetched as MainMenu.CheckMessagesAndDares fetches them.</summary>
+    static Transform FetchedDare(ParseObject sent)
+    {
+        Cloud.Instance.GetAvailableChallenges();
+        Host.RunFrames(2);
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        return ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId);
     }
 
     static Transform ItemWithId(Transform panel, string id)
