@@ -44,8 +44,6 @@ namespace UnityEngine
         public void ResetTrigger(string name) { bools[name] = false; }
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetInteger(string name, int value) { ints[name] = value; }
 
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }

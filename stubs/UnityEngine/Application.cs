@@ -5,8 +5,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application
@@ -14,14 +12,8 @@ namespace UnityEngine
         static string persistentPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin");
 
         public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static string version { get { return "1.0"; } }
+        [Obsolete] public static int loadedLevel { get { return Host.ActiveScene.buildIndex; } }
 
         /// <summary>The folder where PlayerPrefs and the game's files are kept; the host sets it.</summary>
         public static string persistentDataPath
@@ -29,11 +21,7 @@ namespace UnityEngine
             get { return persistentPath; }
             set { persistentPath = value; PlayerPrefs.Forget(); }
         }
-        public static string dataPath { get { return persistentPath; } }
-        public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
 
-        [Obsolete] public static int loadedLevel { get { return Host.ActiveScene.buildIndex; } }
-        [Obsolete] public static string loadedLevelName { get { return Host.ActiveScene.name; } }
 
         /// <summary>True once the game asked to quit.</summary>
         public static bool QuitRequested { get; internal set; }
@@ -49,34 +37,26 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { English = 10, Finnish = 13 }
 
     public static class Time
     {
-        static float scaledTime, unscaledTimeValue, realTime, levelLoadTime, delta, unscaledDelta;
+        static float scaledTime, realTime, levelLoadTime, delta;
 
         internal static bool inFixedTimeStep;
 
         public static float time { get { return scaledTime; } }
         public static float deltaTime { get { return inFixedTimeStep ? fixedDeltaTime : delta; } }
-        public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float smoothDeltaTime { get { return delta; } }
-        public static float unscaledTime { get { return unscaledTimeValue; } }
         public static float realtimeSinceStartup { get { return realTime; } }
         public static float timeSinceLevelLoad { get { return scaledTime - levelLoadTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float fixedTime { get { return scaledTime; } }
 
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDelta = step;
             delta = step * timeScale;
             scaledTime += delta;
-            unscaledTimeValue += step;
             realTime += step;
         }
 
@@ -84,7 +64,7 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            scaledTime = unscaledTimeValue = realTime = levelLoadTime = delta = unscaledDelta = 0;
+            scaledTime = realTime = levelLoadTime = delta = 0;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
@@ -107,25 +87,16 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, "", message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, "Exception: ", exception); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
     /// <summary>A portrait phone screen.</summary>
     public static class Screen
@@ -133,8 +104,6 @@ namespace UnityEngine
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
         public static float dpi { get; set; } = 420f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; set; }
     }
 
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }

@@ -45,7 +45,6 @@ namespace UnityEngine
         public bool isDone { get; private set; }
         public float progress { get; private set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
 
         /// <summary>Loading takes a frame to reach 0.9; activation follows once it is allowed.</summary>
         internal virtual void FrameElapsed()

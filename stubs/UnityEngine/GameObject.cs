@@ -18,7 +18,6 @@ namespace UnityEngine
         internal bool dontDestroy;
         /// <summary>The object a placeholder was made for; it lives as long as its owner.</summary>
         internal GameObject placeholderOwner;
-        internal int sceneHandle;
         Transform transformValue;
 
         public GameObject() : this("New Game Object") { }
@@ -38,7 +37,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get { return transformValue; } }
         public GameObject gameObject { get { return this; } }
-        public Scene scene { get { return Host.SceneOf(this); } }
 
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
@@ -51,7 +49,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value) { Host.SetActive(this, value); }
 
@@ -67,19 +64,6 @@ namespace UnityEngine
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return sceneHeld ? Host.AddPlaceholderComponent(this, type) : null;
         }
-        public Component GetComponent(string typeName)
-        {
-            foreach (Component c in components)
-                if (!c.destroyed && c.GetType().Name == typeName) return c;
-            return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in components)
-                if (!c.destroyed && c is T) found.Add((T)(object)c);
-            return found.ToArray();
-        }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -92,13 +76,6 @@ namespace UnityEngine
         {
             return new List<T>(Host.ComponentsInChildren<T>(this, includeInactive)).ToArray();
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transformValue; t != null; t = t.parentValue)
-                foreach (Component c in t.gameObject.components)
-                    if (!c.destroyed && c is T) return (T)(object)c;
-            return sceneHeld ? (T)(object)Host.AddPlaceholderComponent(this, typeof(T)) : default(T);
-        }
 
         /// <summary>The first active object with this name, or with this path of names.</summary>
         public static GameObject Find(string name)
@@ -107,7 +84,6 @@ namespace UnityEngine
             return found ?? Host.PlaceholderRoot(name, null);
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Host.LiveObjects())

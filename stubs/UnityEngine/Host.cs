@@ -78,9 +78,6 @@ namespace UnityEngine
             concreteTypes[typeof(Component)] = typeof(Transform);
         }
 
-        /// <summary>Maps an abstract engine type to the concrete one a placeholder gets.</summary>
-        public static void MapConcreteType(Type abstractType, Type concreteType) { concreteTypes[abstractType] = concreteType; }
-
         #region registration by the host program
 
         /// <summary>Registers a scene: its build index and what it holds, built when the scene loads.</summary>
@@ -314,7 +311,7 @@ namespace UnityEngine
         }
 
         /// <summary>Logs an exception thrown by project code and keeps it in Exceptions.</summary>
-        public static void ReportException(Exception e)
+        static void ReportException(Exception e)
         {
             Exceptions.Add(e);
             Debug.LogException(e);
@@ -366,12 +363,6 @@ namespace UnityEngine
             }
         }
 
-        internal static Scene SceneOf(GameObject go)
-        {
-            if (IsAsset(go)) return new Scene("", -1);
-            if (go.transform.root.gameObject.dontDestroy) return new Scene("DontDestroyOnLoad", -1);
-            return new Scene(activeScene.name, activeScene.buildIndex);
-        }
 
         internal static Component AddComponent(GameObject go, Type type, bool fillReferences)
         {
@@ -692,12 +683,11 @@ namespace UnityEngine
             }
             GameObject source = go ?? component.gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            List<MonoBehaviour> created = new List<MonoBehaviour>();
             List<MonoBehaviour> outer = deferredAwakes;
             deferredAwakes = new List<MonoBehaviour>();
             GameObject root = CloneObjects(source, null, map);
             root.name = source.name + "(Clone)";
-            CloneComponents(source, map, created);
+            CloneComponents(source, map);
             List<MonoBehaviour> toAwake = deferredAwakes;
             deferredAwakes = outer;
             if (parent != null) root.transform.SetParent(parent, false);
@@ -734,7 +724,7 @@ namespace UnityEngine
             return copy;
         }
 
-        static void CloneComponents(GameObject source, Dictionary<Object, Object> map, List<MonoBehaviour> created)
+        static void CloneComponents(GameObject source, Dictionary<Object, Object> map)
         {
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             CollectClones(source.transform, map, pairs);
@@ -749,7 +739,6 @@ namespace UnityEngine
                 if (mb == null) continue;
                 behaviours.Add(mb);
                 deferredAwakes.Add(mb);
-                created.Add(mb);
             }
         }
 
@@ -950,10 +939,6 @@ namespace UnityEngine
                 if (i.owner == owner && (methodName == null || i.methodName == methodName)) i.cancelled = true;
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return invokes.Exists(i => !i.cancelled && i.owner == owner && (methodName == null || i.methodName == methodName));
-        }
 
         #endregion
 
@@ -963,7 +948,6 @@ namespace UnityEngine
 
         internal static Scene ActiveScene { get { return new Scene(activeScene.name, activeScene.buildIndex); } }
 
-        internal static bool HasScene(string name) { return scenesByName.ContainsKey(name); }
 
         internal static AsyncOperation RequestScene(string name, int buildIndex, bool async)
         {

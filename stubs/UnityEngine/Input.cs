@@ -38,14 +38,8 @@ namespace UnityEngine
         /// <summary>Stand-in only: the touches seen from now on, until set again.</summary>
         public static void SetTouches(params Touch[] current) { touches = (Touch[])current.Clone(); }
 
-        /// <summary>Stand-in only: moves the mouse.</summary>
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 
-        /// <summary>Stand-in only: presses a mouse button (0 left, 1 right, 2 middle).</summary>
-        public static void PressMouseButton(int button) { held[button] = true; down[button] = true; }
 
-        /// <summary>Stand-in only: releases a mouse button.</summary>
-        public static void ReleaseMouseButton(int button) { held[button] = false; up[button] = true; }
 
         /// <summary>Stand-in only: a key (by its name, e.g. "escape") goes down for one frame.</summary>
         public static void PressKey(string name) { keysDown.Add(name); }

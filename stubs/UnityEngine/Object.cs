@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -18,9 +16,7 @@ namespace UnityEngine
         public Object() { }
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return instanceId; }
 
         /// <summary>A shallow copy with its own identity, used by Instantiate.</summary>
         internal Object CloneObject()
@@ -51,26 +47,12 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static void Destroy(Object obj) { Host.Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Host.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Host.DontDestroyOnLoad(target); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Instantiate(original, null, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Host.Instantiate(original, position, rotation, null);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Host.Instantiate(original, position, rotation, parent);
-        }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Host.Instantiate(original, null, null, parent);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Host.Instantiate(original, position, rotation, null);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -84,6 +66,5 @@ namespace UnityEngine
     /// <summary>An asset the engine loads and the game only holds (art, sound, data).</summary>
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
     }
 }

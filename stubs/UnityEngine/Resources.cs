@@ -21,7 +21,6 @@ namespace UnityEngine
         internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
 
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
@@ -87,7 +86,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll<Object>(path); }
 
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync(string path, Type type)
@@ -97,10 +95,7 @@ namespace UnityEngine
             Host.Track(request);
             return request;
         }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); Host.Track(op); return op; }
     }
 
     public static class PlayerPrefs
@@ -137,7 +132,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -146,20 +140,12 @@ namespace UnityEngine
             object v;
             return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
         }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            object v;
-            return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue)
         {
             object v;
             return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 

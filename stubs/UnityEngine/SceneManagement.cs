@@ -2,7 +2,6 @@
 // registered with Host.RegisterScene; a load completes at the start of the next frame.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
 
     public struct Scene
     {
@@ -13,8 +12,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return sceneName; } }
         public int buildIndex { get { return index; } }
-        public bool isLoaded { get { return true; } }
-        public bool IsValid() { return index >= 0; }
     }
 
     public static class SceneManager
@@ -23,11 +20,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { Host.RequestScene(sceneName, -1, false); }
         public static void LoadScene(int sceneBuildIndex) { Host.RequestScene(null, sceneBuildIndex, false); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(sceneBuildIndex); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Host.RequestScene(sceneName, -1, true); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Host.RequestScene(null, sceneBuildIndex, true); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
     }
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
 
         /// <summary>Null when the request succeeded.</summary>
         public string error { get; private set; }
-        public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
 
         /// <summary>Gives the texture the size of the PNG or JPEG image read; other data gives the engine's 8x8 error image.</summary>
