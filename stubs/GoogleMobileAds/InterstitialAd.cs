@@ -1,5 +1,5 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api.InterstitialAd): no ad is ever
-// loaded; showing one closes it at once, raising AdClosed.
+// loaded, so showing one shows and closes nothing.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -34,11 +34,10 @@ namespace GoogleMobileAds.Api
         }
 
         /// <summary>
-        /// There is no ad to show, so it closes at once.
+        /// There is no ad to show: nothing is shown, so AdClosed is never raised.
         /// </summary>
         public void Show()
         {
-            if (AdClosed != null) AdClosed(this, EventArgs.Empty);
         }
     }
 }

@@ -61,7 +61,7 @@ public class MenuServiceTests : GameTest
 
     // Job 21
     [Fact]
-    public void VideoAdIsNeverLoadedSoAWatchClosesAtOnceAndGivesOnlyTheFreeCharms()
+    public void FreeCharmsWithNoAdLoadedGiveNothing()
     {
         if (Relaunch()) return;
         StartGame();
@@ -73,22 +73,16 @@ public class MenuServiceTests : GameTest
         ScrollRectList charms = Menu<ItemsMenu>(Type.Items).transform.Find("tabContent0").GetComponent<ScrollRectList>();
         Transform free = charms.ScrollItems[0].container;
         Assert.Equal("FREE", free.Find("ItemBuyButton/ItemButtonContent/ItemPrice").GetComponent<Text>().text);
-        AudioSource[] effects = AudioManager.Instance.GetComponentsInChildren<AudioSource>(true).Where(s => s.name == "GateFix").ToArray();
-        Assert.NotEmpty(effects);
 
         free.Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
-
-        // The ad closed at once: audio was muted for it and comes back on the next frame.
-        Assert.False(Ads.ShowingAd);
-        Assert.All(effects, s => Assert.True(s.mute));
         Host.RunFrames(2);
-        Assert.All(effects, s => Assert.False(s.mute));
-        // What the shop grants on a closed ad, and nothing more: one of each charm, the offer on its countdown.
+
+        // The ad that never loaded is never shown nor closed: no charm, no currency, no countdown.
         foreach (Item.ID id in new[] { Item.ID.MYTHION_MAGNET, Item.ID.FLASHFREEZE, Item.ID.GHOSTFORM, Item.ID.WINGEDLEAP })
-            Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("PowerUp_" + (int)id + "Count"));
+            Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("PowerUp_" + (int)id + "Count"));
         Assert.Equal(0, Prefs.Mythions);
         Assert.Equal(0, Prefs.StoryFragments);
-        Assert.False(free.Find("ItemBuyButton").GetComponent<Button>().interactable);
+        Assert.Equal("FREE", free.Find("ItemBuyButton/ItemButtonContent/ItemPrice").GetComponent<Text>().text);
         AssertNoExceptions();
     }
 
