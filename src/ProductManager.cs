@@ -208,6 +208,8 @@ public class ProductManager : MonoBehaviour
         {
             skuSprites[details.Sku] = ResourceManager.Instance.GetResource<Sprite>("Textures/SkuSprites/" + details.Sku);
         }
+        // The shop's currency tab is filled once the details have arrived.
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).UpdateCurrencies();
     }
 
     private void OnQueryInventoryFailed(string error)

@@ -1,9 +1,9 @@
 // Stand-in for the OpenIAB (OnePF) billing plugin: OpenIAB, Options, Inventory, Purchase and the
-// OpenIABEventManager events. The store answers at once: billing is supported, it lists no products
-// and no purchase is paid, so every purchase fails.
-// Stand-in only, for tests: OpenIAB.StandInAddProduct(details) lists a product in the store, and
-// OpenIAB.StandInPayNext(sku) has the store take payment for the next purchase of that product.
-// There is one store per Application.persistentDataPath (a new data folder starts an empty store).
+// OpenIABEventManager events. The store answers at once: billing is supported, it lists each product
+// the game queries, named by its id and with no price, and no purchase is paid, so every purchase fails.
+// Stand-in only, for tests: OpenIAB.StandInPayNext(sku) has the store take payment for the next
+// purchase of that product.
+// There is one store per Application.persistentDataPath (a new data folder starts a store with nothing paid).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,19 +57,17 @@ namespace OnePF
     public static class OpenIAB
     {
         static string folder;
-        static List<SkuDetails> storeProducts;
         static List<string> paidSkus;
         static List<Purchase> unconsumed;
 
         /// <summary>
-        /// Starts an empty store for a new data folder.
+        /// Starts a store with nothing paid for a new data folder.
         /// </summary>
         static void Open()
         {
-            if (storeProducts == null || folder != Application.persistentDataPath)
+            if (paidSkus == null || folder != Application.persistentDataPath)
             {
                 folder = Application.persistentDataPath;
-                storeProducts = new List<SkuDetails>();
                 paidSkus = new List<string>();
                 unconsumed = new List<Purchase>();
             }
@@ -84,12 +82,13 @@ namespace OnePF
         }
 
         /// <summary>
-        /// Asks the store for the details of the given products; it answers with those it lists.
+        /// Asks the store for the details of the given products; it lists each one, titled and
+        /// described by its id, with no price.
         /// </summary>
         public static void queryInventory(string[] skus)
         {
-            Open();
-            List<SkuDetails> found = storeProducts.FindAll(details => Array.IndexOf(skus, details.Sku) >= 0);
+            List<SkuDetails> found = new List<SkuDetails>(Array.ConvertAll(skus, sku =>
+                new SkuDetails("{\"sku\":\"" + sku + "\",\"title\":\"" + sku + "\",\"description\":\"" + sku + "\"}")));
             OpenIABEventManager.RaiseQueryInventorySucceeded(new Inventory(found));
         }
 
@@ -122,15 +121,6 @@ namespace OnePF
                 return;
             }
             OpenIABEventManager.RaiseConsumePurchaseSucceeded(purchase);
-        }
-
-        /// <summary>
-        /// Stand-in only: lists a product in the store.
-        /// </summary>
-        public static void StandInAddProduct(SkuDetails details)
-        {
-            Open();
-            storeProducts.Add(details);
         }
 
         /// <summary>

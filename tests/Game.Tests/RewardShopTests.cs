@@ -81,9 +81,12 @@ public class RewardShopTests : GameTest
 
         Assert.Equal(150, Prefs.Mythions);
         Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("PowerUp_3Count"));
-        // The store lists no bundle to cover the shortfall, so the popup offers none.
+        // The smallest bundle that covers the shortfall is offered; the store answers its Buy unpaid.
         Assert.Equal(1, Popup.PopupCount);
-        Assert.Equal("No internet connection", Popup.PopupStack.Last().transform.Find("MessageTitle").GetComponent<Text>().text);
+        Assert.Equal("You are missing 50 Mythions.\nBuy mythions_500 for ?", Popup.PopupStack.Last().transform.Find("MessageDescription").GetComponent<Text>().text);
+        PressPopup("AcceptMessageButton");
+        Host.RunFrames(2);
+        Assert.Equal(150, Prefs.Mythions);
         AssertNoExceptions();
     }
 
@@ -136,13 +139,15 @@ public class RewardShopTests : GameTest
     public void InAppPurchaseGrantsNothingUntilTheStoreIsPaid()
     {
         if (Relaunch()) return;
-        OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\":\"mythions_500\",\"title\":\"500 Mythions (Game)\",\"description\":\"500 Mythions\",\"price\":\"0,99\"}"));
         StartGame();
         Prefs.Mythions = 50;
         ItemsMenu items = OpenItemsMenu();
-        // The currency tab lists the free video first, then the store's products.
-        items.UpdateCurrencies();
-        Button buy = items.transform.Find("tabContent2").GetComponent<ScrollRectList>().ScrollItems[1].container.Find("ItemBuyButton").GetComponent<Button>();
+        items.transform.Find("tabToggles2").GetComponent<Toggle>().isOn = true;
+        // The currency tab lists the free video first, then the store's bundles.
+        ScrollRectList currencies = items.transform.Find("tabContent2").GetComponent<ScrollRectList>();
+        Assert.Equal(new[] { "freecurrency", "mythions_500", "mythions_2500", "mythions_10000", "storyfragments_10", "storyfragments_50", "storyfragments_200" },
+            currencies.ScrollItems.Select(row => (string)row.item));
+        Button buy = currencies.ScrollItems[1].container.Find("ItemBuyButton").GetComponent<Button>();
 
         buy.onClick.Invoke();
         Host.RunFrames(2);

@@ -165,7 +165,6 @@ public class StartTests : GameTest
     public void GateFixShortOfFragmentsOffersBundleAndUnpaidPurchaseUnlocksNothing()
     {
         if (Relaunch()) return;
-        OnePF.OpenIAB.StandInAddProduct(new OnePF.SkuDetails("{\"sku\": \"storyfragments_50\", \"description\": \"50 Story Fragments\", \"price\": \"1.99\"}"));
         ReturningPlayer();
         Prefs.UnlockLevel(1, 2, 1);
         Prefs.StoryFragments = 6;
@@ -174,7 +173,7 @@ public class StartTests : GameTest
 
         TouchScreen(0);
         Assert.Equal(1, Popup.PopupCount);
-        Assert.Equal("You are missing 14 Story Fragments.\nBuy 50 Story Fragments for 1.99?",
+        Assert.Equal("You are missing 14 Story Fragments.\nBuy storyfragments_50 for ?",
             Popup.PopupStack[0].transform.FindChild("MessageDescription").GetComponent<UnityEngine.UI.Text>().text);
         Press(Popup.PopupStack[0], "AcceptMessageButton");
         Assert.Equal(6, Prefs.StoryFragments);
