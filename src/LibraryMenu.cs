@@ -39,11 +39,12 @@ public class LibraryMenu : Soldevia.Menu
 	private void OnEnable()
 	{
 		InitializeLists();
-		InitializeItems();
 		// InitializeLists must run first: UpdateStoryPieces reads the name arrays and the
 		// containers array it creates. Each enable reopens on the story tab.
 		SwitchMenu((int)Tab.STORY);
 		UpdateStoryPieces();
+		// The symbol rows come after: UpdateItems reads the story slot UpdateStoryPieces sets.
+		InitializeItems();
 	}
 
 	public void InitializeLists()
@@ -110,9 +111,9 @@ public class LibraryMenu : Soldevia.Menu
 		GameObject itemPrefab = Resources.Load("Prefabs/Shop/Item") as GameObject;
 		for(int i = 0; i < libraryRectPanelStrings.Length; i++)
 		{
-			if(i == (int)Tab.QUESTS)
+			if(i != (int)Tab.SYMBOLS)
 			{
-				// Skip quests
+				// Skip quests, and the story rows UpdateStoryPieces shows
 				continue;
 			}
 

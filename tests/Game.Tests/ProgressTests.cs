@@ -47,7 +47,11 @@ public class ProgressTests : GameTest
         Transform rows = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library).transform.Find("StoryScrollRectBackground/StoryScrollRectPanel");
         Button read = rows.GetChild(0).Find("ItemBuyButton").GetComponent<Button>();
         Button locked = rows.GetChild(1).Find("ItemBuyButton").GetComponent<Button>();
+        // A row per chapter: the first shows its chapter's picture and READ, the others LOCKED; no symbol's texts.
+        Assert.Equal("Chapter1", rows.GetChild(0).Find("ItemImage").GetComponent<Image>().sprite.name);
         Assert.Equal("READ", rows.GetChild(0).Find("ItemBuyButton/Text").GetComponent<Text>().text);
+        Assert.Equal(Enumerable.Repeat("LOCKED", 6), Enumerable.Range(1, 6).Select(j => rows.GetChild(j).Find("ItemBuyButton/Text").GetComponent<Text>().text));
+        Assert.DoesNotContain(rows.GetComponentsInChildren<Text>(true), t => Lists.Instance.symbolsList.Exists(s => t.text == s.Name || t.text == s.Description));
         Assert.False(locked.interactable);
 
         read.onClick.Invoke();
