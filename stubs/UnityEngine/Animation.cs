@@ -1,6 +1,11 @@
 // Stand-in for the Unity engine: animation. Nothing moves; an Animator keeps its parameters and the
 // state last played, an Animation its play state. There is no state machine: a trigger stays set
 // until ResetTrigger, and the current state is the one last passed to Animator.Play (none before).
+// A trigger set, a bool turned on or a state played starts the clip of that name where the host
+// program registered one (Host.RegisterClip): after the clip's length its events are sent to the
+// animator's own object. Activating the object plays the default state's clip (Host.EntryState),
+// which any other clip started on the animator ends at once. A clip whose animator is disabled,
+// deactivated or destroyed sends nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -40,13 +45,18 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
 
         /// <summary>A trigger is a bool that stays set until ResetTrigger (GetBool reads it, as in the engine).</summary>
-        public void SetTrigger(string name) { bools[name] = true; }
+        public void SetTrigger(string name) { bools[name] = true; Host.StartClip(this, name); }
         public void ResetTrigger(string name) { bools[name] = false; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            bools[name] = value;
+            if (value && !was) Host.StartClip(this, name);
+        }
         public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
         public void SetInteger(string name, int value) { ints[name] = value; }
 
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; Host.StartClip(this, stateName); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state); }
 

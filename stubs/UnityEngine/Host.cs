@@ -32,6 +32,14 @@ namespace UnityEngine
             public bool done;
         }
 
+        sealed class ClipState
+        {
+            public Animator animator;
+            public string name;
+            public float remaining;
+            public string[] events;
+        }
+
         sealed class InvokeState
         {
             public MonoBehaviour owner;
@@ -52,6 +60,8 @@ namespace UnityEngine
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static List<CoroutineState> coroutines = new List<CoroutineState>();
         static List<InvokeState> invokes = new List<InvokeState>();
+        static readonly Dictionary<string, ClipState> clips = new Dictionary<string, ClipState>();
+        static List<ClipState> playingClips = new List<ClipState>();
         static List<KeyValuePair<float, Object>> delayedDestroys = new List<KeyValuePair<float, Object>>();
         static List<Object> endOfFrameDestroys = new List<Object>();
         static List<MonoBehaviour> deferredAwakes;
@@ -93,6 +103,19 @@ namespace UnityEngine
         {
             prefabs[path] = build;
             if (tag != null) prefabTags.Add(tag);
+        }
+
+        /// <summary>The name of the default state, whose clip an animator plays when its object is activated.</summary>
+        public const string EntryState = "Entry";
+
+        /// <summary>
+        /// Registers the clip that a trigger, bool or state of this name (or EntryState) starts on an
+        /// animator whose object holds the behaviour: the clip's length and the events it sends, in
+        /// order, at its end.
+        /// </summary>
+        public static void RegisterClip(Type behaviour, string name, float length, params string[] events)
+        {
+            clips[behaviour.FullName + "/" + name] = new ClipState { remaining = length, events = events };
         }
 
         /// <summary>An object that the loading scene holds, with these components, their references filled with placeholders.</summary>
@@ -157,6 +180,8 @@ namespace UnityEngine
             behaviours = new List<MonoBehaviour>();
             coroutines = new List<CoroutineState>();
             invokes = new List<InvokeState>();
+            clips.Clear();
+            playingClips = new List<ClipState>();
             delayedDestroys = new List<KeyValuePair<float, Object>>();
             endOfFrameDestroys = new List<Object>();
             deferredAwakes = null;
@@ -174,6 +199,7 @@ namespace UnityEngine
             Exceptions.Clear();
             Time.ResetClock();
             Input.Clear();
+            Physics.Clear();
             RenderSettings.Reset();
             AudioListener.volume = 1f;
         }
@@ -197,6 +223,7 @@ namespace UnityEngine
                 fixedSteps++;
                 Time.inFixedTimeStep = true;
                 foreach (MonoBehaviour b in Running()) Send(b, "FixedUpdate");
+                Physics.Step();
                 Time.inFixedTimeStep = false;
                 ResumeCoroutines(s => s.waitingFor is WaitForFixedUpdate);
             }
@@ -205,6 +232,7 @@ namespace UnityEngine
             RunStarts();
             foreach (MonoBehaviour b in Running()) Send(b, "Update");
             RunInvokes();
+            RunClips();
             ResumeCoroutines(IsReadyAfterUpdate);
             foreach (AsyncOperation op in asyncOperations.ToArray()) op.FrameElapsed();
             asyncOperations.RemoveAll(op => op.isDone);
@@ -260,6 +288,34 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.cancelled);
         }
 
+        /// <summary>Starts the registered clips of this name for the behaviours on the animator's object; any other name leaves the default state.</summary>
+        internal static void StartClip(Animator animator, string name)
+        {
+            if (animator.gameObject == null) return;
+            if (name != EntryState) playingClips.RemoveAll(c => c.animator == animator && c.name == EntryState);
+            foreach (Component c in animator.gameObject.components.ToArray())
+                for (Type t = c.GetType(); t != null && t.Assembly != typeof(Host).Assembly; t = t.BaseType)
+                {
+                    ClipState clip;
+                    if (clips.TryGetValue(t.FullName + "/" + name, out clip))
+                        playingClips.Add(new ClipState { animator = animator, name = name, remaining = clip.remaining, events = clip.events });
+                }
+        }
+
+        static void RunClips()
+        {
+            foreach (ClipState clip in playingClips.ToArray())
+            {
+                Animator a = clip.animator;
+                if (a.destroyed || !a.isActiveAndEnabled) { playingClips.Remove(clip); continue; }
+                clip.remaining -= Time.deltaTime * a.speed;
+                if (clip.remaining > 0) continue;
+                playingClips.Remove(clip);
+                foreach (string e in clip.events)
+                    if (!a.destroyed && a.isActiveAndEnabled) SendToObject(a.gameObject, e);
+            }
+        }
+
         static void RunDestroys()
         {
             foreach (KeyValuePair<float, Object> d in delayedDestroys.ToArray())
@@ -284,6 +340,13 @@ namespace UnityEngine
             MethodInfo method = FindMethod(target.GetType(), message, args.Length);
             if (method == null) return null;
             return Call(target, method, args);
+        }
+
+        /// <summary>Sends a message to each behaviour of the object that has the method, as SendMessage does.</summary>
+        internal static void SendToObject(GameObject go, string message, params object[] args)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour && ((MonoBehaviour)c).awoken && !c.destroyed) Send((MonoBehaviour)c, message, args);
         }
 
         internal static object InvokeMethod(MonoBehaviour target, string methodName, object[] args)
@@ -439,6 +502,9 @@ namespace UnityEngine
         {
             bool nowActive = go.activeInHierarchy;
             if (wasActive == nowActive || IsAsset(go)) return;
+            if (nowActive)
+                foreach (Animator animator in ComponentsInChildren<Animator>(go, false))
+                    if (animator.enabledValue) StartClip(animator, EntryState);
             foreach (MonoBehaviour mb in BehavioursInHierarchy(go))
             {
                 if (nowActive)
