@@ -36,9 +36,21 @@ public static class GameScenes
         {
             go.tag = "Tenglin";
             ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling;
+            Box(go, new Vector3(4, 4, 2), 2, true);
         });
         StoryFinale.Register();
         RunPrefabs.Register();
+        AnimationClips.Register();
+    }
+
+    /// <summary>A box collider of this size whose centre is lift above the object's origin.</summary>
+    internal static BoxCollider Box(GameObject go, Vector3 size, float lift, bool trigger)
+    {
+        BoxCollider box = (BoxCollider)Host.AddPrefabComponent(go, typeof(BoxCollider));
+        box.size = size;
+        box.center = new Vector3(0, lift, 0);
+        box.isTrigger = trigger;
+        return box;
     }
 
     /// <summary>The Resources folder of this checkout, found above the working folder, the program or this source file.</summary>
@@ -83,8 +95,11 @@ public static class GameScenes
         GameObject root = Host.CreateSceneObject("PlayerDontDestroyOnLoad", null);
         // The player rides the follower that PlayerMovement moves along the track.
         Transform pathFollower = Host.CreateSceneChild(root.transform, "PathFollower").transform;
-        Host.CreateSceneChild(pathFollower, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
-            typeof(SymbolDetection), typeof(BoxCollider)).tag = "Player";
+        // Her box is her body standing in her lane (PlayerMovement keeps it there when she changes lanes).
+        GameObject player = Host.CreateSceneChild(pathFollower, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
+            typeof(SymbolDetection));
+        player.tag = "Player";
+        Box(player, new Vector3(2, 4, 2), 2, false);
         Host.CreateSceneChild(root.transform, "LevelConstructor", typeof(ObstaclePool), typeof(TrackInitializer), typeof(EnvironmentState),
             typeof(Tutorial), typeof(Ads), typeof(EnemyBarrack)).tag = "LevelConstructor";
         GameObject gui = Host.CreateSceneChild(root.transform, "InGameGUI", typeof(InGameGUI), typeof(InGameGUISwitcher), typeof(Gestures),
@@ -120,16 +135,23 @@ public static class GameScenes
         StoryRows(gui.transform.Find("LibraryMenu"));
     }
 
-    /// <summary>A level button per level of the longest chapter; each toggle shows its level's info when switched.</summary>
+    /// <summary>
+    /// A level button per level of the longest chapter; each toggle shows its level's info when
+    /// switched and holds its lock graphic, whose animator plays the unlock (UnlockLevelFuncs). The
+    /// challenge panel plays its animations on its own animator (ChallengeElement).
+    /// </summary>
     static void LevelSelectButtons(LevelIntroMenu menu)
     {
         Transform buttons = Host.CreateSceneChild(menu.transform, "LevelSelectButtons").transform;
         for (int i = 0; i < 6; i++)
         {
             int level = i;
-            Host.CreateSceneChild(buttons, "LevelButton" + (i + 1), typeof(UnityEngine.UI.Toggle))
-                .GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => menu.ShowLevelInfo(level));
+            GameObject button = Host.CreateSceneChild(buttons, "LevelButton" + (i + 1), typeof(UnityEngine.UI.Toggle));
+            button.GetComponent<UnityEngine.UI.Toggle>().onValueChanged.AddListener(on => menu.ShowLevelInfo(level));
+            Host.CreateSceneChild(button.transform, "GraphicLocked", typeof(Animator), typeof(UnlockLevelFuncs));
         }
+        GameObject challenge = Host.CreateSceneChild(menu.transform, "Challenge", typeof(Animator), typeof(ChallengeElement));
+        challenge.GetComponent<ChallengeElement>().animator = challenge.GetComponent<Animator>();
     }
 
     /// <summary>The library's story list: a row per chapter of the first mythology (LibraryMenu.UpdateStoryPieces).</summary>

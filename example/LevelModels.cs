@@ -3,9 +3,16 @@
 // its type with a "PathSet" of track pieces, each with a "Path" child whose TrackHandler has the
 // piece's type and whose mesh is the centre line the runner follows (straight, 100 units) and an
 // "ObstacleGroup" of five obstacle rows (TrackHandler.cs), a "PlatformSet" and a "BlockSet" of
-// obstacles named after their types. The end pieces that TrackInitializer puts under the level
+// obstacles named after their types and tagged as Lists.dangersList names them. Every theme but
+// JapanDream, which holds them beside its PathSet (TrackInitializer.InitializeTheme), holds the
+// ENTRANCE and EXIT pieces that the theme switcher asks for (TrackExpander). An obstacle is a
+// trigger box on the "Obstacles" layer (Danger.ObstacleMask) standing in its lane, a little
+// narrower than the lane's 5 units (TrackHandler.PositionObstacle), two units deep: a low one the
+// runner jumps over (the jump peaks at about 6, GameSettings.PLAYER_JUMP_FORCE), high ones she can't,
+// a DoubleHigh over two lanes. The end pieces that TrackInitializer puts under the level
 // constructor: "LevelEndPiece", a portal, and "SymbolAltar", an altar holding the symbols it can
-// unlock (LevelEndPiece.cs, TrackHandler.CreateEndPiece). Holds no game logic.
+// unlock (LevelEndPiece.cs, TrackHandler.CreateEndPiece). The intro piece holds the "Landing" that
+// TrackEventDb.HeroJumpCallback plays, with the altar's IntroPieceFuncs. Holds no game logic.
 using System;
 using System.Reflection;
 using LevelDecoder;
@@ -28,7 +35,11 @@ public static class LevelModels
             Theme.ThemeType themeType = type;
             Host.RegisterPrefab("levelmodels/" + type + "Theme", null, go => BuildTheme(go, themeType));
         }
-        Host.RegisterPrefab("levelmodels/IntroPiece", null, go => Piece(go.transform, TrackType.INTRO));
+        Host.RegisterPrefab("levelmodels/IntroPiece", null, go =>
+        {
+            Piece(go.transform, TrackType.INTRO);
+            Host.CreateSceneChild(go.transform, "Landing", typeof(Animator), typeof(IntroPieceFuncs));
+        });
         Host.RegisterPrefab("levelmodels/LevelEndPiece", null, go => EndPiece(go, LevelEndPiece.Type.Portal));
         Host.RegisterPrefab("levelmodels/SymbolAltar", null, go =>
         {
@@ -44,18 +55,25 @@ public static class LevelModels
         typeof(Theme).GetField("type", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(theme, type);
         Transform pathSet = Host.CreateSceneChild(go.transform, "PathSet").transform;
         foreach (TrackType piece in pieces) Piece(Host.CreateSceneChild(pathSet, piece.ToString()).transform, piece);
-        if (type == Theme.ThemeType.JapanDream)
-        {
-            Piece(Host.CreateSceneChild(go.transform, "Entrance").transform, TrackType.ENTRANCE);
-            Piece(Host.CreateSceneChild(go.transform, "Exit").transform, TrackType.EXIT);
-        }
+        Transform doors = type == Theme.ThemeType.JapanDream ? go.transform : pathSet;
+        Piece(Host.CreateSceneChild(doors, "Entrance").transform, TrackType.ENTRANCE);
+        Piece(Host.CreateSceneChild(doors, "Exit").transform, TrackType.EXIT);
         Transform platforms = Host.CreateSceneChild(go.transform, "PlatformSet").transform;
         Host.CreateSceneChild(platforms, Theme.ObstacleTypes.Platform.ToString());
         Host.CreateSceneChild(platforms, Theme.ObstacleTypes.HousePlatform.ToString());
         Transform blocks = Host.CreateSceneChild(go.transform, "BlockSet").transform;
-        foreach (Theme.ObstacleTypes obstacle in new[] { Theme.ObstacleTypes.SingleLow, Theme.ObstacleTypes.SingleHigh, Theme.ObstacleTypes.DoubleHigh })
-            Host.CreateSceneChild(blocks, obstacle.ToString()).tag = "Obstacle";
-        Host.CreateSceneChild(blocks, Theme.ObstacleTypes.Smashable.ToString()).tag = "Smashable";
+        Obstacle(blocks, Theme.ObstacleTypes.SingleLow, "LowObstacle", 4, 2);
+        Obstacle(blocks, Theme.ObstacleTypes.SingleHigh, "HighObstacle", 4, 10);
+        Obstacle(blocks, Theme.ObstacleTypes.DoubleHigh, "HighObstacle", 9, 10);
+        Obstacle(blocks, Theme.ObstacleTypes.Smashable, "Smashable", 4, 8);
+    }
+
+    static void Obstacle(Transform blocks, Theme.ObstacleTypes type, string tag, float width, float height)
+    {
+        GameObject obstacle = Host.CreateSceneChild(blocks, type.ToString());
+        obstacle.tag = tag;
+        obstacle.layer = LayerMask.NameToLayer("Obstacles");
+        GameScenes.Box(obstacle, new Vector3(width, height, 2), height / 2, true);
     }
 
     /// <summary>A track piece: its "Path" with the piece's type and a straight centre line.</summary>

@@ -1,11 +1,16 @@
 // The engine's part of a run: what the prefabs that a run instantiates hold, in their plainest
 // working form, as the code reads them. "prefabs/Collectables" (CollectableSpawner) holds a
-// mythion tagged "Collectable" that CollectablePool copies, and a "PowerUps" child with one charm
-// object per power-up item, named after the item and holding its PowerUp behaviour
-// (PowerUps.UseMajorPowerUp), and the spiral pickup. Each god "Enemies/<GodType>" (EnemyBarrack.GetGod) holds a child
-// with the God behaviour and its Animator (Encounter.InitGod finds the God in the children;
-// God.SetOffsets moves its parent); a god's projectile is saved inactive (ChallengeEncounter).
-// Holds no game logic.
+// template tagged "Collectable" for each kind that CollectablePool hands out, and a "PowerUps"
+// child with one charm object per power-up item, named after the item and holding its PowerUp
+// behaviour (PowerUps.UseMajorPowerUp), and the spiral pickup. A pickup is a trigger box of 3 units
+// round its centre, which floats 2.5 (5 for a power-up) above the track
+// (CollectableSpawner.CalculateCollectablePosition), so the runner's body reaches it in her lane.
+// Each god "Enemies/<GodType>" (EnemyBarrack.GetGod) holds a child with the God behaviour and its
+// Animator (Encounter.InitGod finds the God in the children; God.SetOffsets moves its parent);
+// Inari's animator sits on its own child with InariAnimFx, which calls the God on its parent. A
+// god's projectile is saved inactive (ChallengeEncounter) as a trigger box a lane wide; it is named
+// with its lane like the low obstacles (ChallengeEncounter.Shoot), whose tag PlayerController reads
+// the lane for, and is tagged as one. Holds no game logic.
 using System;
 using UnityEngine;
 
@@ -31,15 +36,25 @@ public static class RunPrefabs
         }
         // A god's projectile is kept inactive: ChallengeEncounter pools copies and shoots the inactive ones.
         foreach (string projectile in new[] { "AmaterasuProjectile", "TsukuyomiProjectile", "BakuProjectile" })
-            Host.RegisterPrefab("Projectiles/" + projectile, null, go => go.SetActive(false));
+            Host.RegisterPrefab("Projectiles/" + projectile, null, go =>
+            {
+                go.tag = "LowObstacle";
+                GameScenes.Box(go, new Vector3(4, 4, 4), 0, true);
+                go.SetActive(false);
+            });
     }
 
-    /// <summary>A mythion template the pool copies (CollectablePool finds it by its tag); the charm objects wait inactive until PowerUps.UseMajorPowerUp turns one on.</summary>
+    /// <summary>A template of each kind the pool copies (CollectablePool finds them by their tag); the charm objects wait inactive until PowerUps.UseMajorPowerUp turns one on.</summary>
     static void BuildCollectables(GameObject go)
     {
-        GameObject mythion = Host.CreateSceneChild(go.transform, "Mythion");
-        mythion.tag = "Collectable";
-        ((Collectable)Host.AddPrefabComponent(mythion, typeof(Collectable))).type = Collectable.Type.Mythion;
+        foreach (Collectable.Type type in Enum.GetValues(typeof(Collectable.Type)))
+        {
+            if (type == Collectable.Type.PowerUp) continue;
+            GameObject pickup = Host.CreateSceneChild(go.transform, type.ToString());
+            pickup.tag = "Collectable";
+            ((Collectable)Host.AddPrefabComponent(pickup, typeof(Collectable))).type = type;
+            GameScenes.Box(pickup, new Vector3(3, 3, 3), 0, true);
+        }
         Transform powerUps = Host.CreateSceneChild(go.transform, "PowerUps").transform;
         foreach (Tuple<string, Type, PowerUp.PowerUpType> charm in charms)
         {
@@ -55,13 +70,15 @@ public static class RunPrefabs
         power.type = Collectable.Type.PowerUp;
         power.powerUpType = PowerUp.PowerUpType.Spiral;
         power.variant = PowerUp.Variant.Minor;
+        GameScenes.Box(spiral, new Vector3(3, 3, 3), 0, true);
     }
 
     static void BuildGod(GameObject go, EnemyBarrack.GodTypes type)
     {
-        GameObject body = Host.CreateSceneChild(go.transform, type.ToString(), typeof(Animator), typeof(God));
+        GameObject body = Host.CreateSceneChild(go.transform, type.ToString(), typeof(God));
         God god = body.GetComponent<God>();
         god.godType = type;
-        god.animator = body.GetComponent<Animator>();
+        GameObject animated = type == EnemyBarrack.GodTypes.Inari ? Host.CreateSceneChild(body.transform, "Inari", typeof(InariAnimFx)) : body;
+        god.animator = (Animator)Host.AddPrefabComponent(animated, typeof(Animator));
     }
 }
