@@ -335,7 +335,7 @@ public class CloudTests : GameTest
         ReturningPlayer();
         StartGame();
 
-        Camera.main.GetComponent<MainMenu>().HandleSingleTap();
+        TouchScreen(0);
         Host.RunFrames(3);
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Items));
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
@@ -345,10 +345,10 @@ public class CloudTests : GameTest
         return DieAndDecline();
     }
 
-    /// <summary>The player dies and declines to continue; answers the run's score.</summary>
+    /// <summary>The player runs on in her lane until something there stops her, and declines to continue; answers the run's score.</summary>
     static int DieAndDecline()
     {
-        PlayerController.Instance.Die(PlayerController.LiveState.Hit);
+        Assert.True(RunClosingCards(() => PlayerController.IsAlive != PlayerController.LiveState.Alive, 3000), "nothing in her lane");
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 200));
         int score = PlayerRunStats.GetScore();
         Assert.True(score > 0);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -136,5 +137,59 @@ public abstract class GameTest : IDisposable
     protected static void AssertNoExceptions()
     {
         Assert.True(Host.Exceptions.Count == 0, Host.Exceptions.Count == 0 ? "" : Host.Exceptions[0].ToString());
+    }
+
+    /// <summary>A finger put down mid-screen and lifted dx pixels to the side (0: a tap), through the engine's touch input.</summary>
+    protected static void TouchScreen(float dx)
+    {
+        Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
+        Host.Frame();
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = start + new Vector2(dx, 0) });
+        Host.Frame();
+        Input.SetTouches();
+    }
+
+    /// <summary>Runs until the condition holds; a tap closes an element's introduction card when it shows, as the player would.</summary>
+    protected static bool RunClosingCards(Func<bool> condition, int maxFrames)
+    {
+        return Host.RunUntil(() =>
+        {
+            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf)
+            {
+                TouchScreen(0);
+                Host.RunFrames(20);
+            }
+            return condition();
+        }, maxFrames);
+    }
+
+    /// <summary>The shield's triangle on the 1080×1920 screen (y up), a touch sample every 25 px.</summary>
+    protected static readonly List<Vector2> Triangle = Polyline(new Vector2(240, 1300), new Vector2(840, 1300), new Vector2(540, 700), new Vector2(240, 1300));
+
+    /// <summary>The corners joined by touch samples 25 px apart at most.</summary>
+    protected static List<Vector2> Polyline(params Vector2[] corners)
+    {
+        List<Vector2> points = new List<Vector2> { corners[0] };
+        for (int c = 1; c < corners.Length; c++)
+        {
+            int steps = Mathf.CeilToInt(Vector2.Distance(corners[c - 1], corners[c]) / 25f);
+            for (int i = 1; i <= steps; i++) points.Add(Vector2.Lerp(corners[c - 1], corners[c], (float)i / steps));
+        }
+        return points;
+    }
+
+    /// <summary>Puts a stroke's touches on the screen frame by frame, then lifts the finger.</summary>
+    protected static void Draw(List<Vector2> stroke)
+    {
+        for (int i = 0; i < stroke.Count; i++)
+        {
+            Input.SetTouches(new Touch { position = stroke[i], phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+            Host.Frame();
+        }
+        Input.SetTouches(new Touch { position = stroke[stroke.Count - 1], phase = TouchPhase.Ended });
+        Host.Frame();
+        Input.SetTouches();
+        Host.Frame();
     }
 }

@@ -55,7 +55,7 @@ public class MenuServiceTests : GameTest
     void StartIntroRun()
     {
         StartGame();
-        Camera.main.GetComponent<MainMenu>().HandleSingleTap();
+        TouchScreen(0);
         RunUntilScene("Level", 2000);
     }
 
@@ -170,7 +170,7 @@ public class MenuServiceTests : GameTest
         StartGame();
         // Six levels started before (set after the first launch, which starts from fresh preferences).
         Prefs.LevelsStarted = 6;
-        Camera.main.GetComponent<MainMenu>().HandleSingleTap();
+        TouchScreen(0);
         RunUntilScene("Level", 2000);
         Host.RunFrames(30);
         Assert.Equal(7, Prefs.LevelsStarted);

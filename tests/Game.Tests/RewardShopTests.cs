@@ -160,6 +160,14 @@ public class RewardShopTests : GameTest
         AssertNoExceptions();
     }
 
+    /// <summary>Presses Collect on the popup of the story fragments that ends the level's reward.</summary>
+    static void CollectRewardFragments()
+    {
+        Transform popup = null;
+        Assert.True(Host.RunUntil(() => (popup = InGameGUI.Instance.transform.Cast<Transform>().FirstOrDefault(t => t.name == "PopupCollectRewardFragment(Clone)")) != null, 600), "no collect popup");
+        popup.Find("ButtonGroup/Collect").GetComponent<Button>().onClick.Invoke();
+    }
+
     [Fact]
     public void FinishedStoryLevelBanksCurrencyUnlocksAndRewards()
     {
@@ -169,20 +177,15 @@ public class RewardShopTests : GameTest
         Prefs.UnlockLevel(1, 2, 1);
         Assert.False(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.False(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
-        PlayStoryLevel(2, 1);
-        Host.RunFrames(30);
         int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
-        PlayerRunStats stats = Camera.main.GetComponent<PlayerRunStats>();
-        stats.MythionCollected(40);
-        stats.StoryFragmentCollected(3);
+        PlayStoryLevel(2, 1);
 
-        // The altar's tap.
-        EnvironmentState.Instance.LevelCompleted(true);
+        // She runs in her lane past the smashables beside it, picking up its five mythions and a story fragment.
+        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 2-1 not completed");
         Host.RunFrames(30);
-
-        Assert.Equal(mythions + 40, Prefs.Mythions);
-        // The run's 3 and the level's first challenge, running through it.
-        Assert.Equal(fragments + 3 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Assert.Equal(mythions + 5, Prefs.Mythions);
+        // The run's fragment and the level's first challenge, running through it.
+        Assert.Equal(fragments + 1 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
         Assert.Equal(2, Prefs.GetUnlockedLevels(1, 2));
         Assert.True(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.True(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
@@ -191,6 +194,13 @@ public class RewardShopTests : GameTest
         // The player's progress is saved to the cloud.
         Parse.ParseObject saved = Parse.ParseObject.GetQuery(Soldevia.AnonymousClass.name).FindAsync().Result.Single();
         Assert.Equal(2, SimpleJSON.JSON.Parse(saved.Get<string>(Soldevia.AnonymousClass.data))["UnlockedLevels"][1][2].AsInt);
+
+        // The reward ends in the challenge's fragments; once collected the level intro's buttons come back.
+        Transform buttons = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("ControlButtons");
+        Assert.False(buttons.Find("BackButton").gameObject.activeSelf);
+        CollectRewardFragments();
+        Assert.True(Host.RunUntil(() => buttons.Find("BackButton").gameObject.activeSelf, 600), "no way back");
+        Assert.True(buttons.Find("NextLevelButton").gameObject.activeSelf);
         AssertNoExceptions();
     }
 
@@ -202,10 +212,13 @@ public class RewardShopTests : GameTest
         Prefs.FirstRun = 1;
         Prefs.UnlockLevel(1, 1, 2);
         PlayStoryLevel(1, 2);
-        Host.RunFrames(30);
         int fragments = Prefs.StoryFragments;
 
-        EnvironmentState.Instance.LevelCompleted(true);
+        // The altar holds her until a tap.
+        Assert.True(Host.RunUntil(() => LevelEndPiece.FlowInProgress, 2000), "altar not reached");
+        Host.RunFrames(120);
+        Tap();
+        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 120), "the tap did not end the level");
         Host.RunFrames(5);
         LevelQuests quests = LevelData.levelQuests[0][0][1];
         Assert.True(quests.IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
@@ -213,13 +226,8 @@ public class RewardShopTests : GameTest
         Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
         Assert.True(RewardSystem.GetInstance().challengeCompleted);
 
-        // The reward and challenge animations end; the collect popup is answered.
-        RewareGuiFuncs reward = InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Reward).GetComponent<RewareGuiFuncs>();
-        reward.EndRewarding();
-        reward.ShowStoryFragmentReward();
-        Host.RunFrames(2);
-        Transform popup = InGameGUI.Instance.transform.Find("PopupCollectRewardFragment(Clone)");
-        popup.Find("ButtonGroup/Collect").GetComponent<Button>().onClick.Invoke();
+        // The reward and challenge animations end in the collect popup, which is answered.
+        CollectRewardFragments();
         Host.RunFrames(120);
 
         Assert.False(RewardSystem.GetInstance().challengeCompleted);

@@ -44,38 +44,23 @@ public class RunEventTests : GameTest
     /// <summary>The number of projectiles each shot of a god launched.</summary>
     readonly List<int> volleys = new List<int>();
 
-    /// <summary>Runs frames and plays the gods' animations as the engine would: a set trigger starts its clip, whose event calls the God.</summary>
-    bool RunWithGodAnimations(Func<bool> until, int maxFrames)
+    /// <summary>Runs frames, counting the projectiles each shot of the gods launches (a shot is its animation's event).</summary>
+    bool RunCountingVolleys(Func<bool> until, int maxFrames)
     {
-        for (int i = 0; i < maxFrames; i++)
+        HashSet<Transform> flying = new HashSet<Transform>();
+        return Host.RunUntil(() =>
         {
-            if (until()) return true;
-            Host.Frame();
             foreach (God god in UnityEngine.Object.FindObjectsOfType<God>())
             {
-                if (god.animator.GetBool("shoot"))
-                {
-                    god.animator.ResetTrigger("shoot");
-                    Transform projectiles = god.transform.parent.Find("GodObstacleParent");
-                    int flying = ActiveChildren(projectiles);
-                    Host.Send(god, "OnShootAnimation");
-                    volleys.Add(ActiveChildren(projectiles) - flying);
-                }
-                if (god.animator.GetBool("exit"))
-                {
-                    god.animator.ResetTrigger("exit");
-                    god.OnExitAnimationEnd();
-                }
+                HashSet<Transform> now = new HashSet<Transform>();
+                foreach (Transform child in god.transform.parent.Find("GodObstacleParent")) if (child.gameObject.activeSelf) now.Add(child);
+                now.ExceptWith(flying);
+                if (now.Count > 0) volleys.Add(now.Count);
+                flying.UnionWith(now);
+                flying.RemoveWhere(child => !child.gameObject.activeSelf);
             }
-        }
-        return until();
-    }
-
-    static int ActiveChildren(Transform parent)
-    {
-        int count = 0;
-        foreach (Transform child in parent) if (child.gameObject.activeSelf) count++;
-        return count;
+            return until();
+        }, maxFrames);
     }
 
     [Fact]
@@ -87,7 +72,7 @@ public class RunEventTests : GameTest
         Soldevia.PlayerPrefs.SetActivePowerUp(magnet);
         StartLevel("Custom/GodEncounter");
 
-        Assert.True(RunWithGodAnimations(() => Encounter.inProgress, 900), "the encounter did not begin");
+        Assert.True(RunCountingVolleys(() => Encounter.inProgress, 900), "the encounter did not begin");
         ChallengeEncounter challenge = Assert.IsType<ChallengeEncounter>(EnvironmentState.CurrentEncounter);
         Assert.Equal(LevelDecoder.TrackType.CHALLENGE, PlayerController.Instance.CurrentTrack.trackPieceType);
         God god = UnityEngine.Object.FindObjectOfType<God>();
@@ -95,24 +80,24 @@ public class RunEventTests : GameTest
         PlayerController.Instance.HandleDoubleTap();
         Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(magnet));
 
-        Assert.True(RunWithGodAnimations(() => volleys.Count >= 3, 900), "the god did not attack");
+        Assert.True(RunCountingVolleys(() => volleys.Count >= 3, 900), "the god did not attack");
         Assert.All(volleys, launched => Assert.Equal(5, launched));
-        Assert.True(RunWithGodAnimations(() => EnvironmentState.CurrentEncounter == null, 1800), "the encounter did not end");
+        Assert.True(RunCountingVolleys(() => EnvironmentState.CurrentEncounter == null, 1800), "the encounter did not end");
         Assert.False(Encounter.inProgress);
         Assert.False(god.gameObject.activeInHierarchy);
         Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
         AssertNoExceptions();
     }
 
-    /// <summary>Runs until the player reaches the first placed object with the tag, then raises the trigger contact the physics engine would.</summary>
+    /// <summary>Runs until the player reaches the first placed object with the tag, in her lane.</summary>
     static void RunInto(string tag)
     {
         GameObject thing = null;
         Assert.True(Host.RunUntil(() => (thing = Array.Find(GameObject.FindGameObjectsWithTag(tag), go => go.transform.parent != null)) != null, 300), "no " + tag + " placed");
         Transform player = PlayerController.Instance.playerTransform;
-        Assert.True(Host.RunUntil(() => Mathf.Abs(player.position.z - thing.transform.position.z) < 1f, 900), thing.name + " not reached");
+        Assert.True(Host.RunUntil(() => player.position.z > thing.transform.position.z - 2f, 900), thing.name + " not reached");
         Assert.Equal(thing.transform.position.x, player.position.x, 1);
-        Host.Send(PlayerController.Instance, "OnTriggerEnter", thing.GetComponent<Collider>());
+        Host.RunFrames(2);
     }
 
     static RejuvenateMenu Rejuvenate { get { return (RejuvenateMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Rejuvenate); } }

@@ -22,28 +22,40 @@ public class RunTests : GameTest
     /// <summary>A tap on the screen, read by Gestures; later than a double-tap window after the last one.</summary>
     static void Tap()
     {
-        Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Began });
-        Host.Frame();
-        Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Ended });
-        Host.Frame();
-        Input.SetTouches();
+        TouchScreen(0);
         Host.RunFrames(20);
     }
 
-    /// <summary>Runs until the player is on the track; a tap closes an enemy's introduction card, as the player would.</summary>
-    static bool RunUntilTrack(int track, int maxFrames)
+    /// <summary>True where an obstacle or an enemy stands in the lane at x within 25 units ahead of z.</summary>
+    static bool Blocked(float x, float z)
     {
-        return Host.RunUntil(() =>
-        {
-            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf) Tap();
-            return CurrentTrackNumber() >= track;
-        }, maxFrames);
+        foreach (string tag in new[] { "LowObstacle", "HighObstacle", "Smashable", "Tenglin" })
+            foreach (GameObject thing in GameObject.FindGameObjectsWithTag(tag))
+            {
+                Vector3 p = thing.transform.position;
+                if (thing.transform.parent != null && Mathf.Abs(p.x - x) < 3 && p.z - z > -2 && p.z - z < 25) return true;
+            }
+        return false;
     }
 
-    static void TapGate()
+    /// <summary>Swipes to a free lane beside her when something stands in the runner's lane ahead.</summary>
+    static void Dodge()
     {
-        Camera.main.GetComponent<MainMenu>().HandleSingleTap();
-        Host.RunFrames(5);
+        int lane = PlayerMovement.Instance.currentRunningLane;
+        float z = PlayerController.Instance.playerTransform.position.z;
+        if (!Blocked(lane * 5, z)) return;
+        foreach (int side in new[] { -1, 1 })
+            if (Mathf.Abs(lane + side) <= 2 && !Blocked((lane + side) * 5, z)) { TouchScreen(300 * side); return; }
+    }
+
+    /// <summary>Runs until the player is on the track, dodging what stands in her lane and closing the cards of what she meets.</summary>
+    static bool RunUntilTrack(int track, int maxFrames)
+    {
+        return RunClosingCards(() =>
+        {
+            Dodge();
+            return CurrentTrackNumber() >= track;
+        }, maxFrames);
     }
 
     static int CurrentTrackNumber()
@@ -61,6 +73,8 @@ public class RunTests : GameTest
         PlayStoryLevel(1, 1);
 
         Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 1-1 not completed");
+        // Of the level's two mythions she picks up the one in her lane.
+        Assert.Equal(1, PlayerRunStats.CollectedMythions);
         Assert.Equal(6, CurrentTrackNumber());
         Assert.True(PlayerController.Instance.CurrentTrack.IsEndPiece);
         Assert.Equal(0, PlayerMovement.Instance.Speed);
@@ -99,7 +113,7 @@ public class RunTests : GameTest
         Soldevia.PlayerPrefs.UnlockInfinity();
         Soldevia.PlayerPrefs.SetLastGate(0);
         StartGame();
-        TapGate();
+        Tap();
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Items));
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
         RunUntilScene("Level");
@@ -109,6 +123,7 @@ public class RunTests : GameTest
         int score = PlayerRunStats.GetScore();
         Assert.True(RunUntilTrack(9, 3000));
 
+        Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
         Assert.True(PlayerRunStats.GetScore() > score);
         Assert.True(PlayerMovement.Instance.Distance > 800);
         Assert.True(EnvironmentState.Instance.LevelLength > PlayerMovement.Instance.Distance + 200, "no pieces ahead");
@@ -134,11 +149,9 @@ public class RunTests : GameTest
         PlayStoryLevel(7, 6);
         Assert.NotNull(AdamController.Instance);
 
-        // The catch stops the runner short of the level's end piece.
+        // The catch stops the runner short of the level's end piece; Adam's stop leads into the outro.
         Assert.True(Host.RunUntil(() => PlayerMovement.Instance.Speed == 0, 4000), "Adam not caught");
         Assert.False(PlayerController.Instance.CurrentTrack.IsEndPiece);
-        // The end of Adam's stop animation, an animation event in the engine.
-        Host.Send(AdamController.Instance, "KissCamTransitionIn");
         Assert.True(Host.RunUntil(() => OutroConversation.OutroInProgress, 300));
         for (int i = 0; i < 5; i++) Tap();
         Assert.False(Soldevia.PlayerPrefs.IsStoryCompleted(1));

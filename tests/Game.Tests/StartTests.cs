@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using LevelDecoder;
 using Soldevia;
@@ -91,14 +92,21 @@ public class StartTests : GameTest
         SwipeWhenRunnerWaits(Tutorial.Step.Jump, Swipe.Direction.UP);
         Assert.Equal(2, PlayerRunStats.LaneChanges);
         Assert.Equal(2, PlayerRunStats.Jumps);
-        Assert.True(Host.RunUntil(() => Prefs.FirstRun == 1, 1800), "EndIntro not reached");
+        // Once she has landed the altar shows the shield; a tap takes it, and she draws it when the runner waits.
+        Assert.True(Host.RunUntil(() => InGameGUI.Instance.transform.Cast<Transform>().Any(t => t.name == "PopUpCollectSymbol(Clone)"), 300), "no shield shown");
+        TouchScreen(0);
+        SwipeWhenRunnerWaits(Tutorial.Step.DrawTriangle, Swipe.Direction.DOWN);
+        Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Draw(Triangle);
+        Assert.True(PlayerController.Instance.SymbolPowers.IsActive(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Assert.True(RunClosingCards(() => Prefs.FirstRun == 1, 1800), "EndIntro not reached");
         Assert.True(Prefs.IntroSequenceCompleted);
         Assert.False(PlayerRunStats.introSequenceRunning);
 
-        // Past the intro's own pieces a fall is no longer forgiven: the continue offer shows and,
-        // left unanswered, times out into one trip back to the main menu.
-        Host.RunUntil(() => PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt, 600);
-        Hit("FallingPit");
+        // Past the intro's own pieces a hit is no longer forgiven: once something in her lane stops
+        // her the continue offer shows and, left unanswered, times out into one trip back to the main menu.
+        Assert.True(RunClosingCards(() => PlayerController.IsAlive != PlayerController.LiveState.Alive, 3000), "nothing in her lane");
+        Assert.True(PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120));
         scenes.Clear();
         RunUntilScene("MainMenu");
@@ -266,17 +274,6 @@ public class StartTests : GameTest
     static void WalkToGate()
     {
         Assert.True(Host.RunUntil(() => Vector3.Distance(PlayerController.Instance.playerTransform.position, PlayerMovement.Instance.mainMenuPosition.position) < 1f, 600));
-    }
-
-    /// <summary>A finger put down mid-screen and lifted dx pixels to the side (0: a tap), through the engine's touch input.</summary>
-    static void TouchScreen(float dx)
-    {
-        Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
-        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
-        Host.Frame();
-        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = start + new Vector2(dx, 0) });
-        Host.Frame();
-        Input.SetTouches();
     }
 
     /// <summary>Walks leftwards round the ring to the gate with this id.</summary>

@@ -14,7 +14,6 @@ using Xunit;
 /// </summary>
 public class SymbolTests : GameTest
 {
-    static readonly List<Vector2> Triangle = Polyline(new Vector2(240, 1300), new Vector2(840, 1300), new Vector2(540, 700), new Vector2(240, 1300));
     static readonly List<Vector2> Scribble = Polyline(new Vector2(450, 1000), new Vector2(780, 1350), new Vector2(320, 1250), new Vector2(700, 760),
         new Vector2(560, 1390), new Vector2(300, 820), new Vector2(790, 1080), new Vector2(410, 700), new Vector2(640, 1200), new Vector2(350, 1100), new Vector2(760, 900));
     static readonly List<Vector2> Spiral = ClockwiseSpiral();
@@ -36,13 +35,10 @@ public class SymbolTests : GameTest
         Assert.False(player.bulletTime.IsActive);
 
         // The spiral is drawn when a spiral power-up is picked up: the spawner places one ahead
-        // and the player runs into it.
+        // in her lane and she runs into it.
         CollectableSpawner spawner = GameObject.FindGameObjectWithTag("LevelConstructor").GetComponent<CollectableSpawner>();
-        spawner.StartCoroutine(spawner.SpawnCollectablesAtCurrentDistance(Collectable.Type.PowerUp, 1, 20));
-        Host.RunUntil(() => Object.FindObjectOfType<SpiralPower>() != null, 60);
-        Host.Send(Object.FindObjectOfType<SpiralPower>(), "OnTriggerEnter", player.GetComponent<Collider>());
-        Host.Frame();
-        Assert.True(player.bulletTime.IsActive);
+        spawner.StartCoroutine(spawner.SpawnCollectablesAtCurrentDistance(Collectable.Type.PowerUp, 1, 20, PlayerMovement.Instance.currentRunningLane));
+        Assert.True(Host.RunUntil(() => player.bulletTime.IsActive, 300), "the spiral power-up was not picked up");
         Draw(Spiral);
         Assert.True(PlayerRunStats.spiralSymbolActive, "the spiral starts the flight");
         Assert.False(player.bulletTime.IsActive);
@@ -123,20 +119,6 @@ public class SymbolTests : GameTest
         return PlayerController.Instance;
     }
 
-    /// <summary>Puts a stroke's touches on the screen frame by frame, then lifts the finger.</summary>
-    static void Draw(List<Vector2> stroke)
-    {
-        for (int i = 0; i < stroke.Count; i++)
-        {
-            Input.SetTouches(new Touch { position = stroke[i], phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
-            Host.Frame();
-        }
-        Input.SetTouches(new Touch { position = stroke[stroke.Count - 1], phase = TouchPhase.Ended });
-        Host.Frame();
-        Input.SetTouches();
-        Host.Frame();
-    }
-
     /// <summary>A stroke file (#resolution, #originalData) as Parse ShapeData with its label.</summary>
     static void SaveStrokeFile(List<Vector2> stroke, string label)
     {
@@ -167,17 +149,6 @@ public class SymbolTests : GameTest
     static void WaitForFrames(System.Func<bool> condition, int maxFrames)
     {
         Host.RunUntil(() => { Thread.Sleep(1); return condition(); }, maxFrames);
-    }
-
-    static List<Vector2> Polyline(params Vector2[] corners)
-    {
-        List<Vector2> points = new List<Vector2> { corners[0] };
-        for (int c = 1; c < corners.Length; c++)
-        {
-            int steps = Mathf.CeilToInt(Vector2.Distance(corners[c - 1], corners[c]) / 25f);
-            for (int i = 1; i <= steps; i++) points.Add(Vector2.Lerp(corners[c - 1], corners[c], (float)i / steps));
-        }
-        return points;
     }
 
     /// <summary>Clockwise from the centre: (540 + 32t·cos(−t), 1000 + 32t·sin(−t)), t 0.5..4π.</summary>
