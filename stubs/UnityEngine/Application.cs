@@ -5,8 +5,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Application
     {
         static string persistentPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-standin");
@@ -22,7 +20,6 @@ namespace UnityEngine
             set { persistentPath = value; PlayerPrefs.Forget(); }
         }
 
-
         /// <summary>True once the game asked to quit.</summary>
         public static bool QuitRequested { get; internal set; }
 
@@ -36,7 +33,6 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
     }
-
 
     public static class Time
     {
@@ -74,29 +70,24 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Raised for each message logged, with its type; the tests listen here.</summary>
-        public static event Action<LogType, string> Logged;
-
         public static bool isDebugBuild { get { return false; } }
 
-        static void Write(LogType type, string prefix, object message)
+        static void Write(string prefix, object message)
         {
             string text = message == null ? "Null" : message.ToString();
             Console.WriteLine(prefix + text);
-            if (Logged != null) Logged(type, text);
         }
 
-        public static void Log(object message) { Write(LogType.Log, "", message); }
+        public static void Log(object message) { Write("", message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
+        public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
+        public static void LogError(object message) { Write("Error: ", message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { Write(LogType.Exception, "Exception: ", exception); }
+        public static void LogException(Exception exception) { Write("Exception: ", exception); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
     }
-
 
     /// <summary>A portrait phone screen.</summary>
     public static class Screen

@@ -47,7 +47,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, onEnableCalled;
 
-
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
         public Coroutine StartCoroutine(string methodName, object value)

@@ -426,7 +426,6 @@ namespace UnityEngine
             }
         }
 
-
         internal static Component AddComponent(GameObject go, Type type, bool fillReferences)
         {
             if (type.IsAbstract || type.IsInterface)
@@ -439,6 +438,8 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.AttachTo(go);
             go.components.Add(c);
+            // An image that a scene or prefab held shows a blank sprite, named after its object.
+            if (fillReferences && c is UI.Image) ((UI.Image)c).sprite = new Sprite { name = go.name };
             if (fillReferences && deferredFills != null) deferredFills.Add(c);
             else if (fillReferences) FillReferences(c, 0);
             MonoBehaviour mb = c as MonoBehaviour;
@@ -1005,7 +1006,6 @@ namespace UnityEngine
                 if (i.owner == owner && (methodName == null || i.methodName == methodName)) i.cancelled = true;
         }
 
-
         #endregion
 
         #region scenes
@@ -1013,7 +1013,6 @@ namespace UnityEngine
         internal static void Track(AsyncOperation op) { asyncOperations.Add(op); }
 
         internal static Scene ActiveScene { get { return new Scene(activeScene.name, activeScene.buildIndex); } }
-
 
         internal static AsyncOperation RequestScene(string name, int buildIndex, bool async)
         {

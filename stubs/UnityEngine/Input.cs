@@ -1,11 +1,9 @@
 // Stand-in for the Unity engine: input. There is no screen: no touch, no mouse button and no key is
-// down unless a test puts it there with the stand-in-only members below (not Unity APIs):
+// down unless a test or the start puts it there with the stand-in-only members below (not Unity APIs):
 //   Input.SetTouches(params Touch[])   the touches of the next frames, until set again (none: SetTouches())
-//   Input.SetMousePosition(Vector3)    where the mouse is
-//   Input.PressMouseButton(int)        the button goes down: held from now, GetMouseButtonDown for one frame
-//   Input.ReleaseMouseButton(int)      the button goes up: no longer held, GetMouseButtonUp for one frame
 //   Input.PressKey(string)             GetKeyDown(name) for one frame
 // "For one frame" means until the end of the next Host.Frame(), so a test sets them and then runs a frame.
+// There is no mouse: its buttons are never down and it stays at the origin.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,24 +20,20 @@ namespace UnityEngine
     public static class Input
     {
         static Touch[] touches = new Touch[0];
-        static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
         static readonly HashSet<string> keysDown = new HashSet<string>();
 
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
 
-        public static Vector3 mousePosition { get; private set; }
-        public static bool GetMouseButton(int button) { return held[button]; }
-        public static bool GetMouseButtonDown(int button) { return down[button]; }
-        public static bool GetMouseButtonUp(int button) { return up[button]; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
 
         public static bool GetKeyDown(string name) { return keysDown.Contains(name); }
 
         /// <summary>Stand-in only: the touches seen from now on, until set again.</summary>
         public static void SetTouches(params Touch[] current) { touches = (Touch[])current.Clone(); }
-
-
-
 
         /// <summary>Stand-in only: a key (by its name, e.g. "escape") goes down for one frame.</summary>
         public static void PressKey(string name) { keysDown.Add(name); }
@@ -47,17 +41,14 @@ namespace UnityEngine
         /// <summary>Ends the one-frame states; called by Host at the end of each frame.</summary>
         internal static void EndFrame()
         {
-            for (int i = 0; i < down.Length; i++) down[i] = up[i] = false;
             keysDown.Clear();
         }
 
-        /// <summary>No touch, no button, no key; called by Host.Reset.</summary>
+        /// <summary>No touch and no key; called by Host.Reset.</summary>
         internal static void Clear()
         {
             touches = new Touch[0];
-            for (int i = 0; i < held.Length; i++) held[i] = false;
             EndFrame();
-            mousePosition = Vector3.zero;
         }
     }
 }

@@ -58,8 +58,6 @@ namespace UnityEngine
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public float this[int i] { get { return i == 0 ? x : i == 1 ? y : z; } }
 
-
-
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static Vector3 Cross(Vector3 a, Vector3 b)
@@ -102,16 +100,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
         public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")"; }
-    }
-
-    public struct Vector4
-    {
-        public float x, y, z, w;
-
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ", " + w + ")"; }
     }
 
     public struct Quaternion
@@ -322,7 +310,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random generator = new System.Random();
-
 
         /// <summary>A float in [min, max].</summary>
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-
     public class Object
     {
         static int nextInstanceId;
@@ -15,8 +14,8 @@ namespace UnityEngine
 
         public Object() { }
 
-        public virtual string name { get { return objectName; } set { objectName = value; } }
-
+        /// <summary>An object made without a name has the empty name, as in the engine.</summary>
+        public virtual string name { get { return objectName ?? ""; } set { objectName = value; } }
 
         /// <summary>A shallow copy with its own identity, used by Instantiate.</summary>
         internal Object CloneObject()

@@ -86,7 +86,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {

@@ -2,7 +2,6 @@
 // registered with Host.RegisterScene; a load completes at the start of the next frame.
 namespace UnityEngine.SceneManagement
 {
-
     public struct Scene
     {
         readonly string sceneName;

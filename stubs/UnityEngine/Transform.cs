@@ -16,11 +16,9 @@ namespace UnityEngine
         Quaternion localRotationValue = Quaternion.identity;
         Vector3 localScaleValue = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
-        public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; hasChanged = true; } }
-        public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; hasChanged = true; } }
+        public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
+        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
+        public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
@@ -69,7 +67,6 @@ namespace UnityEngine
 
         static float Divide(float a, float b) { return Math.Abs(b) < 1e-10f ? a : a / b; }
 
-
         public Transform GetChild(int index)
         {
             if (index >= children.Count && gameObject.sceneHeld)
@@ -100,7 +97,6 @@ namespace UnityEngine
         [Obsolete("Use Find")] public Transform FindChild(string path) { return Find(path); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
 
         public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
@@ -151,7 +147,6 @@ namespace UnityEngine
         public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-
 
         public enum Axis { Horizontal, Vertical }
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
