@@ -1,8 +1,8 @@
 // The engine's part of the start: the scenes that the code loads, with their build indices
 // (GameSettings.Scenes) and the root objects, holding the project's behaviours, that the code shows
-// each scene holds (GameObject.Find names, tags, singletons set in Awake), and the prefab that the
-// code instantiates for its cloud service. What else a scene held is answered by the stand-in
-// engine with blank placeholders. Holds no game logic.
+// each scene holds (GameObject.Find names, tags, singletons set in Awake), and the prefabs that the
+// code instantiates for its cloud service and its shop and social rows. What else a scene held is
+// answered by the stand-in engine with blank placeholders. Holds no game logic.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,9 @@ public static class GameScenes
             go.tag = "Server";
             Host.AddPrefabComponent(go, typeof(Soldevia.Cloud));
         });
+        // A shop or social row, whose icon shows a medal until a friend's picture replaces it (SocialMenu).
+        Host.RegisterPrefab("Prefabs/Shop/Item", null, go =>
+            ((Image)Host.AddPrefabComponent(go.transform.Find("ItemIcon/Background").gameObject, typeof(Image))).sprite.name = "Medal");
         LevelModels.Register();
         // The minor enemy that the track pieces in Resources place.
         Host.RegisterPrefab("Enemies/Tengling", null, go =>
@@ -69,6 +72,7 @@ public static class GameScenes
         Host.CreateSceneObject("MainBezierController", null, typeof(MainBezierController));
         Host.CreateSceneObject("ProductManager", null, typeof(ProductManager));
         Host.CreateSceneObject("SplashScreen", null, typeof(SplashScreen));
+        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera)));
     }
 
     static void BuildLoadingScreen()
@@ -105,6 +109,8 @@ public static class GameScenes
         GameObject gui = Host.CreateSceneChild(root.transform, "InGameGUI", typeof(InGameGUI), typeof(InGameGUISwitcher), typeof(Gestures),
             typeof(UIGuideHandler), typeof(IntroduceElement));
         Host.CreateSceneChild(gui.transform, "DistanceMeter", typeof(DistanceMeter));
+        // The first launch's start screen, hidden until MainMenu.StartIntroSequence shows it.
+        Host.CreateSceneChild(gui.transform, "StartJourney").SetActive(false);
         BuildMenus(gui);
         // The end-of-level reward HUD, whose animator plays the reward (InGameGUISwitcher "RewardGui").
         Host.CreateSceneChild(gui.transform, "RewardGui", typeof(Animator), typeof(RewareGuiFuncs));
@@ -133,6 +139,13 @@ public static class GameScenes
         Menu(manager, gui, "fittingRoom", "FittingRoom", typeof(FittingRoom), Soldevia.Menu.Type.FittingRoom);
         LevelSelectButtons(gui.transform.Find("LevelIntroMenu").GetComponent<LevelIntroMenu>());
         StoryRows(gui.transform.Find("LibraryMenu"));
+        // The settings' restore button is the one under "Settings" (SettingsMenu.ToggleRestoreButton).
+        Transform settings = gui.transform.Find("SettingsMenu");
+        typeof(SettingsMenu).GetField("restoreButton", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(settings.GetComponent<SettingsMenu>(), Host.CreateSceneChild(settings.Find("Settings"), "RestoreButton", typeof(Button)).GetComponent<Button>());
+        // The daily dare's row shows George until a dare's sender is shown (SocialMenu.UpdateDailyDare).
+        ((Image)Host.AddPrefabComponent(gui.transform.Find("SocialMenu/FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel/NoDare/ItemIcon/Background").gameObject, typeof(Image)))
+            .sprite.name = "SpeakerSpriteGeorge";
     }
 
     /// <summary>
