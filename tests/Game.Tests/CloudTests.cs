@@ -138,6 +138,15 @@ public class CloudTests : GameTest
         Assert.Equal("Summary", PopupTitle());
         Assert.Equal("You couldn't beat the daily dare created by Friend One.",
             Popup.PopupStack.Last().transform.Find("MessageDescription").GetComponent<Text>().text);
+
+        // Back in the main menu the daily dare waits for the next day.
+        PressPopup("AcceptMessageButton");
+        InGameGUI.Instance.GoToMainMenu();
+        if (Popup.PopupCount > 0) PressPopup("AcceptMessageButton");
+        RunUntilScene("MainMenu");
+        social.ShowMenu();
+        Assert.True(Host.RunUntil(() => item.Find("ItemDescription").GetComponent<Text>().text.StartsWith("New Daily Dare available in: "), 900));
+        Assert.False(item.Find("ItemBuyButton").gameObject.activeSelf);
         AssertNoExceptions();
     }
 
@@ -195,7 +204,10 @@ public class CloudTests : GameTest
         StartGame();
         Assert.Equal(0, Soldevia.PlayerPrefs.GetUnlockedLevels(1, 2));
         Cloud.Instance.GetExistingNonConsumableParseObject();
-        Cloud.Instance.GetNonConsumablesFromCloud();
+        SettingsMenu settings = (SettingsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Settings);
+        settings.ToggleMenu();
+        Host.RunFrames(2);
+        settings.transform.Find("Settings/RestoreButton").GetComponent<Button>().onClick.Invoke();
         RunUntilScene("LoadingScreen");
         RunUntilScene("MainMenu");
 
@@ -381,13 +393,15 @@ public class CloudTests : GameTest
             LevelChallenge.LevelSeed, seed);
     }
 
-    /// <summary>The dare's row in the social menu, once the player's dares are fetched as MainMenu.CheckMessagesAndDares fetches them.</summary>
+    /// <summary>The dare's row in the open social menu, once the dares of a signed-in player are fetched as MainMenu.CheckMessagesAndDares fetches them.</summary>
     static Transform FetchedDare(ParseObject sent)
     {
-        Cloud.Instance.GetAvailableChallenges();
-        Host.RunFrames(2);
         SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
-        return ItemWithId(social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel"), sent.ObjectId);
+        social.ShowMenu();
+        Cloud.Instance.GetAvailableChallenges();
+        Transform panel = social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel");
+        Assert.True(Host.RunUntil(() => Enumerable.Range(0, panel.childCount).Any(i => panel.GetChild(i).Find("ItemID").GetComponent<Text>().text == sent.ObjectId), 900), "no dare fetched");
+        return ItemWithId(panel, sent.ObjectId);
     }
 
     static Transform ItemWithId(Transform panel, string id)

@@ -126,6 +126,7 @@ public class StartTests : GameTest
         Gates gates = Menu.gates;
         Assert.Equal(0, gates.CurrentGate.GateId);
         Assert.False(Gestures.Instance.InputBlocked());
+        Assert.False(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
 
         TouchScreen(-300);
         Assert.Equal(1, gates.CurrentGate.GateId);
