@@ -133,9 +133,9 @@ public class EnvironmentState : MonoBehaviour {
 		if (SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.Level) {
 			if (LevelDecoder.Loader.levelToLoad.IsSeeded ()) {
 				SetLevelSeed (LevelDecoder.Loader.levelToLoad.Seed);
-			} else if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Story) {
-				// A story level can use a seed set in the inspector. A value of 0 means a new seed
-				// is drawn.
+			} else if (LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Story || LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite) {
+				// A story or endless level can use a seed set in the inspector. A value of 0 means a
+				// new seed is drawn.
 				if (levelSeed != 0) {
 					SetLevelSeed (levelSeed);
 				} else {

@@ -31,6 +31,8 @@ public class CloudTests : GameTest
 
         ParseObject dare = Rows(LevelChallenge.name).Single();
         Assert.Equal("friend-1", dare.Get<string>(LevelChallenge.ChallengeToId));
+        // An endless run draws a seed of its own: the dare lays the same new track again.
+        Assert.NotEqual(0, dare.Get<int>(LevelChallenge.LevelSeed));
         Assert.Equal("Friend One", dare.Get<string>(LevelChallenge.ChallengeToName));
         Assert.Equal(SystemInfo.deviceUniqueIdentifier, dare.Get<string>(LevelChallenge.ChallengeFromId));
         Assert.Equal(score, dare.Get<int>(LevelChallenge.Score));
@@ -340,7 +342,7 @@ public class CloudTests : GameTest
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Items));
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
         RunUntilScene("Level");
-        Host.RunFrames(30);
+        Assert.True(RunClosingCards(() => PlayerMovement.Instance.Distance > 15, 300));
         if (duringRun != null) duringRun();
         return DieAndDecline();
     }

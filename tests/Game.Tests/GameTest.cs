@@ -122,6 +122,27 @@ public abstract class GameTest : IDisposable
         RunUntilScene("Level");
     }
 
+    /// <summary>A tap on the screen, read by Gestures; later than a double-tap window after the last one.</summary>
+    protected static void Tap()
+    {
+        Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Began });
+        Host.Frame();
+        Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Ended });
+        Host.Frame();
+        Input.SetTouches();
+        Host.RunFrames(20);
+    }
+
+    /// <summary>Runs until done; a tap closes an element's introduction card, as the player would (the endless track is new each run).</summary>
+    protected static bool RunClosingCards(Func<bool> done, int maxFrames)
+    {
+        return Host.RunUntil(() =>
+        {
+            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf) Tap();
+            return done();
+        }, maxFrames);
+    }
+
     /// <summary>Presses a button of the popup on top, as a person would.</summary>
     protected static void PressPopup(string button)
     {

@@ -22,18 +22,6 @@ public class RewardShopTests : GameTest
         RunUntilScene("MainMenu");
     }
 
-    /// <summary>A tap on the screen.</summary>
-    static void Tap()
-    {
-        Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Began });
-        Host.Frame();
-        Input.SetTouches(new Touch { position = centre, phase = TouchPhase.Ended });
-        Host.Frame();
-        Input.SetTouches();
-        Host.RunFrames(2);
-    }
-
     /// <summary>The main menu's shop, open on its charms tab.</summary>
     static ItemsMenu OpenItemsMenu()
     {

@@ -19,25 +19,10 @@ public class RunTests : GameTest
         Soldevia.PlayerPrefs.PlayerSelectedNextLevel = true;
     }
 
-    /// <summary>A tap on the screen, read by Gestures; later than a double-tap window after the last one.</summary>
-    static void Tap()
-    {
-        Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Began });
-        Host.Frame();
-        Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Ended });
-        Host.Frame();
-        Input.SetTouches();
-        Host.RunFrames(20);
-    }
-
-    /// <summary>Runs until the player is on the track; a tap closes an enemy's introduction card, as the player would.</summary>
+    /// <summary>Runs until the player is on the track, closing introduction cards.</summary>
     static bool RunUntilTrack(int track, int maxFrames)
     {
-        return Host.RunUntil(() =>
-        {
-            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf) Tap();
-            return CurrentTrackNumber() >= track;
-        }, maxFrames);
+        return RunClosingCards(() => CurrentTrackNumber() >= track, maxFrames);
     }
 
     static void TapGate()

@@ -91,13 +91,13 @@ public class StartTests : GameTest
         SwipeWhenRunnerWaits(Tutorial.Step.Jump, Swipe.Direction.UP);
         Assert.Equal(2, PlayerRunStats.LaneChanges);
         Assert.Equal(2, PlayerRunStats.Jumps);
-        Assert.True(Host.RunUntil(() => Prefs.FirstRun == 1, 1800), "EndIntro not reached");
+        Assert.True(RunClosingCards(() => Prefs.FirstRun == 1, 1800), "EndIntro not reached");
         Assert.True(Prefs.IntroSequenceCompleted);
         Assert.False(PlayerRunStats.introSequenceRunning);
 
         // Past the intro's own pieces a fall is no longer forgiven: the continue offer shows and,
         // left unanswered, times out into one trip back to the main menu.
-        Host.RunUntil(() => PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt, 600);
+        RunClosingCards(() => PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt, 600);
         Hit("FallingPit");
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120));
         scenes.Clear();
