@@ -250,6 +250,8 @@ public class IntroduceElement : MonoBehaviour
         IntroductionInProgress = false;
         ElementReached = false;
         elementToIntroduce.transform = null;
+        // The card's tap goes with the card, so a run that ends under it leaves no tap behind.
+        Gestures.Instance.tap.RemoveSingleTapListener(StopIntroduction);
         if (PlayerController.Instance != null)
             PlayerMovement.Instance.AllowMovement = true;
     }

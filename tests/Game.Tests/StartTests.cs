@@ -96,8 +96,14 @@ public class StartTests : GameTest
         Assert.False(PlayerRunStats.introSequenceRunning);
 
         // Past the intro's own pieces a fall is no longer forgiven: the continue offer shows and,
-        // left unanswered, times out into one trip back to the main menu.
+        // left unanswered, times out into one trip back to the main menu. The fall comes under an
+        // enemy's card, as the enemy shows it once in sight.
         RunClosingCards(() => PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt, 600);
+        Transform player = PlayerController.Instance.playerTransform;
+        GameObject enemy = new GameObject("Kappa") { tag = "Kappa" };
+        enemy.transform.position = player.position + player.forward * 120;
+        IntroduceElement.Instance.StartIntroduction(enemy.transform);
+        Assert.True(Host.RunUntil(() => InGameGUISwitcher.enabledHUDs[(int)InGameGUISwitcher.HUD.Introduction], 300), "no card");
         Hit("FallingPit");
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120));
         scenes.Clear();
@@ -106,6 +112,9 @@ public class StartTests : GameTest
         Assert.Equal(new[] { "LoadingScreen", "MainMenu" }, scenes);
         Assert.Equal(1, Prefs.FirstRun);
         Assert.False(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
+        // The card's tap went with the run: a tap in the main menu reaches no card.
+        TouchScreen(0);
+        Host.RunFrames(10);
         AssertNoExceptions();
     }
 
