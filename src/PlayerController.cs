@@ -211,7 +211,10 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public PlayerRunStats playerRunStats;
 
-    #pragma warning disable 0067
+    /// <summary>
+    /// Whole meters of distance already counted for the quests.
+    /// </summary>
+    private int metersRun;
 
     /// <summary>
     /// PlayerController delegate for modifying quest progress.
@@ -223,7 +226,18 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public static event AddQuestProgress QuestProgress;
 
-    #pragma warning restore 0067
+    /// <summary>
+    /// Raises QuestProgress where the counted thing happens, here or in the player's other classes.
+    /// </summary>
+    /// <param name="questID"> The global quest the progress counts for. </param>
+    /// <param name="amount"> How much progress was made. </param>
+    public static void OnQuestProgress(Quests.QuestID questID, int amount)
+    {
+        if (QuestProgress != null)
+        {
+            QuestProgress((int)questID, amount);
+        }
+    }
 
     void Awake ()
     {
@@ -248,6 +262,9 @@ public class PlayerController : MonoBehaviour
         }
 
         Animator.SetBool("sleep", false);
+        // The global quests listen to the run's progress even when the quests page was not opened
+        // in this session.
+        GlobalQuests.Activate();
 
         WingsAnimator = transform.Find("Eve/EveWings").GetComponent<Animator>();
         WingsAnimator.gameObject.SetActive(false);
@@ -379,6 +396,14 @@ public class PlayerController : MonoBehaviour
             return;
         }
 
+        // Each whole meter run counts once; a distance set back for a new run is only taken over.
+        int meters = (int)PlayerMovement.Instance.Distance;
+        if (meters > metersRun)
+        {
+            OnQuestProgress(Quests.QuestID.RunMeters, meters - metersRun);
+        }
+        metersRun = meters;
+
         // Clears a leftover death flag after a revival so the run animation is not held on death.
         if (Animator.GetBool("death2") && IsAlive == LiveState.Alive)
         {
@@ -424,11 +449,13 @@ public class PlayerController : MonoBehaviour
                 playerTransform.FindChild("MythionCollect").GetComponent<ParticleSystem>().Play();
                 AudioManager.Instance.Play(collectable.doubled ? AudioClipSettingsBank.Instance.MythionCollectDouble : AudioClipSettingsBank.Instance.MythionCollect);
                 playerRunStats.MythionCollected(collectable.doubled ? 2 : 1);
+                OnQuestProgress(Quests.QuestID.CollectMythions, collectable.doubled ? 2 : 1);
             }
             else if (collectable.type == Collectable.Type.MythionBundle || collectable.type == Collectable.Type.SpiralMythionBundle)
             {
                 AudioManager.Instance.Play(AudioClipSettingsBank.Instance.MythionBundleCollect);
                 playerRunStats.MythionCollected(20);
+                OnQuestProgress(Quests.QuestID.CollectMythions, 20);
             }
             else if (collectable.type == Collectable.Type.StoryFragment)
             {
@@ -440,6 +467,7 @@ public class PlayerController : MonoBehaviour
                 // Indexes the count array by the power-up type's integer value, so the array must
                 // cover every type.
                 PlayerRunStats.collectedPowerUps[(int)((PowerUp)collectable).powerUpType]++;
+                OnQuestProgress(Quests.QuestID.MinorPowerUp, 1);
                 AudioManager.Instance.Play(AudioClipSettingsBank.Instance.SpiralCollect);
             }
             else if (collectable.type == Collectable.Type.Token)
@@ -682,6 +710,7 @@ public class PlayerController : MonoBehaviour
             if (newState == LiveState.Enemy || newState == LiveState.BloodLeafRoots)
             {
                 PlayerRunStats.EnemyDestroyed();
+                OnQuestProgress(Quests.QuestID.KnockoutEnemies, 1);
                 playerRunStats.MythionCollected(GameSettings.ENEMY_DESTROY_MYTHION_REWARD, false);
                 return false;
             }
@@ -695,6 +724,7 @@ public class PlayerController : MonoBehaviour
         }
 
         IsAlive = newState;
+        OnQuestProgress(Quests.QuestID.Die, 1);
         Animator.SetBool("death2", true);
         // DeathAnimationFinished runs after one second; CancelInvoke on a level load drops it if
         // the scene changes first.

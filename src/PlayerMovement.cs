@@ -509,6 +509,7 @@ public class PlayerMovement : MonoBehaviour
 			(PlayerRunStats.introSequenceRunning && Tutorial.Instance.CurrentStep == Tutorial.Step.Jump))
 		{
 			PlayerRunStats.Jumps++;
+			PlayerController.OnQuestProgress(Quests.QuestID.Jump, 1);
 			if(Tutorial.Instance.CurrentStep == Tutorial.Step.Jump)
 			{
 				Tutorial.Instance.CompleteStep();

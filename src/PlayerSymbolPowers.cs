@@ -194,6 +194,12 @@ public class PlayerSymbolPowers {
         }
 
         PlayerRunStats.activatedSymbolPowers[(int)power]++;
+        if (QuestProgress != null)
+        {
+            // Only the Shield and the Leaf in the Wind are activated in a slot.
+            QuestProgress((int)Quests.QuestID.AdventureSymbol, 1);
+            QuestProgress((int)(power == SymbolDetection.Power.TRIANGLE_DEFENCE ? Quests.QuestID.ShieldMastery : Quests.QuestID.LeafMastery), 1);
+        }
         powerDurations[(int)power] = SymbolPowers[slot].ActivatePower(power);
         activationDistances[(int)power] = PlayerMovement.Instance.Distance;
     }
@@ -264,6 +270,11 @@ public class PlayerSymbolPowers {
                         PlayerController.Instance.powerUps.GetActivePowerUp(PowerUp.PowerUpType.Spiral).ToggleEffect(true);
                         PlayerController.Instance.bulletTime.End();
                         PlayerRunStats.SpiralPowersActivated();
+                        if (QuestProgress != null)
+                        {
+                            QuestProgress((int)Quests.QuestID.SpiralMastery, 1);
+                            QuestProgress((int)Quests.QuestID.GreatSpiral, 1);
+                        }
 
                         if (Tutorial.Instance.CurrentStep == Tutorial.Step.DrawSpiral) {
                             Tutorial.Instance.CompleteStep();

@@ -170,6 +170,7 @@ public class PowerUps {
 					// matched.
 					Soldevia.PlayerPrefs.DecreaseItemCount(activatedPowerUp, 1);
 					PlayerRunStats.PowerUpUseAmount++;
+					PlayerController.OnQuestProgress(Quests.QuestID.MajorPowerUp, 1);
 					AnalyticsManager.Instance.SendAnalytic("PowerUpActivated", "PowerUp", activatedPowerUp.Name);
 				}
 			}

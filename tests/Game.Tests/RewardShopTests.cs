@@ -315,36 +315,44 @@ public class RewardShopTests : GameTest
     public void GlobalQuestCompletedInTheLibraryIsRewarded()
     {
         if (Relaunch()) return;
+        // A player past the intro: jumping and running were handed out in an earlier session, 97 of
+        // the 100 jumps made then.
+        Prefs.FirstRun = 1;
+        Prefs.SetActiveQuest("Quest_Global_", 1, (int)Quests.QuestID.Jump);
+        Prefs.SetActiveQuest("Quest_Global_", 2, (int)Quests.QuestID.RunMeters);
+        Prefs.SetQuestProgress("Quest_Global_", (int)Quests.QuestID.Jump, 97);
         StartGame();
-        // The last social quest was handed out yesterday.
+        PlayStoryLevel(1, 1);
+        for (int i = 1; i <= 3; i++)
+        {
+            Assert.True(Host.RunUntil(() => PlayerMovement.Instance.Distance > 100 * i && !PlayerMovement.Instance.Jumping, 600));
+            PlayerController.Instance.HandleSwipe(Swipe.Direction.UP);
+        }
+        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 1-1 not completed");
+        int run = (int)PlayerMovement.Instance.Distance;
+        LoadingScreen.enterToLoadingScreen("MainMenu");
+        RunUntilScene("MainMenu");
+
+        // The last social quest was handed out yesterday. The quests tab shows the jumps quest
+        // completed, and its reward is collected.
         Prefs.SetQuestLastActivated("Quest_Social_", System.DateTime.Now.AddDays(-1).Day);
+        int mythions = Prefs.Mythions;
         MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
         Host.RunFrames(2);
         LibraryMenu library = (LibraryMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library);
-        // The quests tab.
         library.SwitchMenu(0);
         Host.RunFrames(2);
-        Quest quest = GlobalQuests.GetInstance().GetQuestFromSlot(1);
-        Assert.NotEqual(0, quest.ID);
-        Assert.NotEqual(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
-        Assert.Equal(quest.Title, library.transform.Find("QuestsMenu/Quest0/Title").GetComponent<Text>().text);
-        Quest social = SocialQuests.GetInstance().GetQuestFromSlot(1);
-        Assert.NotEqual(0, social.ID);
-        Assert.Equal(social.Title, library.transform.Find("QuestsMenu/Quest3/Title").GetComponent<Text>().text);
-
-        // The quest's progress reaches its target; the tab is opened again and the reward collected.
-        quest.IncreaseProgress(quest.TargetProgress);
-        int mythions = Prefs.Mythions;
-        library.SwitchMenu(2);
-        library.SwitchMenu(0);
+        PressPopup("AcceptMessageButton");
         Host.RunFrames(2);
-        Popup.PopupStack.Last().transform.Find("ButtonGroup/AcceptMessageButton").GetComponent<Button>().onClick.Invoke();
-        Host.RunFrames(2);
+        Assert.Equal(mythions + GlobalQuests.GetInstance().GetQuestById((int)Quests.QuestID.Jump).RewardAmount, Prefs.Mythions);
 
-        Assert.Equal(mythions + quest.RewardAmount, Prefs.Mythions);
-        // The other quests slide up; the freed last slot waits out its cooldown.
-        Assert.NotEqual(quest.ID, GlobalQuests.GetInstance().GetQuestFromSlot(1).ID);
+        // The running quest slides up, showing the meters of the run; the freed last slot waits out its cooldown.
+        Quest running = GlobalQuests.GetInstance().GetQuestFromSlot(1);
+        Assert.Equal((int)Quests.QuestID.RunMeters, running.ID);
+        Assert.Equal(running.Title, library.transform.Find("QuestsMenu/Quest0/Title").GetComponent<Text>().text);
+        Assert.Equal(run + " - " + running.TargetProgress, library.transform.Find("QuestsMenu/Quest0/Progress").GetComponent<Text>().text);
         Assert.Equal(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
+        Assert.Equal(SocialQuests.GetInstance().GetQuestFromSlot(1).Title, library.transform.Find("QuestsMenu/Quest3/Title").GetComponent<Text>().text);
         AssertNoExceptions();
     }
 }
