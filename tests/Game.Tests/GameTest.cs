@@ -150,16 +150,19 @@ public abstract class GameTest : IDisposable
         Input.SetTouches();
     }
 
+    /// <summary>A tap on the screen, read by Gestures; later than a double-tap window after the last one.</summary>
+    protected static void Tap()
+    {
+        TouchScreen(0);
+        Host.RunFrames(20);
+    }
+
     /// <summary>Runs until the condition holds; a tap closes an element's introduction card when it shows, as the player would.</summary>
     protected static bool RunClosingCards(Func<bool> condition, int maxFrames)
     {
         return Host.RunUntil(() =>
         {
-            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf)
-            {
-                TouchScreen(0);
-                Host.RunFrames(20);
-            }
+            if (IntroduceElement.Instance.IntroductionInProgress && InGameGUISwitcher.Instance.GetHUD(InGameGUISwitcher.HUD.Introduction).activeSelf) Tap();
             return condition();
         }, maxFrames);
     }

@@ -19,13 +19,6 @@ public class RunTests : GameTest
         Soldevia.PlayerPrefs.PlayerSelectedNextLevel = true;
     }
 
-    /// <summary>A tap on the screen, read by Gestures; later than a double-tap window after the last one.</summary>
-    static void Tap()
-    {
-        TouchScreen(0);
-        Host.RunFrames(20);
-    }
-
     /// <summary>True where an obstacle or an enemy stands in the lane at x within 25 units ahead of z.</summary>
     static bool Blocked(float x, float z)
     {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LevelDecoder;
 using Soldevia;
 using UnityEngine;
@@ -114,6 +113,9 @@ public class StartTests : GameTest
         Assert.Equal(new[] { "LoadingScreen", "MainMenu" }, scenes);
         Assert.Equal(1, Prefs.FirstRun);
         Assert.False(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
+        // The card's tap went with the run: a tap in the main menu reaches no card.
+        TouchScreen(0);
+        Host.RunFrames(10);
         AssertNoExceptions();
     }
 
@@ -249,16 +251,6 @@ public class StartTests : GameTest
         Assert.True(Host.RunUntil(() => Tutorial.Instance.CurrentStep == step && PlayerMovement.Instance.Speed == 0, 900), "runner not waiting for " + step);
         PlayerController.Instance.HandleSwipe(direction);
         Host.RunFrames(1);
-    }
-
-    /// <summary>The player runs into a hazard with this tag on the current track.</summary>
-    static void Hit(string tag)
-    {
-        GameObject hazard = new GameObject(tag + "0");
-        hazard.tag = tag;
-        hazard.transform.parent = PlayerController.Instance.CurrentTrack.transform;
-        typeof(PlayerController).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(PlayerController.Instance, new object[] { hazard.AddComponent<BoxCollider>() });
     }
 
     /// <summary>A player back after the intro who has seen the main menu's guides.</summary>
