@@ -328,11 +328,12 @@ public class RewardShopTests : GameTest
     public void GlobalQuestCompletedInTheLibraryIsRewarded()
     {
         if (Relaunch()) return;
-        // A player past the intro: jumping and running were handed out in an earlier session, 97 of
-        // the 100 jumps made then.
+        // A player past the intro: jumping, running and mythions were handed out in an earlier
+        // session, 97 of the 100 jumps made then.
         Prefs.FirstRun = 1;
         Prefs.SetActiveQuest("Quest_Global_", 1, (int)Quests.QuestID.Jump);
         Prefs.SetActiveQuest("Quest_Global_", 2, (int)Quests.QuestID.RunMeters);
+        Prefs.SetActiveQuest("Quest_Global_", 3, (int)Quests.QuestID.CollectMythions);
         Prefs.SetQuestProgress("Quest_Global_", (int)Quests.QuestID.Jump, 97);
         StartGame();
         PlayStoryLevel(1, 1);
@@ -359,11 +360,14 @@ public class RewardShopTests : GameTest
         Host.RunFrames(2);
         Assert.Equal(mythions + GlobalQuests.GetInstance().GetQuestById((int)Quests.QuestID.Jump).RewardAmount, Prefs.Mythions);
 
-        // The running quest slides up, showing the meters of the run; the freed last slot waits out its cooldown.
-        Quest running = GlobalQuests.GetInstance().GetQuestFromSlot(1);
+        // The running and mythion quests slide up, showing the meters of the run and the mythion
+        // picked up in her lane; the freed last slot waits out its cooldown.
+        Quest running = GlobalQuests.GetInstance().GetQuestFromSlot(1), mythionQuest = GlobalQuests.GetInstance().GetQuestFromSlot(2);
         Assert.Equal((int)Quests.QuestID.RunMeters, running.ID);
         Assert.Equal(running.Title, library.transform.Find("QuestsMenu/Quest0/Title").GetComponent<Text>().text);
         Assert.Equal(run + " - " + running.TargetProgress, library.transform.Find("QuestsMenu/Quest0/Progress").GetComponent<Text>().text);
+        Assert.Equal((int)Quests.QuestID.CollectMythions, mythionQuest.ID);
+        Assert.Equal("1 - " + mythionQuest.TargetProgress, library.transform.Find("QuestsMenu/Quest1/Progress").GetComponent<Text>().text);
         Assert.Equal(0, GlobalQuests.GetInstance().GetQuestFromSlot(3).ID);
         Assert.Equal(SocialQuests.GetInstance().GetQuestFromSlot(1).Title, library.transform.Find("QuestsMenu/Quest3/Title").GetComponent<Text>().text);
         AssertNoExceptions();
