@@ -34,7 +34,8 @@ public static class GameScenes
         Host.RegisterPrefab("Prefabs/Shop/Item", null, go =>
             ((Image)Host.AddPrefabComponent(go.transform.Find("ItemIcon/Background").gameObject, typeof(Image))).sprite.name = "Medal");
         LevelModels.Register();
-        // The minor enemy that the track pieces in Resources place.
+        // The minor enemy that the track pieces in Resources place: a trigger box of a body standing
+        // in its lane, which MinorEnemy.OnTriggerEnter meets the runner with.
         Host.RegisterPrefab("Enemies/Tengling", null, go =>
         {
             go.tag = "Tenglin";
@@ -99,7 +100,8 @@ public static class GameScenes
         GameObject root = Host.CreateSceneObject("PlayerDontDestroyOnLoad", null);
         // The player rides the follower that PlayerMovement moves along the track.
         Transform pathFollower = Host.CreateSceneChild(root.transform, "PathFollower").transform;
-        // Her box is her body standing in her lane (PlayerMovement keeps it there when she changes lanes).
+        // Her box is her body standing in her lane (PlayerMovement keeps it there when she changes
+        // lanes), not a trigger: the pickups, obstacles and enemies she meets are.
         GameObject player = Host.CreateSceneChild(pathFollower, "Player", typeof(PlayerController), typeof(PlayerMovement), typeof(Customization),
             typeof(SymbolDetection));
         player.tag = "Player";

@@ -144,7 +144,6 @@ public class CloudTests : GameTest
         // Back in the main menu the daily dare waits for the next day.
         PressPopup("AcceptMessageButton");
         InGameGUI.Instance.GoToMainMenu();
-        if (Popup.PopupCount > 0) PressPopup("AcceptMessageButton");
         RunUntilScene("MainMenu");
         social.ShowMenu();
         Assert.True(Host.RunUntil(() => item.Find("ItemDescription").GetComponent<Text>().text.StartsWith("New Daily Dare available in: "), 900));

@@ -113,7 +113,7 @@ public class StartTests : GameTest
         Assert.Equal(new[] { "LoadingScreen", "MainMenu" }, scenes);
         Assert.Equal(1, Prefs.FirstRun);
         Assert.False(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
-        // The card's tap went with the run: a tap in the main menu reaches no card.
+        // A card left up when the run ended took its tap with it: a tap in the main menu reaches no card.
         TouchScreen(0);
         Host.RunFrames(10);
         AssertNoExceptions();
