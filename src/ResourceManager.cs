@@ -86,11 +86,20 @@ public class ResourceManager
     }
 
     /// <summary>
-    /// Loads what the game needs before the main menu: the piece files.
+    /// Loads what the game needs before the main menu: the piece files and, under "audio/" and
+    /// their file names, the clips that AudioClipSettingsBank names (AudioBank.CreateAudio).
     /// </summary>
     public void LoadResources()
     {
         LoadPieceFiles();
+        foreach (System.Reflection.PropertyInfo property in typeof(AudioClipSettingsBank).GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+        {
+            if (property.PropertyType == typeof(Soldevia.AudioClipSettings))
+            {
+                Soldevia.AudioClipSettings clip = (Soldevia.AudioClipSettings)property.GetValue(AudioClipSettingsBank.Instance, null);
+                GetResource<AudioClip>("audio/" + clip.fileName);
+            }
+        }
         resourcesLoaded = true;
     }
 

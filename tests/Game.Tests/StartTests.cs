@@ -44,6 +44,7 @@ public class StartTests : GameTest
         Assert.Equal(0, Prefs.StoryFragments);
         Assert.True(InGameGUI.Instance.transform.FindChild("StartJourney").gameObject.activeSelf);
         Assert.True(PlayerRunStats.introSequenceRunning);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), source => source.name == "SpiralwaysTheme" && source.isPlaying);
         AssertNoExceptions();
     }
 
