@@ -20,6 +20,7 @@ public static class GameScenes
         Directory.CreateDirectory(dataFolder);
         Application.persistentDataPath = dataFolder;
         Resources.Folder = FindResources();
+        Application.dataPath = Path.GetDirectoryName(Resources.Folder);
 
         Host.RegisterScene("SplashScreen", GameSettings.Scenes.SplashScreen, BuildSplashScreen);
         Host.RegisterScene("LoadingScreen", GameSettings.Scenes.LoadingScreen, BuildLoadingScreen);

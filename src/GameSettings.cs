@@ -108,11 +108,12 @@ public static class GameSettings
     public const float VOLUME = 1f;
 
     /// <summary>
-    /// Folder the level editor writes level files to; piece files go to its "Pieces/" folder.
+    /// Folder the level editor writes level files to, the Resources' "Levels/" that the game reads;
+    /// piece files go to its "Pieces/" folder.
     /// </summary>
     public static string LevelFilePath
     {
-        get { return Application.persistentDataPath + "/Levels/"; }
+        get { return Application.dataPath + "/Resources/Levels/"; }
     }
 
     /// <summary>

@@ -20,6 +20,9 @@ namespace UnityEngine
             set { persistentPath = value; PlayerPrefs.Forget(); }
         }
 
+        /// <summary>The folder that holds the game's Resources folder, as the editor's Assets folder; the host sets it.</summary>
+        public static string dataPath { get; set; }
+
         /// <summary>True once the game asked to quit.</summary>
         public static bool QuitRequested { get; internal set; }
 

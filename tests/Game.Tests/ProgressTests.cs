@@ -96,6 +96,16 @@ public class ProgressTests : GameTest
     public void EditorSavesLevelAndPieceFilesThatReadBack()
     {
         if (Relaunch()) return;
+        // The editor writes into the Resources that the game reads: here a copy in the test's folder.
+        string assets = Path.Combine(DataFolder, "Assets");
+        foreach (string file in Directory.GetFiles(Resources.Folder, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(assets, "Resources", Path.GetRelativePath(Resources.Folder, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        Application.dataPath = assets;
+        Resources.Folder = Path.Combine(assets, "Resources");
         CreateCloud();
         Saver.Init(true);
         Saver.levelToSave.SetLevelType(LevelType.Story);
@@ -116,23 +126,17 @@ public class ProgressTests : GameTest
         Saver.pieceToSave.AddTrackPiece(TrackType.HILLUP, Theme.ThemeType.JapanWater);
         string path;
         Assert.Equal(1, Saver.SavePieceDataLocal("editorPiece", false, out path));
-        try
-        {
-            Assert.Equal(2, Saver.SavePieceDataLocal("editorPiece", false, out path));
-            Assert.Equal(1, Saver.SavePieceDataLocal("editorPiece", true, out path));
-            Assert.Equal(0, Saver.SavePieceDataLocal("bad\0name", true, out path));
+        Assert.Equal(2, Saver.SavePieceDataLocal("editorPiece", false, out path));
+        Assert.Equal(1, Saver.SavePieceDataLocal("editorPiece", true, out path));
+        Assert.Equal(0, Saver.SavePieceDataLocal("bad\0name", true, out path));
 
-            PieceFile piece = new PieceFile(new TextAsset(File.ReadAllText(PieceDataStorage.TrackPieceDirectory + "editorPiece.txt")));
-            Assert.Equal("editorPieces", piece.Category);
-            Assert.Equal(1, piece.MinDifficulty);
-            Assert.Equal(3, piece.MaxDifficulty);
-            Assert.Equal(new[] { Theme.ThemeType.JapanWater }, piece.themesToUse);
-            Assert.Equal(TrackType.HILLUP, piece.trackPieces.Single().Type);
-        }
-        finally
-        {
-            File.Delete(PieceDataStorage.TrackPieceDirectory + "editorPiece.txt");
-        }
+        PieceDataStorage.Instance.ReadAllPieceFiles(true);
+        PieceFile piece = PieceDataStorage.Instance.pieceFiles["editorPieces"].Single();
+        Assert.Equal("editorPiece", piece.Name);
+        Assert.Equal(1, piece.MinDifficulty);
+        Assert.Equal(3, piece.MaxDifficulty);
+        Assert.Equal(new[] { Theme.ThemeType.JapanWater }, piece.themesToUse);
+        Assert.Equal(TrackType.HILLUP, piece.trackPieces.Single().Type);
         AssertNoExceptions();
     }
 }
