@@ -36,12 +36,16 @@ public static class GameScenes
             ((Image)Host.AddPrefabComponent(go.transform.Find("ItemIcon/Background").gameObject, typeof(Image))).sprite.name = "Medal");
         LevelModels.Register();
         // The minor enemy that the track pieces in Resources place: a trigger box of a body standing
-        // in its lane, which MinorEnemy.OnTriggerEnter meets the runner with.
+        // in its lane, which MinorEnemy.OnTriggerEnter meets the runner with, its animator and its
+        // shadow, and nothing more (it is no LanternGhostFlock, which MinorEnemy asks it).
         Host.RegisterPrefab("Enemies/Tengling", null, go =>
         {
             go.tag = "Tenglin";
+            Host.AddPrefabComponent(go, typeof(Animator));
+            Host.CreateSceneChild(go.transform, "Shadow");
             ((MinorEnemy)Host.AddPrefabComponent(go, typeof(Tenglins))).enemyType = EnemyBarrack.EnemyTypes.Tengling;
             Box(go, new Vector3(4, 4, 2), 2, true);
+            Host.Seal(go);
         });
         StoryFinale.Register();
         RunPrefabs.Register();
@@ -107,6 +111,8 @@ public static class GameScenes
             typeof(SymbolDetection));
         player.tag = "Player";
         Box(player, new Vector3(2, 4, 2), 2, false);
+        // Her shadow beside her on the follower, which PlayerController keeps on the ground under her.
+        player.GetComponent<PlayerController>().shadowTransform = Host.CreateSceneChild(pathFollower, "Shadow").transform;
         Host.CreateSceneChild(root.transform, "LevelConstructor", typeof(ObstaclePool), typeof(TrackInitializer), typeof(EnvironmentState),
             typeof(Tutorial), typeof(Ads), typeof(EnemyBarrack)).tag = "LevelConstructor";
         GameObject gui = Host.CreateSceneChild(root.transform, "InGameGUI", typeof(InGameGUI), typeof(InGameGUISwitcher), typeof(Gestures),

@@ -448,7 +448,7 @@ public class PlayerController : MonoBehaviour
             {
                 playerTransform.FindChild("MythionCollect").GetComponent<ParticleSystem>().Play();
                 AudioManager.Instance.Play(collectable.doubled ? AudioClipSettingsBank.Instance.MythionCollectDouble : AudioClipSettingsBank.Instance.MythionCollect);
-                playerRunStats.MythionCollected(collectable.doubled ? 2 : 1);
+                playerRunStats.MythionCollected(collectable.doubled ? 2 : 1, true);
                 OnQuestProgress(Quests.QuestID.CollectMythions, collectable.doubled ? 2 : 1);
             }
             else if (collectable.type == Collectable.Type.MythionBundle || collectable.type == Collectable.Type.SpiralMythionBundle)
