@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using LevelDecoder;
 using Parse;
 using SimpleJSON;
@@ -108,12 +109,12 @@ public class CloudTests : GameTest
     }
 
     [Fact]
-    public void ChosenDailyDareLoadsItsSeedAndIsMarkedPlayedForToday()
+    public async Task ChosenDailyDareLoadsItsSeedAndIsMarkedPlayedForToday()
     {
         if (Relaunch()) return;
         ParseObject daily = SendDareToThisPlayer(777, 2500, DailyDareSubmit.ClassName);
         daily[DailyDareSubmit.Used] = true;
-        daily.SaveAsync().Wait();
+        await daily.SaveAsync();
         ReturningPlayer();
         StartGame();
 
@@ -287,12 +288,12 @@ public class CloudTests : GameTest
     }
 
     [Fact]
-    public void OutdatedDareIsDeletedInsteadOfPlayed()
+    public async Task OutdatedDareIsDeletedInsteadOfPlayed()
     {
         if (Relaunch()) return;
         ParseObject sent = SendDareToThisPlayer(12345, 1500);
         sent[LevelChallenge.Version] = 1;
-        sent.SaveAsync().Wait();
+        await sent.SaveAsync();
         ReturningPlayer();
         StartGame();
 
@@ -368,19 +369,6 @@ public class CloudTests : GameTest
         ((RejuvenateMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Rejuvenate)).Rejuvenate((int)RejuvenateMenu.RejuvenateType.No);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 10));
         return score;
-    }
-
-    /// <summary>A player past the intro and the first guides (shop visited), standing at the Endless World gate.</summary>
-    static void ReturningPlayer()
-    {
-        Soldevia.PlayerPrefs.FirstRun = 1;
-        Soldevia.PlayerPrefs.SetLastGate(0);
-        Soldevia.PlayerPrefs.UnlockLevel(1, 1, 1);
-        foreach (UIGuideHandler.GuideTexts guide in new[] { UIGuideHandler.GuideTexts.WelcomeEve, UIGuideHandler.GuideTexts.EnterGate,
-            UIGuideHandler.GuideTexts.StartRun, UIGuideHandler.GuideTexts.Mythions, UIGuideHandler.GuideTexts.BuyAndEquipPowerUp })
-            Soldevia.PlayerPrefs.SetUIGuideTextShown((int)guide);
-        Soldevia.PlayerPrefs.PlayerEnteredFirstGate = true;
-        Soldevia.PlayerPrefs.PlayerStartedFirstRun = true;
     }
 
     /// <summary>A dare from a friend to this player, saved as SendDareToCloud saves it.</summary>

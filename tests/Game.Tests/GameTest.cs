@@ -105,12 +105,24 @@ public abstract class GameTest : IDisposable
         return Soldevia.Cloud.Instance;
     }
 
+    /// <summary>A player back after the intro who has seen every guide of the menus.</summary>
+    protected static void ReturningPlayer()
+    {
+        Soldevia.PlayerPrefs.FirstRun = 1;
+        foreach (int guide in Enum.GetValues(typeof(UIGuideHandler.GuideTexts))) Soldevia.PlayerPrefs.SetUIGuideTextShown(guide);
+        Soldevia.PlayerPrefs.PlayerEnteredFirstGate = Soldevia.PlayerPrefs.PlayerStartedFirstRun = Soldevia.PlayerPrefs.PlayerSelectedNextLevel = true;
+    }
+
     /// <summary>
-    /// Starts a story level as the menus do: MainMenu.OpenLevelSelect sets the run stats,
-    /// LevelIntroMenu.ShowLevelInfo parses the level, LevelIntroMenu.LoadLevel loads it.
+    /// A returning player with the level open starts the game, then the level as the menus do:
+    /// MainMenu.OpenLevelSelect sets the run stats, LevelIntroMenu.ShowLevelInfo parses the level,
+    /// LevelIntroMenu.LoadLevel loads it.
     /// </summary>
     protected void PlayStoryLevel(int chapter, int level)
     {
+        ReturningPlayer();
+        Soldevia.PlayerPrefs.UnlockLevel(1, chapter, level);
+        StartGame();
         PlayerRunStats.mythology = 1;
         PlayerRunStats.chapter = chapter;
         PlayerRunStats.level = level;

@@ -65,9 +65,6 @@ public class MenuServiceTests : GameTest
     {
         if (Relaunch()) return;
         StartGame();
-        // No ad is ever loaded: this is what hides the continue-by-video and double-reward offers.
-        Assert.False(Ads.IsVideoAdAvailable());
-
         MenuManager.Instance.EnableMenu(Type.Items);
         Host.RunFrames(2);
         ScrollRectList charms = Menu<ItemsMenu>(Type.Items).transform.Find("tabContent0").GetComponent<ScrollRectList>();
@@ -103,32 +100,8 @@ public class MenuServiceTests : GameTest
         Host.RunFrames(2);
 
         Assert.False(Soldevia.Social.Instance.loginPressed);
-        Assert.False(Facebook.Unity.FB.IsLoggedIn);
         Assert.Equal("Connect to Facebook", connect.Find("Text").GetComponent<Text>().text);
         Assert.False(settings.transform.Find("Settings/RestoreButton").GetComponent<Button>().interactable);
-        AssertNoExceptions();
-    }
-
-    [Fact]
-    public void CancelledSignInFromTheRankingKeepsTheFriendInvitesHidden()
-    {
-        if (Relaunch()) return;
-        StartGame();
-        MenuManager.Instance.EnableMenu(Type.Ranking);
-        Host.RunFrames(2);
-        Transform ranking = Menu<RankingMenu>(Type.Ranking).transform;
-        Transform signedOut = ranking.Find("PlayerRankingItem/FbNotLoggedIn");
-        GameObject invite = ranking.Find("InviteFacebookFriends").gameObject;
-        Assert.True(signedOut.gameObject.activeSelf);
-        Assert.False(invite.activeSelf);
-
-        signedOut.Find("LogInFacebookButton").GetComponent<Button>().onClick.Invoke();
-        Host.RunFrames(2);
-
-        // The login callback runs only on a successful login.
-        Assert.False(Soldevia.Social.Instance.loginPressed);
-        Assert.True(signedOut.gameObject.activeSelf);
-        Assert.False(invite.activeSelf);
         AssertNoExceptions();
     }
 

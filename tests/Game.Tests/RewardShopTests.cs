@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -157,74 +158,48 @@ public class RewardShopTests : GameTest
     }
 
     [Fact]
-    public void FinishedStoryLevelBanksCurrencyUnlocksAndRewards()
+    public async Task FinishedStoryLevelBanksCurrencyUnlocksAndRewardsItsChallenge()
     {
         if (Relaunch()) return;
-        StartGame();
-        Prefs.FirstRun = 1;
-        Prefs.UnlockLevel(1, 2, 1);
         Assert.False(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.False(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
-        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
         PlayStoryLevel(2, 1);
+        int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
 
-        // She runs in her lane past the smashables beside it, picking up its five mythions and a story fragment.
+        // She runs in her lane past the smashables beside it to the end piece, picking up its five mythions and a story fragment.
         Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 2-1 not completed");
+        Assert.Equal(4, PlayerController.Instance.CurrentTrack.TrackNumber);
+        Assert.True(PlayerController.Instance.CurrentTrack.IsEndPiece);
+        Assert.Equal(0, PlayerMovement.Instance.Speed);
         Host.RunFrames(30);
         Assert.Equal(mythions + 5, Prefs.Mythions);
-        // The run's fragment and the level's first challenge, running through it.
+        // The run's fragment and the level's first challenge, running through it, which is recorded and the next made active.
         Assert.Equal(fragments + 1 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Assert.True(LevelData.levelQuests[0][1][0].IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
+        Assert.Equal((int)Quests.QuestID.TiredFeet, LevelData.GetActiveChallenge(0, 1, 0).ID);
+        Assert.True(RewardSystem.GetInstance().challengeCompleted);
         Assert.Equal(2, Prefs.GetUnlockedLevels(1, 2));
         Assert.True(Prefs.IsTrackPieceUnlocked(LevelDecoder.TrackType.JUMP, Theme.ThemeType.JapanNature));
         Assert.True(Prefs.IsSmashableUnlocked(Theme.ThemeType.JapanNature));
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.LevelIntro));
         Assert.True(RewardSystem.GetInstance().RewardAnimator.GetBool("RewardMytheons"));
         // The player's progress is saved to the cloud.
-        Parse.ParseObject saved = Parse.ParseObject.GetQuery(Soldevia.AnonymousClass.name).FindAsync().Result.Single();
+        Parse.ParseObject saved = (await Parse.ParseObject.GetQuery(Soldevia.AnonymousClass.name).FindAsync()).Single();
         Assert.Equal(2, SimpleJSON.JSON.Parse(saved.Get<string>(Soldevia.AnonymousClass.data))["UnlockedLevels"][1][2].AsInt);
 
-        // The reward ends in the challenge's fragments; once collected the level intro's buttons come back.
-        Transform buttons = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("ControlButtons");
-        Assert.False(buttons.Find("BackButton").gameObject.activeSelf);
+        // The reward ends in the challenge's fragments; once collected the level intro's buttons come
+        // back and the level the run unlocked plays its unlock.
+        Transform intro = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform;
+        Assert.False(intro.Find("ControlButtons/BackButton").gameObject.activeSelf);
         CollectRewardFragments();
-        Assert.True(Host.RunUntil(() => buttons.Find("BackButton").gameObject.activeSelf, 600), "no way back");
-        Assert.True(buttons.Find("NextLevelButton").gameObject.activeSelf);
-        AssertNoExceptions();
-    }
-
-    [Fact]
-    public void CompletedChallengeIsRecordedRewardedAndClaimed()
-    {
-        if (Relaunch()) return;
-        StartGame();
-        Prefs.FirstRun = 1;
-        Prefs.UnlockLevel(1, 1, 2);
-        PlayStoryLevel(1, 2);
-        int fragments = Prefs.StoryFragments;
-
-        // The altar holds her until a tap.
-        Assert.True(Host.RunUntil(() => LevelEndPiece.FlowInProgress, 2000), "altar not reached");
-        Host.RunFrames(120);
-        Tap();
-        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 120), "the tap did not end the level");
-        Host.RunFrames(5);
-        LevelQuests quests = LevelData.levelQuests[0][0][1];
-        Assert.True(quests.IsQuestCompleted((int)Quests.QuestID.CompleteLevel));
-        Assert.Equal((int)Quests.QuestID.TiredFeet, LevelData.GetActiveChallenge(0, 0, 1).ID);
-        Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
-        Assert.True(RewardSystem.GetInstance().challengeCompleted);
-
-        // The reward and challenge animations end in the collect popup, which is answered.
-        CollectRewardFragments();
-        Host.RunFrames(120);
-
+        Assert.True(Host.RunUntil(() => intro.Find("ControlButtons/BackButton").gameObject.activeSelf, 600), "no way back");
+        Assert.True(intro.Find("ControlButtons/NextLevelButton").gameObject.activeSelf);
         Assert.False(RewardSystem.GetInstance().challengeCompleted);
         Assert.False(InGameGUISwitcher.Instance.GetHUDEnabled(InGameGUISwitcher.HUD.Reward));
-        // Once the fragments are shown, the level the run unlocked plays its unlock.
-        Transform level3 = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.LevelIntro).transform.Find("LevelSelectButtons/LevelButton3");
-        Assert.True(level3.Find("GraphicLocked").GetComponent<Animator>().GetBool("UnlockLevel"));
-        Assert.True(level3.GetComponent<Toggle>().interactable);
-        Assert.Equal(fragments + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
+        Transform level2 = intro.Find("LevelSelectButtons/LevelButton2");
+        Assert.True(level2.Find("GraphicLocked").GetComponent<Animator>().GetBool("UnlockLevel"));
+        Assert.True(level2.GetComponent<Toggle>().interactable);
+        Assert.Equal(fragments + 1 + LevelQuests.ChallengeRewards[1], Prefs.StoryFragments);
         AssertNoExceptions();
     }
 
@@ -232,14 +207,10 @@ public class RewardShopTests : GameTest
     public void FinishingAChaptersLastLevelUnlocksItsStoryPiece()
     {
         if (Relaunch()) return;
-        StartGame();
-        Prefs.FirstRun = 1;
-        Prefs.UnlockLevel(1, 1, 3);
         PlayStoryLevel(1, 3);
-        Host.RunFrames(30);
         Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 1));
 
-        EnvironmentState.Instance.LevelCompleted(true);
+        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 1-3 not completed");
         Host.RunFrames(5);
 
         Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 1));
@@ -328,14 +299,11 @@ public class RewardShopTests : GameTest
     public void GlobalQuestCompletedInTheLibraryIsRewarded()
     {
         if (Relaunch()) return;
-        // A player past the intro: jumping, running and mythions were handed out in an earlier
-        // session, 97 of the 100 jumps made then.
-        Prefs.FirstRun = 1;
+        // Jumping, running and mythions were handed out in an earlier session, 97 of the 100 jumps made then.
         Prefs.SetActiveQuest("Quest_Global_", 1, (int)Quests.QuestID.Jump);
         Prefs.SetActiveQuest("Quest_Global_", 2, (int)Quests.QuestID.RunMeters);
         Prefs.SetActiveQuest("Quest_Global_", 3, (int)Quests.QuestID.CollectMythions);
         Prefs.SetQuestProgress("Quest_Global_", (int)Quests.QuestID.Jump, 97);
-        StartGame();
         PlayStoryLevel(1, 1);
         for (int i = 1; i <= 3; i++)
         {

@@ -14,20 +14,12 @@ public class RunEventTests : GameTest
     /// <summary>The tests' own Resources folder, merged with the game's as a project merges its Resources folders.</summary>
     static string TestResources([CallerFilePath] string file = "") { return Path.Combine(Path.GetDirectoryName(file), "TestResources"); }
 
-    /// <summary>A returning player: past the intro, the endless gate open, the god challenge seen before.</summary>
-    static void ReturningPlayer()
-    {
-        Soldevia.PlayerPrefs.FirstRun = 1;
-        Soldevia.PlayerPrefs.UnlockInfinity();
-        Soldevia.PlayerPrefs.SetUIGuideTextShown((int)UIGuideHandler.GuideTexts.WelcomeEve);
-        Soldevia.PlayerPrefs.SetElementIntroduced("CHALLENGE");
-    }
-
-    /// <summary>From the start to a running level, with the calls a tap on the endless gate makes (MainMenu.PlayInfinity), then the items menu's play.</summary>
+    /// <summary>A returning player who has seen the god challenge before, from the start to a running level, with the calls a tap on the endless gate makes (MainMenu.PlayInfinity), then the items menu's play.</summary>
     void StartLevel(string name)
     {
         Resources.Folder += Path.PathSeparator + TestResources();
         ReturningPlayer();
+        Soldevia.PlayerPrefs.SetElementIntroduced("CHALLENGE");
         StartGame();
         Soldevia.Cloud.Instance.ClearLevelData();
         Soldevia.Cloud.Instance.levelName = name;
@@ -169,7 +161,9 @@ public class RunEventTests : GameTest
         Assert.Equal(mythions + 1, Soldevia.PlayerPrefs.Mythions);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 60), "no game-over screen");
 
+        // A player past the charms' guide picks a charm again before the run.
         InGameGUI.Instance.Retry();
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
         Assert.True(Host.RunUntil(() => levelLoads == 1, 300), "the level was not loaded again");
         Host.RunFrames(60);
         Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);

@@ -1,24 +1,12 @@
-using System;
 using System.Linq;
 using LevelDecoder;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7, 8 and 35: a story level run to its end, the endless track, the story finale.</summary>
+/// <summary>Jobs 7, 8 and 35: a story level's end altar, the endless track, the story finale.</summary>
 public class RunTests : GameTest
 {
-    /// <summary>A player past the intro and every menu guide, so the main menu opens plainly on the last gate.</summary>
-    static void ReturningPlayer()
-    {
-        Soldevia.PlayerPrefs.FirstRun = 1;
-        foreach (UIGuideHandler.GuideTexts guide in Enum.GetValues(typeof(UIGuideHandler.GuideTexts)))
-            Soldevia.PlayerPrefs.SetUIGuideTextShown((int)guide);
-        Soldevia.PlayerPrefs.PlayerEnteredFirstGate = true;
-        Soldevia.PlayerPrefs.PlayerStartedFirstRun = true;
-        Soldevia.PlayerPrefs.PlayerSelectedNextLevel = true;
-    }
-
     /// <summary>True where an obstacle or an enemy stands in the lane at x within 25 units ahead of z.</summary>
     static bool Blocked(float x, float z)
     {
@@ -57,32 +45,9 @@ public class RunTests : GameTest
     }
 
     [Fact]
-    public void StoryLevelRunsToItsEndAndUnlocksTheNextLevel()
-    {
-        if (Relaunch()) return;
-        ReturningPlayer();
-        Soldevia.PlayerPrefs.UnlockLevel(1, 1, 1);
-        StartGame();
-        PlayStoryLevel(1, 1);
-
-        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 1-1 not completed");
-        // Of the level's two mythions she picks up the one in her lane.
-        Assert.Equal(1, PlayerRunStats.CollectedMythions);
-        Assert.Equal(6, CurrentTrackNumber());
-        Assert.True(PlayerController.Instance.CurrentTrack.IsEndPiece);
-        Assert.Equal(0, PlayerMovement.Instance.Speed);
-        Assert.Equal(2, Soldevia.PlayerPrefs.GetUnlockedLevels(1, 1));
-        Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.LevelIntro));
-        AssertNoExceptions();
-    }
-
-    [Fact]
     public void SymbolAltarHoldsThePlayerUntilATapThenUnlocksTheShield()
     {
         if (Relaunch()) return;
-        ReturningPlayer();
-        Soldevia.PlayerPrefs.UnlockLevel(1, 1, 2);
-        StartGame();
         PlayStoryLevel(1, 2);
 
         Assert.True(Host.RunUntil(() => LevelEndPiece.FlowInProgress, 2000), "altar not reached");
@@ -103,8 +68,6 @@ public class RunTests : GameTest
     {
         if (Relaunch()) return;
         ReturningPlayer();
-        Soldevia.PlayerPrefs.UnlockInfinity();
-        Soldevia.PlayerPrefs.SetLastGate(0);
         StartGame();
         Tap();
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Items));
@@ -135,10 +98,8 @@ public class RunTests : GameTest
     public void StoryFinaleCatchesAdamAndMarksTheStoryCompleted()
     {
         if (Relaunch()) return;
-        ReturningPlayer();
-        for (int chapter = 1; chapter <= 7; chapter++)
+        for (int chapter = 1; chapter < 7; chapter++)
             Soldevia.PlayerPrefs.UnlockLevel(1, chapter, LevelData.levels[chapter].Length);
-        StartGame();
         PlayStoryLevel(7, 6);
         Assert.NotNull(AdamController.Instance);
 

@@ -253,16 +253,6 @@ public class StartTests : GameTest
         Host.RunFrames(1);
     }
 
-    /// <summary>A player back after the intro who has seen the main menu's guides.</summary>
-    static void ReturningPlayer()
-    {
-        Prefs.FirstRun = 1;
-        Prefs.IntroSequenceCompleted = true;
-        foreach (int guide in System.Enum.GetValues(typeof(UIGuideHandler.GuideTexts))) Prefs.SetUIGuideTextShown(guide);
-        Prefs.PlayerEnteredFirstGate = true;
-        Prefs.PlayerStartedFirstRun = true;
-    }
-
     /// <summary>Runs until the player has walked to the current gate's walk point.</summary>
     static void WalkToGate()
     {

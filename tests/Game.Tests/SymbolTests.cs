@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using LevelDecoder;
 using Parse;
 using UnityEngine;
 using UnityEngine.UI;
@@ -61,8 +60,8 @@ public class SymbolTests : GameTest
     public void DownSwipeOpensNoDrawingWithoutAUsableSymbol()
     {
         if (Relaunch()) return;
-        // Only the spiral is unlocked at first, and it is no slot power.
-        PlayerController player = StartRun();
+        // Only the spiral is unlocked, and it is no slot power.
+        PlayerController player = StartRun(SymbolDetection.Power.SPIRAL);
         player.HandleSwipe(Swipe.Direction.DOWN);
         Assert.False(player.bulletTime.IsActive);
         AssertNoExceptions();
@@ -99,22 +98,11 @@ public class SymbolTests : GameTest
         AssertNoExceptions();
     }
 
-    /// <summary>From a started game into the run of story level 1-1, as the level intro menu starts it.</summary>
+    /// <summary>A player with these symbols unlocked in the run of story level 1-1.</summary>
     PlayerController StartRun(params SymbolDetection.Power[] unlocked)
     {
-        StartGame();
-        Soldevia.PlayerPrefs.FirstRun = 1;
         foreach (SymbolDetection.Power power in unlocked) Soldevia.PlayerPrefs.UnlockSymbol(power);
-        PlayerRunStats.mythology = 1;
-        PlayerRunStats.chapter = 1;
-        PlayerRunStats.level = 1;
-        Soldevia.Cloud.Instance.levelName = "Story/1-1";
-        Core.Clear();
-        Core.ParseLevelData("Levels/Story/1-1");
-        Difficulty.Instance.Reset();
-        PlayerRunStats.ResetRunStats();
-        LoadingScreen.enterToLoadingScreen("Level", Soldevia.Cloud.Instance.levelName);
-        RunUntilScene("Level");
+        PlayStoryLevel(1, 1);
         Host.RunFrames(30);
         return PlayerController.Instance;
     }
