@@ -255,7 +255,7 @@ public class CloudTests : GameTest
         int score = PlayInfinityUntilDead(() =>
         {
             // A stroke drawn in bullet time.
-            PlayerController.Instance.HandleSwipe(Swipe.Direction.DOWN);
+            TouchScreen(0, -300);
             Assert.True(PlayerController.Instance.bulletTime.IsActive);
             Vector2[] stroke = { new Vector2(300, 1300), new Vector2(500, 1000), new Vector2(700, 700), new Vector2(800, 600) };
             for (int i = 0; i < stroke.Length; i++)

@@ -151,13 +151,13 @@ public abstract class GameTest : IDisposable
         Assert.True(Host.Exceptions.Count == 0, Host.Exceptions.Count == 0 ? "" : Host.Exceptions[0].ToString());
     }
 
-    /// <summary>A finger put down mid-screen and lifted dx pixels to the side (0: a tap), through the engine's touch input.</summary>
-    protected static void TouchScreen(float dx)
+    /// <summary>A finger put down mid-screen and lifted dx pixels to the side and dy up (0, 0: a tap), through the engine's touch input.</summary>
+    protected static void TouchScreen(float dx, float dy = 0)
     {
         Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
         Input.SetTouches(new Touch { phase = TouchPhase.Began, position = start });
         Host.Frame();
-        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = start + new Vector2(dx, 0) });
+        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = start + new Vector2(dx, dy) });
         Host.Frame();
         Input.SetTouches();
     }

@@ -166,9 +166,9 @@ public class RewardShopTests : GameTest
         PlayStoryLevel(2, 1);
         int mythions = Prefs.Mythions, fragments = Prefs.StoryFragments;
 
-        // She runs in her lane past the smashables beside it to the end piece, picking up its five mythions and a story fragment.
-        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 2-1 not completed");
-        Assert.Equal(4, PlayerController.Instance.CurrentTrack.TrackNumber);
+        // She runs in her lane past the smashables and Tenglings beside it to the end piece, picking up its five mythions and a story fragment.
+        Assert.True(RunClosingCards(() => PlayerRunStats.levelCompleted, 2000), "level 2-1 not completed");
+        Assert.Equal(7, PlayerController.Instance.CurrentTrack.TrackNumber);
         Assert.True(PlayerController.Instance.CurrentTrack.IsEndPiece);
         Assert.Equal(0, PlayerMovement.Instance.Speed);
         Host.RunFrames(30);
@@ -210,7 +210,7 @@ public class RewardShopTests : GameTest
         PlayStoryLevel(1, 3);
         Assert.Equal(Prefs.StoryPieceStatus.Locked, Prefs.GetStoryPieceStatus(1, 1));
 
-        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 1-3 not completed");
+        Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2400), "level 1-3 not completed");
         Host.RunFrames(5);
 
         Assert.Equal(Prefs.StoryPieceStatus.Unlocked, Prefs.GetStoryPieceStatus(1, 1));
@@ -308,7 +308,7 @@ public class RewardShopTests : GameTest
         for (int i = 1; i <= 3; i++)
         {
             Assert.True(Host.RunUntil(() => PlayerMovement.Instance.Distance > 100 * i && !PlayerMovement.Instance.Jumping, 600));
-            PlayerController.Instance.HandleSwipe(Swipe.Direction.UP);
+            TouchScreen(0, 300);
         }
         Assert.True(Host.RunUntil(() => PlayerRunStats.levelCompleted, 2000), "level 1-1 not completed");
         int run = (int)PlayerMovement.Instance.Distance;

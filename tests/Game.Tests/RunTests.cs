@@ -45,6 +45,22 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void ShieldedRunnerKnocksOutTheTenglingInHerLane()
+    {
+        if (Relaunch()) return;
+        Soldevia.PlayerPrefs.UnlockSymbol(SymbolDetection.Power.TRIANGLE_DEFENCE);
+        PlayStoryLevel(2, 1);
+        // Level 2-1's Tenglings stand in the lane to her right; she moves into it and draws the shield before the first.
+        Assert.True(RunClosingCards(() => PlayerMovement.Instance.Distance > 250, 1000), "the Tenglings' piece not reached");
+        TouchScreen(300);
+        TouchScreen(0, -300);
+        Draw(Triangle);
+        Assert.True(RunClosingCards(() => PlayerRunStats.EnemiesDestroyed == 1, 300), "the Tengling was not knocked out");
+        Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void SymbolAltarHoldsThePlayerUntilATapThenUnlocksTheShield()
     {
         if (Relaunch()) return;

@@ -246,12 +246,37 @@ public class StartTests : GameTest
         AssertNoExceptions();
     }
 
+    [Fact]
+    public void LevelSelectOpensOnTheNewestLevelWhichRunsToItsEndAndItsGathererChallengeCountsHerMythions()
+    {
+        if (Relaunch()) return;
+        ReturningPlayer();
+        Prefs.UnlockLevel(1, 2, 2);
+        // Her last challenge of 2-2 is the master gatherer's.
+        Prefs.SetCompletedQuests("LevelQuests_M1G2L2_", new[] { (int)Quests.QuestID.CompleteLevel, (int)Quests.QuestID.TheShield, (int)Quests.QuestID.WingedLeap });
+        StartGame();
+        GoToGate(2);
+        TouchScreen(0);
+        LevelIntroMenu intro = (LevelIntroMenu)MenuManager.enabledMenu;
+        // The level select opens on her newest level, which came without a file.
+        Assert.Equal("Story/2-2", Cloud.Instance.levelName);
+        intro.transform.Find("ControlButtons/ForwardButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        ((ItemsMenu)MenuManager.enabledMenu).LoadLevel();
+        RunUntilScene("Level");
+
+        Assert.True(RunClosingCards(() => PlayerRunStats.levelCompleted, 4000), "level 2-2 not completed");
+        Assert.True(PlayerController.Instance.CurrentTrack.IsEndPiece);
+        Assert.True(LevelData.levelQuests[0][1][1].IsQuestCompleted((int)Quests.QuestID.MasterGatherer));
+        Assert.Equal(3, Prefs.GetUnlockedLevels(1, 2));
+        AssertNoExceptions();
+    }
+
     /// <summary>Runs until the tutorial shows the step and the runner has stopped for it, then swipes.</summary>
     static void SwipeWhenRunnerWaits(Tutorial.Step step, Swipe.Direction direction)
     {
         Assert.True(Host.RunUntil(() => Tutorial.Instance.CurrentStep == step && PlayerMovement.Instance.Speed == 0, 900), "runner not waiting for " + step);
-        PlayerController.Instance.HandleSwipe(direction);
-        Host.RunFrames(1);
+        TouchScreen(direction == Swipe.Direction.LEFT ? -300 : direction == Swipe.Direction.RIGHT ? 300 : 0,
+            direction == Swipe.Direction.UP ? 300 : direction == Swipe.Direction.DOWN ? -300 : 0);
     }
 
     /// <summary>Runs until the player has walked to the current gate's walk point.</summary>

@@ -23,7 +23,7 @@ public class SymbolTests : GameTest
         if (Relaunch()) return;
         PlayerController player = StartRun(SymbolDetection.Power.TRIANGLE_DEFENCE);
 
-        player.HandleSwipe(Swipe.Direction.DOWN);
+        TouchScreen(0, -300);
         Assert.True(player.bulletTime.IsActive);
         Draw(Scribble);
         Assert.True(player.bulletTime.IsActive, "a scribble ends no drawing");
@@ -49,7 +49,7 @@ public class SymbolTests : GameTest
     {
         if (Relaunch()) return;
         PlayerController player = StartRun(SymbolDetection.Power.TRIANGLE_DEFENCE);
-        player.HandleSwipe(Swipe.Direction.DOWN);
+        TouchScreen(0, -300);
         Draw(Spiral);
         Assert.True(player.bulletTime.IsActive);
         Assert.False(PlayerRunStats.spiralSymbolActive);
@@ -62,7 +62,7 @@ public class SymbolTests : GameTest
         if (Relaunch()) return;
         // Only the spiral is unlocked, and it is no slot power.
         PlayerController player = StartRun(SymbolDetection.Power.SPIRAL);
-        player.HandleSwipe(Swipe.Direction.DOWN);
+        TouchScreen(0, -300);
         Assert.False(player.bulletTime.IsActive);
         AssertNoExceptions();
     }
