@@ -103,10 +103,10 @@ public class StartTests : GameTest
         Assert.True(Prefs.IntroSequenceCompleted);
         Assert.False(PlayerRunStats.introSequenceRunning);
 
-        // Past the intro's own pieces a hit is no longer forgiven: once something in her lane stops
-        // her the continue offer shows and, left unanswered, times out into one trip back to the main menu.
-        Assert.True(RunClosingCards(() => PlayerController.IsAlive != PlayerController.LiveState.Alive, 3000), "nothing in her lane");
-        Assert.True(PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt);
+        // Past the intro's own pieces a hit is no longer forgiven (before, she gets up again): once something
+        // stops her the continue offer shows and, left unanswered, times out into one trip back to the main menu.
+        Assert.True(RunClosingCards(() => PlayerController.IsAlive != PlayerController.LiveState.Alive
+            && PlayerMovement.Instance.Distance > EnvironmentState.Instance.TrackExpander.PiecesFromFileEndedAt, 3000), "nothing in her lane");
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Rejuvenate), 120));
         scenes.Clear();
         RunUntilScene("MainMenu");
