@@ -169,6 +169,14 @@ public abstract class GameTest : IDisposable
         Host.RunFrames(20);
     }
 
+    /// <summary>Two taps in quick succession, which Gestures reads as a double tap.</summary>
+    protected static void DoubleTap()
+    {
+        TouchScreen(0);
+        Host.RunFrames(3);
+        TouchScreen(0);
+    }
+
     /// <summary>Runs until the condition holds; a tap closes an element's introduction card when it shows, as the player would.</summary>
     protected static bool RunClosingCards(Func<bool> condition, int maxFrames)
     {

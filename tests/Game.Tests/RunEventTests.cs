@@ -69,7 +69,7 @@ public class RunEventTests : GameTest
         Assert.Equal(LevelDecoder.TrackType.CHALLENGE, PlayerController.Instance.CurrentTrack.trackPieceType);
         God god = UnityEngine.Object.FindObjectOfType<God>();
         Assert.Equal(EnemyBarrack.GodTypes.Amaterasu, god.godType);
-        PlayerController.Instance.HandleDoubleTap();
+        DoubleTap();
         Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(magnet));
 
         Assert.True(RunCountingVolleys(() => volleys.Count >= 3, 900), "the god did not attack");
@@ -104,7 +104,7 @@ public class RunEventTests : GameTest
         StartLevel("Custom/Barricade");
         Host.RunFrames(60);
 
-        PlayerController.Instance.HandleDoubleTap();
+        DoubleTap();
         Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(ghostform));
         Assert.Equal(PowerUp.PowerUpType.Ghostform, PlayerController.Instance.powerUps.activeMajor);
         Host.RunFrames(10);
@@ -229,7 +229,7 @@ public class RunEventTests : GameTest
         StartLevel("Custom/Barricade");
         Host.RunFrames(60);
 
-        PlayerController.Instance.HandleDoubleTap();
+        DoubleTap();
         Assert.Equal(PowerUp.PowerUpType.None, PlayerController.Instance.powerUps.activeMajor);
         Assert.Equal(0, Soldevia.PlayerPrefs.GetItemCount(ghostform));
         RunInto("Smashable");
