@@ -86,16 +86,16 @@ public class StartTests : GameTest
         Assert.Equal("endlessIntroNewInfinity", Cloud.Instance.levelName);
         Assert.True(PlayerRunStats.introSequenceRunning);
 
-        SwipeWhenRunnerWaits(Tutorial.Step.SwipeLeft, Swipe.Direction.LEFT);
-        SwipeWhenRunnerWaits(Tutorial.Step.SwipeRight, Swipe.Direction.RIGHT);
-        SwipeWhenRunnerWaits(Tutorial.Step.Jump, Swipe.Direction.UP);
-        SwipeWhenRunnerWaits(Tutorial.Step.Jump, Swipe.Direction.UP);
+        SwipeWhenRunnerWaits(Tutorial.Step.SwipeLeft, -300, 0);
+        SwipeWhenRunnerWaits(Tutorial.Step.SwipeRight, 300, 0);
+        SwipeWhenRunnerWaits(Tutorial.Step.Jump, 0, 300);
+        SwipeWhenRunnerWaits(Tutorial.Step.Jump, 0, 300);
         Assert.Equal(2, PlayerRunStats.LaneChanges);
         Assert.Equal(2, PlayerRunStats.Jumps);
         // Once she has landed the altar shows the shield; a tap takes it, and she draws it when the runner waits.
         Assert.True(Host.RunUntil(() => InGameGUI.Instance.transform.Cast<Transform>().Any(t => t.name == "PopUpCollectSymbol(Clone)"), 300), "no shield shown");
         TouchScreen(0);
-        SwipeWhenRunnerWaits(Tutorial.Step.DrawTriangle, Swipe.Direction.DOWN);
+        SwipeWhenRunnerWaits(Tutorial.Step.DrawTriangle, 0, -300);
         Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.TRIANGLE_DEFENCE));
         Draw(Triangle);
         Assert.True(PlayerController.Instance.SymbolPowers.IsActive(SymbolDetection.Power.TRIANGLE_DEFENCE));
@@ -271,12 +271,11 @@ public class StartTests : GameTest
         AssertNoExceptions();
     }
 
-    /// <summary>Runs until the tutorial shows the step and the runner has stopped for it, then swipes.</summary>
-    static void SwipeWhenRunnerWaits(Tutorial.Step step, Swipe.Direction direction)
+    /// <summary>Runs until the tutorial shows the step and the runner has stopped for it, then swipes dx to the side and dy up.</summary>
+    static void SwipeWhenRunnerWaits(Tutorial.Step step, float dx, float dy)
     {
         Assert.True(Host.RunUntil(() => Tutorial.Instance.CurrentStep == step && PlayerMovement.Instance.Speed == 0, 900), "runner not waiting for " + step);
-        TouchScreen(direction == Swipe.Direction.LEFT ? -300 : direction == Swipe.Direction.RIGHT ? 300 : 0,
-            direction == Swipe.Direction.UP ? 300 : direction == Swipe.Direction.DOWN ? -300 : 0);
+        TouchScreen(dx, dy);
     }
 
     /// <summary>Runs until the player has walked to the current gate's walk point.</summary>
