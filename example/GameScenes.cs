@@ -152,6 +152,11 @@ public static class GameScenes
         Transform settings = gui.transform.Find("SettingsMenu");
         typeof(SettingsMenu).GetField("restoreButton", BindingFlags.Instance | BindingFlags.NonPublic)
             .SetValue(settings.GetComponent<SettingsMenu>(), Host.CreateSceneChild(settings.Find("Settings"), "RestoreButton", typeof(Button)).GetComponent<Button>());
+        // The ranking menu's invite button, in the container shown while signed in (RankingMenu), and the tweet button beside it.
+        Transform ranking = gui.transform.Find("RankingMenu");
+        Host.CreateSceneChild(Host.CreateSceneChild(ranking, "InviteFacebookFriends").transform, "InviteButton", typeof(Button), typeof(FriendInviteButton));
+        SoMePosting tweet = Host.CreateSceneChild(ranking, "TweetButton", typeof(Button), typeof(SoMePosting)).GetComponent<SoMePosting>();
+        tweet.GetComponent<Button>().onClick.AddListener(() => tweet.postTweet(""));
         // The daily dare's row shows George until a dare's sender is shown (SocialMenu.UpdateDailyDare).
         ((Image)Host.AddPrefabComponent(gui.transform.Find("SocialMenu/FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel/NoDare/ItemIcon/Background").gameObject, typeof(Image)))
             .sprite.name = "SpeakerSpriteGeorge";
@@ -236,7 +241,7 @@ public static class GameScenes
 
     static void BuildLevel()
     {
-        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(AudioListener), typeof(CameraFollow), typeof(PlayerRunStats),
+        Host.Seal(Host.CreateSceneObject("Main Camera", "MainCamera", typeof(Camera), typeof(AudioListener), typeof(CameraFollow), typeof(CameraShaker), typeof(PlayerRunStats),
             typeof(UnityStandardAssets.ImageEffects.Grayscale)));
     }
 }

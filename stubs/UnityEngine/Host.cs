@@ -213,6 +213,8 @@ namespace UnityEngine
         {
             ProcessPendingScene();
             Time.Advance(FrameStep);
+            for (int i = 0; i < Input.touchCount; i++)
+                if (Input.GetTouch(i).phase == TouchPhase.Began) EventSystems.EventSystem.Deselect();
             RunStarts();
 
             fixedAccumulator += Time.deltaTime;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
@@ -139,6 +140,14 @@ public abstract class GameTest : IDisposable
     protected static void PressPopup(string button)
     {
         Popup.PopupStack[Popup.PopupStack.Count - 1].transform.Find("ButtonGroup/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
+    /// <summary>Presses Collect on the popup of the story fragments that ends the level's reward.</summary>
+    protected static void CollectRewardFragments()
+    {
+        Transform popup = null;
+        Assert.True(Host.RunUntil(() => (popup = InGameGUI.Instance.transform.Cast<Transform>().FirstOrDefault(t => t.name == "PopupCollectRewardFragment(Clone)")) != null, 600), "no collect popup");
+        popup.Find("ButtonGroup/Collect").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
     }
 
     protected static string PopupTitle()

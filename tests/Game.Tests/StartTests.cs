@@ -95,6 +95,8 @@ public class StartTests : GameTest
         // Once she has landed the altar shows the shield; a tap takes it, and she draws it when the runner waits.
         Assert.True(Host.RunUntil(() => InGameGUI.Instance.transform.Cast<Transform>().Any(t => t.name == "PopUpCollectSymbol(Clone)"), 300), "no shield shown");
         TouchScreen(0);
+        // The cave shakes: the camera rolls from side to side.
+        Assert.True(Host.RunUntil(() => Camera.main.transform.localEulerAngles.z > 0.5f && Camera.main.transform.localEulerAngles.z < 359.5f, 30), "no shake");
         SwipeWhenRunnerWaits(Tutorial.Step.DrawTriangle, 0, -300);
         Assert.True(Prefs.IsSymbolUnlocked(SymbolDetection.Power.TRIANGLE_DEFENCE));
         Draw(Triangle);
@@ -200,10 +202,12 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void LevelSelectOnFirstGateStartsStoryLevelOne()
+    public void LevelSelectOnFirstGateStartsStoryLevelOneWhoseGuidesAreTappedAwayOnTheWayHome()
     {
         if (Relaunch()) return;
         ReturningPlayer();
+        UIGuideHandler.GuideTexts[] levelGuides = { UIGuideHandler.GuideTexts.CompletedLevel, UIGuideHandler.GuideTexts.NewChallenge, UIGuideHandler.GuideTexts.NextLevel };
+        foreach (UIGuideHandler.GuideTexts guide in levelGuides) Prefs.SetUIGuideTextShown((int)guide, false);
         StartGame();
         GoToGate(1);
 
@@ -223,6 +227,24 @@ public class StartTests : GameTest
         Assert.Equal(1, PlayerRunStats.level);
         Assert.True(Prefs.PlayerStartedFirstRun);
         Assert.True(PlayerMovement.Instance.Distance > 0);
+
+        // The level select's pick is no longer selected once the screen is touched: the guides
+        // after the level close on taps, and back home the ring turns.
+        Assert.True(RunClosingCards(() => PlayerRunStats.levelCompleted, 4000), "level 1-1 not completed");
+        CollectRewardFragments();
+        Assert.True(Host.RunUntil(() => UIGuide.UIGuideActive, 600), "no guide after the level");
+        for (int i = 0; i < levelGuides.Length; i++)
+        {
+            Host.RunFrames(60);
+            Tap();
+        }
+        Assert.False(UIGuideHandler.Instance.uiGuideRunning);
+        Assert.All(levelGuides, guide => Assert.True(Prefs.UIGuideTextShown((int)guide)));
+        intro.transform.Find("ControlButtons/BackButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        RunUntilScene("MainMenu");
+        Host.RunFrames(30);
+        TouchScreen(-300);
+        Assert.Equal(2, Menu.gates.CurrentGate.GateId);
         AssertNoExceptions();
     }
 
