@@ -150,8 +150,8 @@ public class LibraryMenu : Soldevia.Menu
 					// Instantiate a new item
 					itemTransform = Object.Instantiate(itemPrefab).transform;
 					itemTransform.SetParent(scrollRectContainer, false);
-					containers[i].Add(itemTransform);
 				}
+				containers[i].Add(itemTransform);
 				if (j >= availableItems[i].Count)
 				{
 					// Hide unnecessary items

@@ -104,23 +104,35 @@ public class RewardShopTests : GameTest
     }
 
     [Fact]
-    public void SymbolUpgradeCostsItsPriceTimesTheLevel()
+    public void SymbolUpgradeCostsItsPriceTimesTheLevelUpToItsMaximum()
     {
         if (Relaunch()) return;
         StartGame();
-        Prefs.Mythions = 2500;
+        Prefs.Mythions = 5500;
         Prefs.SetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE, 2);
+        // The library's second opening reuses the rows of the first.
+        MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
+        Host.RunFrames(2);
+        MenuManager.Instance.CloseEnabledMenu();
         MenuManager.Instance.EnableMenu(Soldevia.Menu.Type.Library);
         Host.RunFrames(2);
         LibraryMenu library = (LibraryMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Library);
         library.SwitchMenu(1);
         int row = Lists.Instance.symbolsList.FindIndex(s => s.SymbolPower == SymbolDetection.Power.TRIANGLE_DEFENCE);
+        Transform buy = library.transform.Find("SymbolsScrollRectBackground/SymbolsScrollRectPanel").GetChild(row).Find("ItemBuyButton");
 
-        library.transform.Find("SymbolsScrollRectBackground/SymbolsScrollRectPanel").GetChild(row).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        buy.GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
-
-        Assert.Equal(500, Prefs.Mythions);
+        Assert.Equal(3500, Prefs.Mythions);
         Assert.Equal(3, Prefs.GetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Assert.Equal("3000", buy.Find("ItemPrice").GetComponent<Text>().text);
+
+        buy.GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+        Assert.Equal(500, Prefs.Mythions);
+        Assert.Equal(4, Prefs.GetSymbolLevel(SymbolDetection.Power.TRIANGLE_DEFENCE));
+        Assert.Equal("LVL MAX", buy.Find("ItemPrice").GetComponent<Text>().text);
+        Assert.False(buy.GetComponent<Button>().interactable);
         AssertNoExceptions();
     }
 
@@ -147,14 +159,6 @@ public class RewardShopTests : GameTest
         Host.RunFrames(2);
         Assert.Equal(550, Prefs.Mythions);
         AssertNoExceptions();
-    }
-
-    /// <summary>Presses Collect on the popup of the story fragments that ends the level's reward.</summary>
-    static void CollectRewardFragments()
-    {
-        Transform popup = null;
-        Assert.True(Host.RunUntil(() => (popup = InGameGUI.Instance.transform.Cast<Transform>().FirstOrDefault(t => t.name == "PopupCollectRewardFragment(Clone)")) != null, 600), "no collect popup");
-        popup.Find("ButtonGroup/Collect").GetComponent<Button>().onClick.Invoke();
     }
 
     [Fact]
