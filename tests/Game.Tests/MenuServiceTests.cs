@@ -111,11 +111,14 @@ public class MenuServiceTests : GameTest
     {
         if (Relaunch()) return;
         StartGame();
-        GameObject inviteButton = new GameObject("InviteButton", typeof(Button), typeof(FriendInviteButton));
-        GameObject tweetButton = new GameObject("TweetButton", typeof(Button), typeof(SoMePosting));
+        RankingMenu ranking = Menu<RankingMenu>(Type.Ranking);
+        ranking.ToggleMenu();
+        Host.RunFrames(2);
+        Transform invite = ranking.transform.Find("InviteFacebookFriends");
 
-        // The invite is sent on the next GUI pass; the SDK answers cancelled.
-        inviteButton.GetComponent<Button>().onClick.Invoke();
+        // Signed out, the invite is hidden; a press would send it on the next GUI pass, which the SDK answers cancelled.
+        Assert.False(invite.gameObject.activeSelf);
+        invite.Find("InviteButton").GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
         Assert.Equal(0, Prefs.StoryFragments);
         Assert.True(Prefs.FriendInviteFirstSent);
@@ -132,7 +135,7 @@ public class MenuServiceTests : GameTest
         Assert.Equal(0, Popup.PopupCount);
         Assert.Equal(0, Prefs.StoryFragments);
 
-        string[] urls = OpenedUrls(() => tweetButton.GetComponent<SoMePosting>().postTweet("not used"));
+        string[] urls = OpenedUrls(() => ranking.transform.Find("TweetButton").GetComponent<Button>().onClick.Invoke());
         Assert.Equal(new[] { "http://twitter.com/intent/tweet?text=Check+out+%23Spiralways&lang=en" }, urls);
         AssertNoExceptions();
     }
