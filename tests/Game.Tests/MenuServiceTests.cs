@@ -35,17 +35,6 @@ public class MenuServiceTests : GameTest
         return written.ToString().Split('\n').Where(l => l.StartsWith(mark)).Select(l => l.Substring(mark.Length).TrimEnd('\r')).ToArray();
     }
 
-    /// <summary>A finger down at from and up at to, as the touch screen reports it.</summary>
-    static void Touch(Vector2 from, Vector2 to)
-    {
-        Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-        Host.Frame();
-        Input.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
-        Host.Frame();
-        Input.SetTouches();
-        Host.Frame();
-    }
-
     static int[] GuidesShown()
     {
         return PlayerPrefsX.GetIntArray("UIGuidesShown");
@@ -247,14 +236,14 @@ public class MenuServiceTests : GameTest
 
         // Each tap closes the guide on screen; the third shows the finger to swipe to the next gate.
         Host.RunFrames(60);
-        Touch(new Vector2(540, 960), new Vector2(540, 960));
+        TouchScreen(0);
         Host.RunFrames(60);
-        Touch(new Vector2(540, 960), new Vector2(540, 960));
+        TouchScreen(0);
         Host.RunFrames(60);
         Assert.Equal(new[] { (int)UIGuideHandler.GuideTexts.WelcomeEve, (int)UIGuideHandler.GuideTexts.StoryFragments }, GuidesShown());
         Assert.True(UIGuideHandler.Instance.uiGuideRunning);
 
-        Touch(new Vector2(900, 960), new Vector2(200, 960));
+        TouchScreen(-700);
         Host.RunFrames(60);
         Assert.Contains((int)UIGuideHandler.GuideTexts.FirstGate, GuidesShown());
         AssertNoExceptions();
@@ -288,7 +277,7 @@ public class MenuServiceTests : GameTest
         Assert.Equal("SWIPE LEFT", InGameGUI.Instance.GetCustomText());
         float stoppedAt = PlayerMovement.Instance.Distance;
 
-        Touch(new Vector2(900, 960), new Vector2(300, 960));
+        TouchScreen(-600);
         Host.RunFrames(30);
 
         // The step is done: its guide is hidden and the runner goes on.

@@ -11,10 +11,8 @@ public class RewardShopTests : GameTest
     /// <summary>A player past every tutorial, back in the main menu for the first time today.</summary>
     void ReturnToMainMenuNextDay()
     {
-        Prefs.FirstRun = 1;
-        foreach (UIGuideHandler.GuideTexts guide in System.Enum.GetValues(typeof(UIGuideHandler.GuideTexts)))
-            if (guide != UIGuideHandler.GuideTexts.DailyReward) Prefs.SetUIGuideTextShown((int)guide, true);
-        Prefs.PlayerEnteredFirstGate = Prefs.PlayerStartedFirstRun = Prefs.PlayerSelectedNextLevel = true;
+        ReturningPlayer();
+        Prefs.SetUIGuideTextShown((int)UIGuideHandler.GuideTexts.DailyReward, false);
         Prefs.PlayerOpenedShop = Prefs.PlayerOpenedCustomization = true;
         Prefs.UnlockLevel(1, 1, 1);
         Prefs.SetDailyRewardCollected(System.DateTime.Now.AddDays(-1));
