@@ -21,7 +21,7 @@ public class BloodleafTrees : MinorEnemy
 
     /// <summary>
     /// Pre-spawns the root projectile as a child of the tree model. The early return skips it when
-    /// one already exists, and in that case base.OnEnable does not run either.
+    /// one already exists, and in that case base.OnEnable still runs first.
     /// </summary>
     protected override void OnEnable()
     {
@@ -30,7 +30,10 @@ public class BloodleafTrees : MinorEnemy
             projectilePath = "Projectiles/TreeProjectile";
 
         if (enemyTransform.FindChild("BloodLeafTree").FindChild("TreeProjectile(Clone)") != null)
+        {
+            base.OnEnable();
             return;
+        }
 
         GameObject prefab = ResourceManager.Instance.GetResource<GameObject>(projectilePath);
         GameObject projectileGameObject = Instantiate(prefab);
