@@ -388,6 +388,11 @@ public class CameraFollow : MonoBehaviour
             ResetCullingMask();
         }
     }
+    void OnDestroy()
+    {
+        EnvironmentState.stallEvent -= Stall;
+    }
+
     /// <summary>
     /// Reacts to environment stall events: freezes position with speed 0 and rotation with -1, then
     /// restores the stored speed and the default rotation speed on unstall.
@@ -454,9 +459,9 @@ public class CameraFollow : MonoBehaviour
     {
         var wantedPosition = GetFollowPoint(currentSettings.followTarget, currentSettings.followOffset);
         var lerpPosition = Vector3.Lerp(transform.position, wantedPosition, followSpeed * Time.deltaTime);
-        // This vector points from the wanted point to the lerped point, so its length is how far
-        // the camera still lags behind, not the distance from the target.
-        var direction = lerpPosition - wantedPosition;
+        // This vector points from the look target to the lerped point, so its length is the
+        // distance from the target to where the camera will be placed.
+        var direction = lerpPosition - currentSettings.lookTarget.position;
         RaycastHit hit;
 
         /* Check if the position is not overlapping with an object in wanted tag array */
