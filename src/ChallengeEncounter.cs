@@ -212,6 +212,10 @@ public class ChallengeEncounter : Encounter
 	{
 		base.Unfreeze ();
 		actionState = ActionStates.Idle;
+		if (endAfterNextShot && state != States.Finished && state != States.Ended)
+		{
+			End();
+		}
 	}
 
 	public override void Begin()
