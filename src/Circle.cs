@@ -45,6 +45,7 @@ public class Circle : Gesture {
         if(startAngle < 0) {
             startAngle = 360 + startAngle;
         }
+        totalAngle = 0;
     }
 
     public
@@ -63,7 +64,7 @@ public class Circle : Gesture {
         if(currentAngle < startAngle) {
             // Crossing the 0/360 seam from just under 360 to just over 0 is counted as the short
             // step, e.g. 355 to 5 adds 10, not 350.
-            if(currentAngle < 10 && startAngle > 350) {
+            if(startAngle - currentAngle > 180) {
                 totalAngle += (360 + currentAngle) - startAngle;
             } else {
                 // Movement in either direction adds a positive amount, so the sweep is not tied to
@@ -71,7 +72,7 @@ public class Circle : Gesture {
                 totalAngle += startAngle - currentAngle;
             }
         } else if(currentAngle > startAngle) {
-            if(currentAngle > 350 && startAngle < 10) {
+            if(currentAngle - startAngle > 180) {
                 totalAngle += (360 + startAngle) - currentAngle;
             } else {
                 totalAngle += currentAngle - startAngle;
@@ -86,12 +87,13 @@ public class Circle : Gesture {
     public
     void
     DetectCompleteCircle() {
-        // Needs strictly more than 360 degrees; the total restarts only here, so turning left over
-        // from earlier gestures still counts.
+        // Needs strictly more than 360 degrees; the total restarts here and whenever detection
+        // starts, so turning from earlier gestures does not count.
         if(totalAngle > 360) {
             totalAngle = 0;
-            // Throws if a circle is completed while no listener is registered.
-            circle.Invoke();
+            if(circle != null) {
+                circle.Invoke();
+            }
         }
     }
 
