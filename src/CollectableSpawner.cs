@@ -336,7 +336,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 		StartCoroutine(TryCollectablePosition(spawn, false, skipCollisionCheck));
 		if (spawn.collectableScript != null)
 		{
-			spawn.collectableScript.transform.Translate(Vector3.up * lift);
+			spawn.collectableScript.transform.Translate(Vector3.up * (skipCollisionCheck || lift <= 0f ? lift : 0f));
 			ActivateCollectable(spawn);
 		}
 	}
@@ -572,7 +572,8 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 
 	public void SpawnCollectableAtPosition(Collectable.Type collectableType, Vector3 position)
 	{
-		GameObject collectable = (GameObject)collectablePool.GetAvailableCollectable(collectableType, PowerUp.PowerUpType.None).gameObject;
+		var availableCollectable = collectablePool.GetAvailableCollectable(collectableType, PowerUp.PowerUpType.None);
+		GameObject collectable = availableCollectable != null ? (GameObject)availableCollectable.gameObject : null;
 		if (collectable != null)
 		{
 			collectable.transform.position = position;
@@ -726,7 +727,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 	{
 		if (s1.lane != s2.lane)
 		{
-			if (Mathf.Abs(s1.lift - s2.lift) < .1f)
+			if (Mathf.Abs(s1.lift - s2.lift) > .1f)
 			{
 				return false;
 			}
@@ -830,7 +831,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 		spawn.type = collectableType;
 
 		StartCoroutine(TryCollectablePosition(spawn, false, false));
-		return spawn.collectableScript.gameObject;
+		return spawn.collectableScript != null ? spawn.collectableScript.gameObject : null;
 	}
 
 	public static Collider[] GetFarCollisions(Vector3 position, Collectable.Type collectableType)
