@@ -194,13 +194,15 @@ public class EffectManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Density and mode are left at their default values, and the coroutine writes them to
+	/// Density and mode keep their current values, and the coroutine writes them to
 	/// RenderSettings when the fade ends.
 	/// </summary>
 	public void ChangeFog(Color fogColor, float fadeTime)
 	{
 		FogSettings fogSettings = default(FogSettings);
 		fogSettings.color = fogColor;
+		fogSettings.density = RenderSettings.fogDensity;
+		fogSettings.mode = RenderSettings.fogMode;
 		fogSettings.startDistance = RenderSettings.fogStartDistance;
 		fogSettings.endDistance = RenderSettings.fogEndDistance;
 		StartCoroutine(ChangeFogCoroutine(fogSettings, fadeTime));
