@@ -115,6 +115,12 @@ public class Enemy : MonoBehaviour
         }
     }
 
+    protected void OnDestroy()
+    {
+        Flashfreeze.flashFreezeEvent -= ToggleFlashfreeze;
+        EnvironmentState.stallEvent -= ToggleStall;
+    }
+
     /// <summary>
     /// Resets pooled state so the next activation gets one attack and a fresh spawn distance.
     /// </summary>
@@ -315,7 +321,9 @@ public class Enemy : MonoBehaviour
         }
         else if (trackOffsetFromEnemy > 0)
         {
-            if (currentTrack.TrackNumber < inTrackId + trackOffsetFromEnemy)
+            if (currentTrack.TrackNumber > inTrackId + trackOffsetFromEnemy)
+                return false;
+            if (currentTrack.TrackNumber < inTrackId)
                 return false;
         }
         else if (currentTrack.TrackNumber != inTrackId)
