@@ -67,7 +67,7 @@ public class EnemySpawner : MonoBehaviour, ISeedable
         if (enemiesToSpawn != null)
         {
             // The caller sees the enemy lists only after every enemy has been placed, or after a
-            // stop or an unplaced enemy ends the spawn early.
+            // stop ends the spawn early.
             yield return StartCoroutine (SpawnEnemies (track, enemiesToSpawn, enemiesFromFile, delay));
 
             if (EnvironmentState.Stopped)
@@ -219,9 +219,9 @@ public class EnemySpawner : MonoBehaviour, ISeedable
                 // Get lane from file if there is data at all
                 if (enemiesFromFile != null)
                 {
-                    // enemyIndex is assumed to be valid in the file list too; that holds only when
-                    // no NONE entry came before it in this area.
-                    minorEnemy.lane = enemiesFromFile[area][enemyIndex].lane;
+                    // enemyIndex counts only non-NONE entries, so the matching file entry is looked up
+                    // with NONE entries skipped.
+                    minorEnemy.lane = GetFileLane (enemiesFromFile[area], enemyIndex);
                 }
                 else
                 {
@@ -237,11 +237,11 @@ public class EnemySpawner : MonoBehaviour, ISeedable
                 spawnRules.trackId = track.TrackNumber;
                 spawnRules.insideTheme = EnvironmentState.Instance.CurrentTheme.Type;
 
-                // No free lane was found, so the whole piece stops here: later enemies are not
-                // placed and EnemiesSpawned is never called.
+                // No free lane was found, so this enemy is not placed; later enemies still are.
                 if (minorEnemy.lane == MinorEnemy.Lane.RANDOM)
                 {
-                    yield break;
+                    minorEnemy.InUse = false;
+                    continue;
                 }
 
                 if (enemiesToFile != null)
@@ -287,6 +287,31 @@ public class EnemySpawner : MonoBehaviour, ISeedable
         track.EnemiesSpawned (trackEnemies);
 
         yield return null;
+    }
+
+    /// <summary>
+    /// Gets the lane of the enemyIndex-th non-NONE entry of an area's file list.
+    /// </summary>
+    private MinorEnemy.Lane GetFileLane (List <LevelDecoder.EnemySpawn> areaEntries, int enemyIndex)
+    {
+        int count = 0;
+
+        for (int i = 0; i < areaEntries.Count; i++)
+        {
+            if (areaEntries[i].type == EnemyBarrack.EnemyTypes.None)
+            {
+                continue;
+            }
+
+            if (count == enemyIndex)
+            {
+                return areaEntries[i].lane;
+            }
+
+            count++;
+        }
+
+        return MinorEnemy.Lane.RANDOM;
     }
 
     /// <summary>
