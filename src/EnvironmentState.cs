@@ -358,7 +358,7 @@ public class EnvironmentState : MonoBehaviour {
 	}
 
 	public void LevelCompleted(bool finished) {
-		new LevelEndHandler ().Execute (true);
+		new LevelEndHandler ().Execute (finished);
 	}
 
 	private void OnApplicationQuit() {
