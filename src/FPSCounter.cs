@@ -31,8 +31,10 @@ public class FPSCounter : MonoBehaviour {
     void Update() {
         // Adds the instantaneous rate 1/deltaTime, scaled by timeScale; at timeScale 0.5 and
         // deltaTime 0.01 this adds 50, not 100.
-        FPSCount += Time.timeScale / Time.deltaTime;
-        frameCount++;
+        if (Time.deltaTime > 0) {
+            FPSCount += Time.timeScale / Time.deltaTime;
+            frameCount++;
+        }
 
         timeToNextUpdate -= Time.deltaTime;
 
