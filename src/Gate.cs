@@ -15,6 +15,8 @@ public class Gate : MonoBehaviour {
     private string[] levels;
     //Parent of the progress bar objects
     private Transform levelButtons;
+    //Starting local rotations of the progress bars, taken on the first GetLevels call
+    private Quaternion[] barRotations;
 
     //A gate can be Story level or Infinity level
 	public LevelType GateType { get; set; }
@@ -132,14 +134,17 @@ public class Gate : MonoBehaviour {
             {
                 // Bars at or past the unlocked count are turned 90 degrees edge-on to hide them;
                 // e.g. 2 unlocked with 5 bars turns bars 2, 3 and 4.
+                if (barRotations == null)
+                {
+                    barRotations = new Quaternion[levelButtons.childCount];
+                    for (int i = 0; i < barRotations.Length; ++i)
+                        barRotations[i] = levelButtons.GetChild(i).localRotation;
+                }
                 for(int i = 0; i < levelButtons.childCount; ++i)
                 {
-                    if (i >= levelUnlocked)
-                    {
-                        // Rotate is relative, so each further call to GetLevels turns the same
-                        // locked bars again; FixGate calls GetLevels on an already set up gate.
-                        levelButtons.GetChild(i).Rotate(0, 90, 0);
-                    }
+                    // Set from the starting rotation, so repeated calls to GetLevels give the same
+                    // result; FixGate calls GetLevels on an already set up gate.
+                    levelButtons.GetChild(i).localRotation = i >= levelUnlocked ? barRotations[i] * Quaternion.Euler(0, 90, 0) : barRotations[i];
                 }
             }
 
