@@ -38,15 +38,15 @@ public class Gestures : MonoBehaviour {
         swipe = new Swipe();
         tap = new Tap();
 
-        // The static limits are shifted in place, so every Awake adds another 0.375 rad on top of
-        // the previous offset.
+        // The static limits are set from their base values, so every Awake applies the 0.375 rad
+        // offset once.
         bool lefthanded = Convert.ToBoolean(Soldevia.PlayerPrefs.LeftHanded);
         // Left-handed players get a wider right and lower-left zone; right-handed players get a
         // wider left zone, tilting the borders by 0.375 rad.
-        UPRIGHT_DIVIDER += lefthanded ? 0.375f : 0;
-        UPLEFT_DIVIDER += lefthanded ? 0f : -0.375f;
-        DOWNRIGHT_DIVIDER += lefthanded ? 0f : -0.375f;
-        DOWNLEFT_DIVIDER += lefthanded ? 0.375f : 0;
+        UPRIGHT_DIVIDER = (Mathf.PI / 4) + (lefthanded ? 0.375f : 0);
+        UPLEFT_DIVIDER = (3 * Mathf.PI / 4) + (lefthanded ? 0f : -0.375f);
+        DOWNRIGHT_DIVIDER = (-Mathf.PI / 4) + (lefthanded ? 0f : -0.375f);
+        DOWNLEFT_DIVIDER = (-2 * Mathf.PI / 3) + (lefthanded ? 0.375f : 0);
     }
 
     private void
