@@ -42,7 +42,7 @@ public class Ghostform : PowerUp {
 		//end levitation:
 		if(distanceRemaining < endLevitationThreshold && PlayerMovement.Instance.Levitating[(int)PlayerMovement.LevitationHeight.Low]) {
 			PlayerMovement.Instance.Levitate (PlayerMovement.LevitationHeight.Low, false);
-		}else {
+		}else if(distanceRemaining >= endLevitationThreshold) {
 			PlayerMovement.Instance.Levitate (PlayerMovement.LevitationHeight.Low);
 		}
 
