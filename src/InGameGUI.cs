@@ -164,6 +164,8 @@ public class InGameGUI : MonoBehaviour
     #region PRIVATE FIELDS
     private GameObject continueTutorial;
     private bool dareFinished = false;
+    private bool dareWon = false;
+    private bool dareWasDaily = false;
     private bool collectableWarningShown = false;
     private bool rejuCountdownStarted = false;
 
@@ -950,10 +952,11 @@ public class InGameGUI : MonoBehaviour
     public void CloseDareSummary(int randomNumber)
     {
         // The reward needs a score strictly greater than the target; matching it gives no reward.
-        // This must stay in line with the check in FinishDare.
-        if (PlayerRunStats.GetScore() > LevelDecoder.Loader.levelToLoad.meta.scoreToBeat)
+        // The result is taken from FinishDare, since run stats and level data may be reset before
+        // the popup closes.
+        if (dareWon)
         {
-            if (!Soldevia.Cloud.Instance.dailyDare)
+            if (!dareWasDaily)
             {
                 RewardSystem.GetInstance().GiveSingleReward(RewardSystem.RewardType.Mythion, GameSettings.DARE_MYTHION_REWARD);
             }
@@ -1310,6 +1313,7 @@ public class InGameGUI : MonoBehaviour
                 {
                     PlayerController.Instance.ResumeParticleSystems();
                     ResumeRejuvenatePlayer(resumeTime);
+                    AudioManager.Instance.SetAudioListenerVolume(1.0f);
                 }
                 else
                 {
@@ -1572,6 +1576,8 @@ public class InGameGUI : MonoBehaviour
     private void FinishDare()
     {
         int score = PlayerRunStats.GetScore();
+        dareWon = score > LevelDecoder.Loader.levelToLoad.meta.scoreToBeat;
+        dareWasDaily = Soldevia.Cloud.Instance.dailyDare;
         // The challenge that the user provided
         string dareMessage = String.Empty;
 
