@@ -63,6 +63,10 @@ public class InGameGUISwitcher : MonoBehaviour
     /// </summary>
     void Start()
     {
+        if (Instance != this)
+        {
+            return;
+        }
         FindGUIObjects();
         // Assigning game symbol's string word with symbol power type enumeraors
         InGameGUISwitcher.SymbolIconByEnum = new Dictionary<SymbolDetection.Power, string>();
