@@ -599,7 +599,8 @@ public class ItemsMenu: TabbedMenu
 			InitializeLists();
 		}
 
-		Transform itemContainer = scrollLists[(int)Tab.CURRENCIES].Panel.transform.GetChild(0);
+		Transform currencyPanel = scrollLists[(int)Tab.CURRENCIES].Panel.transform;
+		Transform itemContainer = currencyPanel.childCount > 0 ? currencyPanel.GetChild(0) : null;
 		if (itemContainer == null || ProductManager.skuDetails == null)
 		{
 			return;
