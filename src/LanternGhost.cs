@@ -42,4 +42,10 @@ public class LanternGhost : MinorEnemy
     {
         animator.enabled = !stall;
     }
+
+    void OnDestroy()
+    {
+        EnvironmentState.stallEvent -= Stall;
+        Flashfreeze.flashFreezeEvent -= ToggleFlashfreeze;
+    }
 }
