@@ -91,7 +91,7 @@ namespace LevelDecoder
             // Obstacle and enemy lookups use the index one below the track index, unlike
             // GetNextTrackPiece. Past the end this returns an empty list, not null.
             index--;
-            if (index - Core.TrackOffset >= trackPieces.Count || index < 0) return new List<Theme.ObstacleTypes[]>();
+            if (index - Core.TrackOffset >= trackPieces.Count || index - Core.TrackOffset < 0) return new List<Theme.ObstacleTypes[]>();
 
             return trackPieces[index - Core.TrackOffset].GetObstacles();
         }
@@ -101,7 +101,7 @@ namespace LevelDecoder
             index--;
             // Out of range returns null here, unlike the obstacle lookup's empty list, so callers
             // must check for null.
-            if (index - Core.TrackOffset >= trackPieces.Count || index < 0) return null;
+            if (index - Core.TrackOffset >= trackPieces.Count || index - Core.TrackOffset < 0) return null;
 
             return trackPieces[index - Core.TrackOffset].GetEnemies();
         }
