@@ -293,20 +293,21 @@ namespace LevelDecoder
                         savedLevel["Collectables"][collectableType] = new JSONArray();
                     }
                     // Skips spawns with amount 0, and spawns beyond the level length when the
-                    // length is positive. A skipped spawn still takes up its index i in the array.
+                    // length is positive. Written spawns are appended at the next free index.
                     if (entry.Value[i].amount == 0 || (levelFile.meta.length > 0 && entry.Value[i].distance > levelFile.meta.length))
                     {
                         continue;
                     }
+                    int index = savedLevel["Collectables"][collectableType].Count;
 
-                    savedLevel["Collectables"][collectableType][i]["Amount"] = entry.Value[i].amount.ToString();
-                    savedLevel["Collectables"][collectableType][i]["Time"] = entry.Value[i].distance.ToString();
-                    savedLevel["Collectables"][collectableType][i]["Lane"] = entry.Value[i].lane.ToString();
-                    savedLevel["Collectables"][collectableType][i]["Type"] = ((int)entry.Value[i].powerupType).ToString();
+                    savedLevel["Collectables"][collectableType][index]["Amount"] = entry.Value[i].amount.ToString();
+                    savedLevel["Collectables"][collectableType][index]["Time"] = entry.Value[i].distance.ToString();
+                    savedLevel["Collectables"][collectableType][index]["Lane"] = entry.Value[i].lane.ToString();
+                    savedLevel["Collectables"][collectableType][index]["Type"] = ((int)entry.Value[i].powerupType).ToString();
                     if (entry.Value[i].floating)
                     {
                         // Floating is only written when true, so a missing key means not floating.
-                        savedLevel["Collectables"][collectableType][i]["Floating"].AsBool = true;
+                        savedLevel["Collectables"][collectableType][index]["Floating"].AsBool = true;
                     }
                 }
             }
@@ -315,6 +316,8 @@ namespace LevelDecoder
         private static void GenerateEventData(LevelFile levelFile)
         {
             if (levelFile == null) return;
+
+            savedLevel["Events"] = new JSONArray();
 
             // Each event writes one argument, checked in the order string, float, bool. An event
             // with no argument has no ArgType or Argument keys.
