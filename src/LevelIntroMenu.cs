@@ -611,9 +611,8 @@ public class LevelIntroMenu : Menu
 
 		Color32 indicatorColor = new Color32();
 
-		// The loop counts the button's own children, but it indexes the children of
-		// ChallengeIndicators.
-		for (int qIndex = 0; qIndex < levelSelectButtons[levelButtonIndex].transform.childCount; qIndex++)
+		// The loop counts and indexes the children of ChallengeIndicators.
+		for (int qIndex = 0; qIndex < levelSelectButtons[levelButtonIndex].transform.FindChild("ChallengeIndicators").childCount; qIndex++)
 		{
 			Image indicator = levelSelectButtons[levelButtonIndex].transform.FindChild("ChallengeIndicators").GetChild(qIndex).GetComponent<Image>();
 			indicator.gameObject.SetActive(qIndex < currentLevelQuests.TotalQuestCount);
