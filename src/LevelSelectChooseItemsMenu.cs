@@ -62,8 +62,8 @@ public class LevelSelectChooseItemsMenu : Soldevia.Menu
 				// Passing false keeps the prefab's local layout under the list instead of keeping
 				// its world position.
 				instance.transform.SetParent (this.itemListRectTransform.transform, false);
-				itemName.text = item.Name;
-				itemDescription.text = item.Description;
+				FindRowText(instance, itemName).text = item.Name;
+				FindRowText(instance, itemDescription).text = item.Description;
 			}
 		}
 		else if (selectedMenu == 2)
@@ -73,10 +73,15 @@ public class LevelSelectChooseItemsMenu : Soldevia.Menu
 				GameObject instance = Instantiate(itemPrefab);
 				instance.name = item.Name;
 				instance.transform.SetParent (this.itemListRectTransform.transform, false);
-				itemName.text = item.Name;
-				itemDescription.text = item.Description;
+				FindRowText(instance, itemName).text = item.Name;
+				FindRowText(instance, itemDescription).text = item.Description;
 			}
 		}
+	}
+	private Text FindRowText(GameObject instance, Text template)
+	{
+		Text found = instance.GetComponentsInChildren<Text>(true).FirstOrDefault(t => t.name == template.name);
+		return found != null ? found : template;
 	}
 	public void StartLevel(int level)
 	{
