@@ -152,8 +152,12 @@ public class LoadingScreen : MonoBehaviour
             if (gotFile)
             {
                 yield return resumeTextRequest;
-                Cloud.Instance.levelData = resumeTextRequest.text;
-                StartCoroutine("StartLevelSceneLoading");
+                gotFile = string.IsNullOrEmpty(resumeTextRequest.error) && !string.IsNullOrEmpty(resumeTextRequest.text);
+                if (gotFile)
+                {
+                    Cloud.Instance.levelData = resumeTextRequest.text;
+                    StartCoroutine("StartLevelSceneLoading");
+                }
             }
         }
 
