@@ -55,7 +55,7 @@ public class Moments
 
     public float skewness
     {
-        get { return cm03 / Mathf.Pow(cm02, 1); }
+        get { return cm03 / Mathf.Pow(cm02, 1.5f); }
     }
 
     #region Public Methods
@@ -85,12 +85,12 @@ public class Moments
             for (int y = 0; y < array.GetLength(1); y++)
             {
                 int val = array[x, y];
-                cm20 += val * Mathf.Pow(y - massCenter[0], 2f);
-                cm02 += val * Mathf.Pow(x - massCenter[1], 2f);
-                cm30 += val * Mathf.Pow(y - massCenter[0], 3f);
-                cm03 += val * Mathf.Pow(x - massCenter[1], 3f);
-                cm40 += val * Mathf.Pow(y - massCenter[0], 4f);
-                cm04 += val * Mathf.Pow(x - massCenter[1], 4f);
+                cm20 += val * Mathf.Pow(x - massCenter[0], 2f);
+                cm02 += val * Mathf.Pow(y - massCenter[1], 2f);
+                cm30 += val * Mathf.Pow(x - massCenter[0], 3f);
+                cm03 += val * Mathf.Pow(y - massCenter[1], 3f);
+                cm40 += val * Mathf.Pow(x - massCenter[0], 4f);
+                cm04 += val * Mathf.Pow(y - massCenter[1], 4f);
             }
         }
 
@@ -113,17 +113,17 @@ public class Moments
     public void UseData(int[] array)
     {
         float[] massCenter = new float[2];
-        for (int i = 0; i < (array.Length - 1); i++)
+        for (int i = 0; i < array.Length; i++)
         {
             int val = array[i];
-            m00 += val;
+            m00 += 1;
             m10 += (int)Mathf.Pow(val, 1);
             m01 += (int)Mathf.Pow(i, 1);
             m11 += Mathf.Pow(i, 1) * Mathf.Pow(val, 1);
         }
         massCenter[0] = (m10 / m00);
         massCenter[1] = (m01 / m00);
-        for (int i = 0; i < (array.Length - 1); i++)
+        for (int i = 0; i < array.Length; i++)
         {
             int val = array[i];
             cm20 += Mathf.Pow((val - massCenter[0]), 2);
@@ -150,17 +150,17 @@ public class Moments
     public void UseFloatData(float[] array)
     {
         float[] massCenter = new float[2];
-        for (int i = 0; i < (array.Length - 1); i++)
+        for (int i = 0; i < array.Length; i++)
         {
             float val = array[i];
-            m00 += val;
+            m00 += 1;
             m10 += Mathf.Pow(val, 1);
             m01 += Mathf.Pow(i, 1);
             m11 += Mathf.Pow(i, 1) * Mathf.Pow(val, 1);
         }
         massCenter[0] = (m10 / m00);
         massCenter[1] = (m01 / m00);
-        for (int i = 0; i < (array.Length - 1); i++)
+        for (int i = 0; i < array.Length; i++)
         {
             float val = array[i];
             cm20 += Mathf.Pow((val - massCenter[0]), 2);
