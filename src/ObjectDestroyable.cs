@@ -73,7 +73,7 @@ public class ObjectDestroyable : MonoBehaviour
         {
             if (!hit.transform.tag.Equals("Smashable"))
                 continue;
-            if (symbolPower.ActivePower.Equals(destroyPower) || symbolPower.ActivePower.Equals("SPIRAL"))
+            if (symbolPower.ActivePower.Equals(destroyPower) || symbolPower.ActivePower.ToString().Equals("SPIRAL"))
             {
                 Destroy();
                 break;
