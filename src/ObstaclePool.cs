@@ -166,7 +166,7 @@ public class ObstaclePool : MonoBehaviour
             if (type.ToString().Contains("Platform"))
             {
                 obstacleToSpawn = GetObstacleFromSet(themePlatforms, type);
-                if(type == Theme.ObstacleTypes.Platform)
+                if(type == Theme.ObstacleTypes.Platform && obstacleToSpawn != null)
                 {
                     foreach(Transform child in obstacleToSpawn.transform)
                     {
