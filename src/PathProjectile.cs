@@ -76,9 +76,9 @@ public class PathProjectile : MonoBehaviour
             }
 
             // Lateral progress follows vertical progress. From height 10 to 3, reaching 6.5 gives
-            // change 0.5, halfway across the lanes. When startHeight equals targetHeight this
-            // divides by zero.
-            change = (offset.y - startHeight) / (targetHeight - startHeight);
+            // change 0.5, halfway across the lanes. When startHeight equals targetHeight the
+            // target lane is reached at once.
+            change = targetHeight == startHeight ? 1 : (offset.y - startHeight) / (targetHeight - startHeight);
             if (change > 1)
                 change -= 1;
 
