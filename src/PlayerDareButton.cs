@@ -77,6 +77,9 @@ public class PlayerDareButton : DareButton
 
     private void ShowFriends()
     {
+        // Only builds the list after the player pressed the button (not interactable until hidden).
+        if (this.GetComponent<Button>().interactable)
+            return;
         GameObject prefab = ResourceManager.Instance.GetResource<GameObject>("Prefabs/Shop/Item");
         Transform menu = MenuManager.Instance.GetMenu(Soldevia.Menu.Type.DareFriends).transform;
         Transform mainPanel = menu.FindChild("FriendsScrollRectBackground").FindChild("FriendsScrollRectPanel");
