@@ -137,8 +137,8 @@ public class PlayerMovement : MonoBehaviour
 		// Lane 0 is the centre lane.
 		currentRunningLane = 0;
 		ActiveLanes = new bool[numberOfRunningLanes];
-		for (int i = 0; i < ActiveLanes.Length; i++)
-			ActiveLanes[i] = true;
+		for (int i = 0; i < activeLanes.Length; i++)
+			activeLanes[i] = true;
 		accel = 0f;
 		GroundY = 0f;
 		LevitatingY = 0f;
