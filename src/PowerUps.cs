@@ -32,7 +32,10 @@ public class PowerUps {
         // While no major boost is active, the cooldown refills with distance run since the last
         // deactivation. With majorCooldown at 0 the divisor is 0, and any positive distance gives
         // 1 after the clamp.
-        cdProgress = Mathf.Clamp((PlayerMovement.Instance.Distance - activeMajorScript.deactivationDistance) / (majorCooldown*CooldownMultiplier), 0 , 1);
+        float refill = (PlayerMovement.Instance.Distance - activeMajorScript.deactivationDistance) / (majorCooldown*CooldownMultiplier);
+        if (!float.IsNaN(refill)) {
+          cdProgress = Mathf.Clamp(refill, 0 , 1);
+        }
         PlayerRunStats.PowerUpCooldown = cdProgress;
       }
     }else {
