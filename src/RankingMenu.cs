@@ -47,6 +47,7 @@ public class RankingMenu : TabbedMenu {
     private ScrollRectList[] scrollLists;
 
     private List<UserHighscore> highscores;
+    private readonly List<UserHighscore>[] pendingHighscores = new List<UserHighscore>[2];
     private int ownScore;
 
     /// <summary>
@@ -72,12 +73,13 @@ public class RankingMenu : TabbedMenu {
     private GameObject fbFriendInviteContainer;
 
     /// <summary>
-    /// Stores the list and only flags it, because the list is built in Update. Both global and
-    /// country results share one field, so if two arrive before the next frame, only the later one
-    /// is shown.
+    /// Stores the list and only flags it, because the list is built in Update. Global and
+    /// country results are kept in separate slots, so both are shown if they arrive before the
+    /// next frame.
     /// </summary>
     public void OnHighscoresFetched(Dictionary<FacebookProfile, int> scores, bool global) {
         highscores = scores.Select(pair => new UserHighscore(pair.Key, pair.Value)).ToList();
+        pendingHighscores[global ? (int) Tab.Global : (int) Tab.Country] = highscores;
         highscoresFetched = global ? (int) Tab.Global : (int) Tab.Country;
     }
 
@@ -109,10 +111,17 @@ public class RankingMenu : TabbedMenu {
     void Update() {
 
         if (highscoresFetched >= 0) {
-            UpdateList(highscoresFetched, highscores);
+            for (int tab = (int) Tab.Global; tab <= (int) Tab.Country; tab++) {
+                List<UserHighscore> pending = pendingHighscores[tab];
+                if (pending == null) {
+                    continue;
+                }
+                pendingHighscores[tab] = null;
+                UpdateList(tab, pending);
 
-            if (highscoresFetched == (int) Tab.Country) {
-                scrollLists[(int) Tab.Country].transform.FindChild("NoCountry").gameObject.SetActive(false);
+                if (tab == (int) Tab.Country) {
+                    scrollLists[(int) Tab.Country].transform.FindChild("NoCountry").gameObject.SetActive(false);
+                }
             }
 
             // Reset only after the list has been built, so a result that arrives during this frame
