@@ -29,6 +29,7 @@ public class RejuvenateMenu : Menu {
     
     float decisionWaitTime = 5f;
     float waitedForDecision;
+    bool runDeclined;
     
     bool firstDeath;
     
@@ -99,7 +100,7 @@ public class RejuvenateMenu : Menu {
             // below 0, on the frame the run is ended.
             DecisionTimer.fillAmount = 1 - waitedForDecision / decisionWaitTime;
 
-            if (waitedForDecision > decisionWaitTime) {
+            if (!runDeclined && waitedForDecision > decisionWaitTime) {
                 Rejuvenate((int)RejuvenateType.No);
             }
 
@@ -159,6 +160,10 @@ public class RejuvenateMenu : Menu {
     public void Rejuvenate(int rejuvenateType) {
 
         if (rejuvenateType == (int) RejuvenateType.No) {
+            if (runDeclined) {
+                return;
+            }
+            runDeclined = true;
             EnvironmentState.Instance.Stop(true);
             InGameGUI.realTimeCurrencyUpdate = false;
 
@@ -302,6 +307,7 @@ public class RejuvenateMenu : Menu {
         waitedForDecision = 0;
         // Waiting is true while the menu is open; Update ends the run when this becomes false.
         waitRejuvenateDecision = true;
+        runDeclined = false;
         videoWatched = false;
     }    
 }
