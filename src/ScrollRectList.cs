@@ -68,25 +68,30 @@ public class ScrollRectList : MonoBehaviour
 
     public void SetItems(List<object> items, Action<ScrollItem> onItemCreated)
     {
-        // Only the list is emptied; existing child rows are reused by index in GetContainer rather
-        // than destroyed.
+        // Only the list is emptied; existing child rows are reused by index in GetContainer, and
+        // rows beyond the new item count are destroyed.
         this.ScrollItems.Clear();
 
         AddItems(items, onItemCreated);
+
+        for (int i = this.Panel.childCount - 1; i >= this.ScrollItems.Count; i--)
+        {
+            Destroy(this.Panel.GetChild(i).gameObject);
+        }
     }
 
     public void AddItems(List<object> items, Action<ScrollItem> onItemCreated)
     {
-        // Indices restart at 0, so after items already exist the new rows reuse the first children
-        // and listIndex values repeat.
+        // Indices continue after the items already in the list.
+        int offset = this.ScrollItems.Count;
         for (int i = 0; i < items.Count; i++)
         {
-            ScrollItem item = new ScrollItem(items[i], i);
+            ScrollItem item = new ScrollItem(items[i], offset + i);
             this.ScrollItems.Add(item);
 
             // Reuses the panel child at position i when one exists, otherwise instantiates a new
             // row.
-            item.container = GetContainer(i);
+            item.container = GetContainer(offset + i);
 
             if (onItemCreated != null)
             {
@@ -99,8 +104,7 @@ public class ScrollRectList : MonoBehaviour
 
     public ScrollItem InsertItem(object item, bool setAsFirst)
     {
-        // Unlike AddItems, no resize happens here, so the panel height is not updated for the new
-        // row.
+        // The panel height is updated for the new row without changing the scroll position.
         ScrollItem newItem = new ScrollItem (item, -1);
         newItem.container = CreateContainer ();
 
@@ -120,6 +124,8 @@ public class ScrollRectList : MonoBehaviour
 
             newItem.listIndex = this.ScrollItems.Count - 1;
         }
+
+        Resize(false);
 
         return newItem;
     }
