@@ -123,6 +123,11 @@ public class Shape {
         cross = null;
         outerAreaData = 0;
         areaRelativity = 0;
+        areaData = 0;
+        isSpiral = null;
+        intersections = null;
+        angleSimplified = null;
+        centroidData = null;
         Simplifyed = null;
     }
 
@@ -172,7 +177,9 @@ public class Shape {
         }
         // The epsilon must be set before the first access to Simplifyed, which image.UseData makes
         // just below.
-        GetDynamicDouglasPeucer();
+        if (douglasPeuckerEpsilon == 0) {
+            GetDynamicDouglasPeucer();
+        }
         image.UseData(Simplifyed);
 
         // The simplified count decides the type: 2 points or fewer is a line, 3 is a bending line.
@@ -334,9 +341,11 @@ public class Shape {
         // Measures how far the first point lies from the line through the last two points. Large
         // strokes get 15 + 5 = 20 units of tolerance instead of 15.
         float distance = MathFunc.DistancePointLine(data[0].AsVector, data[data.Length - 1].AsVector, data[data.Length - 2].AsVector);
-        isClosedDelta=isClosedDeltaSimple;
-        if ((int) Area > shapeSizeBound) {
-            isClosedDelta += closedBigAreaAddition;
+        if (isClosedDelta == 0) {
+            isClosedDelta=isClosedDeltaSimple;
+            if ((int) Area > shapeSizeBound) {
+                isClosedDelta += closedBigAreaAddition;
+            }
         }
         isClosedShape = distance < isClosedDelta;
     }
@@ -355,7 +364,7 @@ public class Shape {
         IsEllipse(out us);
         // Only us[3] is left unchecked, since the spiral's open end need not close the last
         // quadrant.
-        if (!us[0] && !us[1] && !us[2]) {
+        if (!us[0] || !us[1] || !us[2]) {
             return false;
         }
 
@@ -755,12 +764,11 @@ public class Shape {
     }
 
     /// <summary>
-    /// Clears the results and scales both tolerances. Since ClearCalculatedData resets
-    /// areaRelativity, it is worked out again here from the current extremes.
+    /// Scales both tolerances from the current AreaRelativity, then clears the results so the
+    /// next read uses the scaled tolerances.
     /// </summary>
     public void retry() {
-        ClearCalculatedData();
-        if (!float.IsNaN(AreaRelativity) || AreaRelativity > relativeBig) {
+        if (!float.IsNaN(AreaRelativity) && AreaRelativity > relativeBig) {
             douglasPeuckerEpsilon *= 1.3f;
             isClosedDelta *= 1.3f;
         } else {
@@ -770,6 +778,7 @@ public class Shape {
             douglasPeuckerEpsilon = douglasPeuckerEpsilon < 1 ? 1 : douglasPeuckerEpsilon;
             isClosedDelta *= 0.5f;
         }
+        ClearCalculatedData();
     }
 
 
