@@ -146,11 +146,11 @@ public class ShapeTest : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves two steps at a time, so it only visits every other shape.
+    /// Steps backward until a red (NCO rejected) shape is shown, or stops when the start is reached.
     /// </summary>
     public void ShowLastNCOrejected()
     {
-        while (DrawImage(2) && detectedText.GetComponent<Text>().color != Color.red);
+        while (DrawImage(-1) && detectedText.GetComponent<Text>().color != Color.red);
     }
     
     /// <summary>
@@ -177,13 +177,16 @@ public class ShapeTest : MonoBehaviour
         shapeData.FindAsync().ContinueWith(task => {
             if (task.IsFaulted || task.IsCanceled)
             {
-                // On failure loadingComplete is never set, so GetShapeDataFromFiles keeps waiting
-                // every frame.
-                foreach (var e in task.Exception.InnerExceptions)
+                // On failure loadingComplete is still set, so GetShapeDataFromFiles stops waiting
+                // and continues with an empty list.
+                if (task.Exception != null)
                 {
-                    ParseException parseException = (ParseException)e;
-                    Debug.Log(parseException.Message);
+                    foreach (var e in task.Exception.InnerExceptions)
+                    {
+                        Debug.Log(e.Message);
+                    }
                 }
+                loadingComplete = true;
             }
             else if (task.IsCompleted)
             {
@@ -220,6 +223,12 @@ public class ShapeTest : MonoBehaviour
 			detectedText.GetComponent<Text>().text = "DOWNLOAD FILE: " + shapeIndx;
             // Wait until the file download from the parse server
             yield return resumeTextRequest;
+            if (!string.IsNullOrEmpty(resumeTextRequest.error))
+            {
+                Debug.Log(resumeTextRequest.error);
+                shapes.RemoveAt(shapeIndx);
+                continue;
+            }
             string fileContent = resumeTextRequest.text;
             string[] lines = System.Text.RegularExpressions.Regex.Split(fileContent, "\r\n|\r|\n");
 
@@ -430,8 +439,8 @@ public class ShapeTest : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits for CountAsync by polling a sentinel of -1. If the task fails, reading t.Result throws
-    /// and the loop never ends.
+    /// Waits for CountAsync by polling a sentinel of -1. A failed count is taken as 0, so the loop
+    /// ends.
     /// </summary>
     IEnumerator GetShapeCount(ShapeTest tester)
     {
@@ -439,7 +448,7 @@ public class ShapeTest : MonoBehaviour
         ParseQuery<ParseObject> query = ParseObject.GetQuery("ShapeData").WhereEqualTo("UnityEditor", false);
         query.CountAsync().ContinueWith(t =>
         {
-            result = t.Result;
+            result = (t.IsFaulted || t.IsCanceled) ? 0 : t.Result;
         });
         while (result == -1)
         {
