@@ -406,7 +406,9 @@ namespace Soldevia
 
 		public void SetAudioListenerVolume (float newVolume)
 		{
-			StartCoroutine (GarduallyChangeAudioListenerVolume(newVolume));
+			// A newer volume replaces a change still under way, so two changes never pull against each other.
+			StopCoroutine ("GarduallyChangeAudioListenerVolume");
+			StartCoroutine ("GarduallyChangeAudioListenerVolume", newVolume);
 		}
 
 
@@ -419,9 +421,9 @@ namespace Soldevia
 			float changeStep;
 
 			if (newVolume > AudioListener.volume)
-				changeStep = -1;
-			else
 				changeStep = 1;
+			else
+				changeStep = -1;
 
 			while (true) {
 
@@ -432,6 +434,8 @@ namespace Soldevia
 					break;
 
 				AudioListener.volume += changeStep * Time.deltaTime;
+
+				yield return Wait.EndOfFrame;
 			}
 
 			AudioListener.volume = newVolume;
