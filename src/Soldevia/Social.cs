@@ -70,7 +70,7 @@ namespace Soldevia
         public FacebookProfile PlayerFacebookProfile {
             get
             {
-                if (playerProfile == null)
+                if (playerProfile == null && AccessToken.CurrentAccessToken != null)
                     playerProfile = new FacebookProfile(AccessToken.CurrentAccessToken.UserId, FB.UserName);
 
                 return playerProfile;
@@ -213,9 +213,9 @@ namespace Soldevia
                 PlayerFacebookProfile = new FacebookProfile(AccessToken.CurrentAccessToken.UserId, FB.UserName);
 
             OwnScoreChanged = true;
-            // Add throws if the same player profile object is already a key, as happens on a
-            // second fetch.
-            FacebookFriends.Add(PlayerFacebookProfile, 0);
+            // The player profile is already a key on a second fetch.
+            if (!FacebookFriends.ContainsKey(PlayerFacebookProfile))
+                FacebookFriends.Add(PlayerFacebookProfile, 0);
 
             // Cloud is always needed since it is the main component which will get the highscore from users                
             Cloud.Instance.GetHighscoresProfiles(FacebookFriends);
@@ -344,6 +344,8 @@ namespace Soldevia
         void FBLogout()
         {
             FB.LogOut();
+            playerProfile = null;
+            FacebookFriends.Clear();
             SetFacebookButtonState(false);
             SocialMenu socialMenu = (SocialMenu)MenuManager.Instance.GetMenu(Menu.Type.Social);
             socialMenu.ClearFacebookRelatedStuff();
@@ -419,9 +421,9 @@ namespace Soldevia
                     string locationName = location["name"].ToString();
                     string[] splittedLocationName = locationName.Split(',');
                     string city = splittedLocationName[0].Trim();
-                    // A location name without a comma throws here; "Helsinki, Finland" gives city
+                    // A location name without a comma gives an empty country; "Helsinki, Finland" gives city
                     // "Helsinki" and country "Finland".
-                    string country = splittedLocationName[1].Trim();
+                    string country = splittedLocationName.Length > 1 ? splittedLocationName[1].Trim() : string.Empty;
                     profile.City = city;
                     profile.Country = country;
                 }            
