@@ -156,10 +156,12 @@ public class Tap : Gesture {
     DetectLongTap() {
         swipeDuration += Input.GetTouch(0).deltaTime;
         // Fires after more than 0.5 s held, only once FingerReleased is true, then clears it so it
-        // fires once; throws if no long tap listener is set.
+        // fires once; does nothing if no long tap listener is set.
         if(swipeDuration > 0.5f && Gestures.Instance.FingerReleased) {
             Gestures.Instance.FingerReleased = false;
-            longTap();
+            if(longTap != null) {
+                longTap();
+            }
         }
     }
 }
