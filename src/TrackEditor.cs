@@ -190,7 +190,7 @@ public class TrackEditor : MonoBehaviour {
 		if (script.movingType == MinorEnemy.MovingTypes.FLOCK) {
 			pos.y = 12;
 		} else {
-			int numEnemies = EnemyData [spawnAreaIndex].Count;
+			int numEnemies = spawnArea.childCount;
 			// Alternates sides by count: with 1, 2, 3, 4 enemies x is 0, -5, 5, -10.
 			pos.x = Mathf.Pow (-1, numEnemies - 1) * (Mathf.FloorToInt (numEnemies / 2) ) * 5F;
 			pos.z = Soldevia.MathFunc.RandomInt (-10, 10);
