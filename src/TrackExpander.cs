@@ -89,6 +89,11 @@ public class TrackExpander : MonoBehaviour, ISeedable
 		onTrackGenerated += OnNewTrackGenerated;
 	}
 
+	private void OnDestroy ()
+	{
+		onTrackGenerated -= OnNewTrackGenerated;
+	}
+
 	/// <summary>
 	/// Initialize the specified levelType and seed.
 	/// </summary>
@@ -470,6 +475,13 @@ public class TrackExpander : MonoBehaviour, ISeedable
 			                     subType
 		                     );
 
+		if (track == null) {
+			Debug.LogErrorFormat ("Error when fetching encounter piece {0} {1}", themeSwitcher.CurrentThemeToBuild.Type, EnvironmentState.CurrentEncounter.encounterType);
+			EnvironmentState.Instance.TrackPieceDisabled ();
+			activatingInCoroutine = false;
+			return;
+		}
+
 		track.TrackNumber = ++trackNumber;
 
 		// Started without waiting, unlike normal pieces. Obstacles, enemies and collectables are
@@ -553,8 +565,12 @@ public class TrackExpander : MonoBehaviour, ISeedable
 				// produces a type.
 				if ((pieceQueue.Count == 0) && nextPieceType == LevelDecoder.TrackType.NONE) {
 					EnqueueNewPieceSet ();
-					pieceData = pieceQueue.Dequeue ();
-					nextPieceType = pieceData.Type;
+					if (pieceQueue.Count > 0) {
+						pieceData = pieceQueue.Dequeue ();
+						nextPieceType = pieceData.Type;
+					} else {
+						nextPieceType = LevelDecoder.TrackType.STRAIGHT;
+					}
 				}
 			} else {
 				nextPieceType = LevelDecoder.TrackType.STRAIGHT;
