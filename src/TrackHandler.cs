@@ -598,12 +598,13 @@ public class TrackHandler : MonoBehaviour, ISeedable
 
 		EnvironmentState.Instance.TrackPieceDisabled();
 		ResetPosition();
+		bool wasEndPiece = IsEndPiece;
 		trackPiece.gameObject.SetActive(false);
 		if (trackPieceType == TrackType.TRIPLEJUMP && trackPiece.FindChild("Crossing").GetComponent<MeshRenderer>() != null)
 		{
 			trackPiece.FindChild("Crossing").GetComponent<MeshRenderer>().enabled = true;
 		}
-		if (IsEndPiece)
+		if (wasEndPiece)
 		{
 			Transform altar = GameObject.FindGameObjectWithTag("LevelConstructor").transform.FindChild("LevelEndPiece");
 			altar.gameObject.SetActive(false);
@@ -860,6 +861,10 @@ public class TrackHandler : MonoBehaviour, ISeedable
 			Theme.ThemeType currentTrackTheme = Theme.ThemeType.None;
 
 			Transform availableObstacle = ObstaclePool.Instance.GetFreeObstacle(currentTrackTheme, obstacles[i]);
+			if (availableObstacle == null)
+			{
+				continue;
+			}
 			// Obstacle index i is turned into a lane from -2 to 2, matching the layout used in
 			// SetNewObstacles.
 			ActivateObstacle(obstacles[i], availableObstacle, groupIndex, i - 2);
