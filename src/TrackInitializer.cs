@@ -275,10 +275,10 @@ public class TrackInitializer : MonoBehaviour
         // allTracks.
         if (trackHandler == null)
         {
-            // May return null when the theme has no piece of this type; the null is then added to
-            // the list and returned.
+            // May return null when the theme has no piece of this type; the null is then returned
+            // without being added to the list.
             trackHandler = GenerateTrackPiece(themeType, trackType);
-            if (!UsedTrackList[themeType].Contains(trackHandler))
+            if (trackHandler != null && !UsedTrackList[themeType].Contains(trackHandler))
             {
                 UsedTrackList[themeType].Add(trackHandler);
             }
