@@ -475,6 +475,7 @@ public class Tutorial : MonoBehaviour
         // Advances through the steps array. After End comes Wait, which holds nothing in Update,
         // and DisableTutorial later moves to NoTutorial.
         stepIndex++;
+        SetTextForStep(CurrentStep);
 
         // End tutorial
         if (CurrentStep == Step.End)
