@@ -652,9 +652,9 @@ public class UIGuideHandler : MonoBehaviour
 
             if (objectsToTap[0].GetComponent<Button>() != null)
             {
-                // The finger's button takes the target button's own click event, so tapping the
+                // The finger's button invokes the target button's own click event, so tapping the
                 // finger does what tapping the target would.
-                tapFinger.transform.FindChild("Button").GetComponent<Button>().onClick = objectsToTap[0].GetComponent<Button>().onClick;
+                tapFinger.transform.FindChild("Button").GetComponent<Button>().onClick.AddListener(() => { objectsToTap[0].GetComponent<Button>().onClick.Invoke(); });
             }
             else if (objectsToTap[0].GetComponent<Toggle>() != null)
             {
