@@ -67,6 +67,10 @@ public class MenuManager : MonoBehaviour {
 
 	void Start ()
 	{
+		if (Instance != this)
+		{
+			return;
+		}
 		// The array is sized by the number of enum values, so types with no inspector field, such
 		// as Quests or LevelOutro, stay null.
 		menus = new Soldevia.Menu[Enum.GetValues (typeof(Soldevia.Menu.Type)).Length];
