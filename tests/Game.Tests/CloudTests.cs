@@ -153,6 +153,41 @@ public class CloudTests : GameTest
     }
 
     [Fact]
+    public async Task BeatenDailyDareQuitFromThePauseMenuGivesItsRewardInTheMainMenu()
+    {
+        if (Relaunch()) return;
+        ParseObject daily = SendDareToThisPlayer(777, 10, DailyDareSubmit.ClassName);
+        daily[DailyDareSubmit.Used] = true;
+        await daily.SaveAsync();
+        ReturningPlayer();
+        StartGame();
+        int mythions = Soldevia.PlayerPrefs.Mythions;
+        int fragments = Soldevia.PlayerPrefs.StoryFragments;
+
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        social.ShowMenu();
+        Host.RunFrames(2);
+        social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel/NoDare/ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("Level");
+        Assert.True(RunClosingCards(() => PlayerRunStats.GetScore() > 10, 600), "the score to beat was not passed");
+
+        // She pauses, quits to the main menu and closes the summary there.
+        InGameGUI.Instance.Pause();
+        InGameGUI.Instance.GoToMainMenu();
+        PressPopup("AcceptMessageButton");
+        RunUntilScene("MainMenu");
+        Host.RunFrames(2);
+        Assert.Equal("Summary", PopupTitle());
+        PressPopup("AcceptMessageButton");
+        Host.RunFrames(2);
+        Assert.Equal(mythions + GameSettings.DAILY_DARE_MYTHION_REWARD, Soldevia.PlayerPrefs.Mythions);
+        Assert.Equal(fragments + GameSettings.DAILY_DARE_STORYFRAGMENT_REWARD, Soldevia.PlayerPrefs.StoryFragments);
+        AssertNoExceptions();
+    }
+
+    [Fact]
     public void CollectedMessageGivesItsRewardsAndIsNotFetchedAgain()
     {
         if (Relaunch()) return;
@@ -319,6 +354,18 @@ public class CloudTests : GameTest
         FetchedDare(sent).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
 
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("LoadingScreen");
+        RunUntilScene("MainMenu");
+        Host.RunFrames(2);
+        Assert.Equal("No internet connection", PopupTitle());
+        PressPopup("AcceptMessageButton");
+
+        // A dare whose level file is gone from the cloud.
+        ParseObject lost = SendDareToThisPlayer(12345, 1500);
+        File.Delete(lost.Get<ParseFile>(LevelChallenge.LevelData).Url.LocalPath);
+        FetchedDare(lost).Find("ItemBuyButton").GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(2);
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
         RunUntilScene("LoadingScreen");
         RunUntilScene("MainMenu");
