@@ -117,6 +117,7 @@ public class RunEventTests : GameTest
         Assert.False(PlayerController.Instance.Immortality);
         Assert.False(PlayerMovement.Instance.Levitating[(int)PlayerMovement.LevitationHeight.Low]);
         Assert.Equal(1, Soldevia.PlayerPrefs.GetItemCount(ghostform));
+        Assert.Equal(1f, PlayerRunStats.PowerUpCooldown);
         AssertNoExceptions();
     }
 
@@ -181,21 +182,27 @@ public class RunEventTests : GameTest
         int mythions = Soldevia.PlayerPrefs.Mythions;
 
         InGameGUI.Instance.Pause();
+        Assert.True(AudioListener.volume > 0.3f, "the volume dropped at once");
         Host.RunFrames(2);
         float distance = PlayerMovement.Instance.Distance;
+        Assert.InRange(AudioListener.volume, 0.31f, 0.99f);
         Host.RunFrames(120);
         Assert.Equal(distance, PlayerMovement.Instance.Distance);
         Assert.True(MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Pause));
+        Assert.Equal(0.3f, AudioListener.volume);
 
         InGameGUI.Instance.Pause();
         Assert.True(Host.RunUntil(() => PlayerMovement.Instance.Distance > distance, 600), "the run did not resume");
 
         InGameGUI.Instance.Pause();
+        Host.RunFrames(60);
+        Assert.Equal(0.3f, AudioListener.volume);
         InGameGUI.Instance.GoToMainMenu();
         Assert.Equal(1, Popup.PopupCount);
         PressPopup("AcceptMessageButton");
         RunUntilScene("MainMenu");
         Assert.Equal(mythions, Soldevia.PlayerPrefs.Mythions);
+        Assert.True(Host.RunUntil(() => AudioListener.volume == 1f, 120), "the volume stayed at " + AudioListener.volume);
         AssertNoExceptions();
     }
 
