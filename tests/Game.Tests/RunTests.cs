@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using LevelDecoder;
 using UnityEngine;
@@ -42,6 +43,37 @@ public class RunTests : GameTest
     static int CurrentTrackNumber()
     {
         return PlayerController.Instance.CurrentTrack == null ? 0 : PlayerController.Instance.CurrentTrack.TrackNumber;
+    }
+
+    /// <summary>Notes the lane and the height over the track of each Mythion ahead of the runner by its distance along the track (NaN where two share one).</summary>
+    static void NoteMythionsAhead(Dictionary<float, Vector2> seen)
+    {
+        BezierPath path = MainBezierController.Instance.path;
+        foreach (Collectable mythion in Object.FindObjectsOfType<Collectable>())
+        {
+            float d = mythion.spawnDistance;
+            if (mythion.type != Collectable.Type.Mythion || d < PlayerMovement.Instance.Distance + 10) continue;
+            Vector3 offset = mythion.transform.position - path.GetPositionByDistance(d);
+            Vector3 right = -Vector3.Cross(path.GetRotationAtDistance(d), Vector3.up).normalized;
+            Vector2 spot = new Vector2(Mathf.Round(Vector3.Dot(offset, right) / 5), offset.y);
+            Vector2 noted;
+            seen[d] = seen.TryGetValue(d, out noted) && noted != spot ? new Vector2(float.NaN, 0) : spot;
+        }
+    }
+
+    /// <summary>The longest row of Mythions one every SINGLE_SPAWN_INTERVAL, all at one height, that moves over once to the lane beside.</summary>
+    static int LaneChangingRow(Dictionary<float, Vector2> seen)
+    {
+        int longest = 0;
+        foreach (float start in seen.Keys.Where(d => !seen.ContainsKey(d - Collectable.SINGLE_SPAWN_INTERVAL)))
+        {
+            List<Vector2> row = new List<Vector2>();
+            for (float d = start; seen.ContainsKey(d); d += Collectable.SINGLE_SPAWN_INTERVAL) row.Add(seen[d]);
+            int changes = Enumerable.Range(1, row.Count - 1).Count(i => row[i].x != row[i - 1].x);
+            if (changes == 1 && Mathf.Abs(row[0].x - row[row.Count - 1].x) == 1 && row.All(spot => Mathf.Abs(spot.y - row[0].y) < .01f))
+                longest = Mathf.Max(longest, row.Count);
+        }
+        return longest;
     }
 
     [Fact]
@@ -107,6 +139,29 @@ public class RunTests : GameTest
             Assert.True(categories[i] != categories[i - 1] && (i < 2 || categories[i] != categories[i - 2]), string.Join(",", categories));
         // The hills set places its Tengling on its straight piece.
         Assert.NotNull(EnemyBarrack.Instance.GetComponentInChildren<Tenglins>(true));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void EndlessMythionRowMovesToTheNextLaneWithAllItsMythions()
+    {
+        if (Relaunch()) return;
+        ReturningPlayer();
+        StartGame();
+        Tap();
+        ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
+        RunUntilScene("Level");
+
+        // A row of 6 Mythions or more may move over to the lane beside part way (its lane change
+        // point), at the height it had; the whole row is laid out, in the two lanes.
+        Dictionary<float, Vector2> seen = new Dictionary<float, Vector2>();
+        Assert.True(RunClosingCards(() =>
+        {
+            Dodge();
+            if (Time.frameCount % 10 == 0) NoteMythionsAhead(seen);
+            return LaneChangingRow(seen) >= 6;
+        }, 3000), "no row of Mythions moved over to the next lane");
+        Assert.Equal(PlayerController.LiveState.Alive, PlayerController.IsAlive);
         AssertNoExceptions();
     }
 
