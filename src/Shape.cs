@@ -205,25 +205,25 @@ public class Shape {
 
 
     private bool IsEllipse() {
-        bool[] us;
-        return IsEllipse(out us);
+        bool[] quadrantsPassed;
+        return IsEllipse(out quadrantsPassed);
     }
 
 
 
     /// <summary>
     /// Checks that the stroke between each pair of neighbouring extreme points stays inside the
-    /// triangle they form with the matching bounding-box corner. weight[k] is set only when
-    /// quadrant k passes, so on an early false the later entries stay false.
+    /// triangle they form with the matching bounding-box corner. quadrantPassed[k] is set only
+    /// when quadrant k passes, so on an early false the later entries stay false.
     /// </summary>
-    bool IsEllipse(out bool[] weight) {
+    bool IsEllipse(out bool[] quadrantPassed) {
         int start = 0, end = 0;
         bool profile = true;
-        int _item = 0;
+        int pointIndex = 0;
         // Each quadrant walk skips a quarter of the points at both ends, so points near the
         // extremes, where the test is least stable, are not checked.
         int offset = data.Length/4;
-        weight = new bool[4];
+        quadrantPassed = new bool[4];
 
         Image.Point Xc0 = new Image.Point(Xmax.x,Ymax.y);
         Image.Point Yc0 = new Image.Point(Xmax.x,Ymin.y);
@@ -247,24 +247,24 @@ public class Shape {
             end = Ymax.index;
         }
 
-        for (_item = start + offset; _item < end - offset; _item++) {
+        for (pointIndex = start + offset; pointIndex < end - offset; pointIndex++) {
             // An index past the end wraps to offset, so a walk can continue across the array end
             // of a closed stroke.
-            if (_item > data.Length - 1) {
-                _item = offset;
+            if (pointIndex > data.Length - 1) {
+                pointIndex = offset;
             }
 
             // Points on the corner's row or column lie on the triangle edge and are skipped, so
             // boundary cases do not fail the test.
-            if (data[_item].x == Xc0.x || data[_item].y == Xc0.y) {
+            if (data[pointIndex].x == Xc0.x || data[pointIndex].y == Xc0.y) {
                 continue;
             }
 
-            if (!MathFunc.PointInsideTriangle(data[_item].AsVector, Ymax.AsVector, Xc0.AsVector, Xmax.AsVector)) {
+            if (!MathFunc.PointInsideTriangle(data[pointIndex].AsVector, Ymax.AsVector, Xc0.AsVector, Xmax.AsVector)) {
                 return false;
             }
         }
-        weight[0] = true;
+        quadrantPassed[0] = true;
 
         if (profile) {
             start = Xmax.index;
@@ -274,20 +274,20 @@ public class Shape {
             end = Xmax.index;
         }
 
-        for (_item = start + offset; _item < end - offset; _item++) {
-            if (_item > data.Length - 1) {
-                _item = offset;
+        for (pointIndex = start + offset; pointIndex < end - offset; pointIndex++) {
+            if (pointIndex > data.Length - 1) {
+                pointIndex = offset;
             }
 
-            if (data[_item].x == Yc0.x || data[_item].y == Ymin.y) {
+            if (data[pointIndex].x == Yc0.x || data[pointIndex].y == Ymin.y) {
                 continue;
             }
 
-            if (!MathFunc.PointInsideTriangle(data[_item].AsVector, Xmax.AsVector, Yc0.AsVector, Ymin.AsVector)) {
+            if (!MathFunc.PointInsideTriangle(data[pointIndex].AsVector, Xmax.AsVector, Yc0.AsVector, Ymin.AsVector)) {
                 return false;
             }
         }
-        weight[1] = true;
+        quadrantPassed[1] = true;
 
         if (profile) {
             start = Ymin.index;
@@ -297,19 +297,19 @@ public class Shape {
             end = Ymin.index;
         }
 
-        for (_item = start + offset; _item < end - offset; _item++) {
-            if (_item > data.Length - 1) {
-                _item = offset;
+        for (pointIndex = start + offset; pointIndex < end - offset; pointIndex++) {
+            if (pointIndex > data.Length - 1) {
+                pointIndex = offset;
             }
 
-            if (data[_item].x == Yc1.x || data[_item].y == Yc1.y) {
+            if (data[pointIndex].x == Yc1.x || data[pointIndex].y == Yc1.y) {
                 continue;
             }
-            if (!MathFunc.PointInsideTriangle(data[_item].AsVector, Ymin.AsVector, Yc1.AsVector, Xmin.AsVector)) {
+            if (!MathFunc.PointInsideTriangle(data[pointIndex].AsVector, Ymin.AsVector, Yc1.AsVector, Xmin.AsVector)) {
                 return false;
             }
         }
-        weight[2] = true;
+        quadrantPassed[2] = true;
 
         if (profile) {
             start = Xmin.index;
@@ -319,19 +319,19 @@ public class Shape {
             end = Xmin.index;
         }
 
-        for (_item = start + offset; _item < end - offset; _item++) {
-            if (_item > data.Length - 1) {
-                _item = offset;
+        for (pointIndex = start + offset; pointIndex < end - offset; pointIndex++) {
+            if (pointIndex > data.Length - 1) {
+                pointIndex = offset;
             }
 
-            if (data[_item].x == Xc1.x || data[_item].y == Xc1.y) {
+            if (data[pointIndex].x == Xc1.x || data[pointIndex].y == Xc1.y) {
                 continue;
             }
-            if (!MathFunc.PointInsideTriangle(data[_item].AsVector, Ymax.AsVector, Xc1.AsVector, Xmin.AsVector)) {
+            if (!MathFunc.PointInsideTriangle(data[pointIndex].AsVector, Ymax.AsVector, Xc1.AsVector, Xmin.AsVector)) {
                 return false;
             }
         }
-        weight[3] = true;
+        quadrantPassed[3] = true;
         return true;
     }
 
@@ -360,11 +360,11 @@ public class Shape {
             return false;
         }
 
-        bool[] us;
-        IsEllipse(out us);
-        // Only us[3] is left unchecked, since the spiral's open end need not close the last
-        // quadrant.
-        if (!us[0] || !us[1] || !us[2]) {
+        bool[] quadrantsPassed;
+        IsEllipse(out quadrantsPassed);
+        // Only quadrantsPassed[3] is left unchecked, since the spiral's open end need not close the
+        // last quadrant.
+        if (!quadrantsPassed[0] || !quadrantsPassed[1] || !quadrantsPassed[2]) {
             return false;
         }
 
