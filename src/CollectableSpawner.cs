@@ -836,8 +836,8 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 
 	public static Collider[] GetFarCollisions(Vector3 position, Collectable.Type collectableType)
 	{
-		float len = collectableType == Collectable.Type.Mythion ? 7.2f : 12f;
-		return Physics.OverlapSphere(position, len, collectableCollisionMask);
+		float radius = collectableType == Collectable.Type.Mythion ? 7.2f : 12f;
+		return Physics.OverlapSphere(position, radius, collectableCollisionMask);
 	}
 
 	public static Collider[] GetNearCollisions(Vector3 position)
@@ -972,12 +972,12 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 		return true;
 	}
 
-	public static bool LaneMatches(Transform tra, int lane)
+	public static bool LaneMatches(Transform obstacle, int lane)
 	{
-		int lan;
-		if (int.TryParse(System.Text.RegularExpressions.Regex.Match(tra.name, @"-?\d+").Value, out lan))
+		int obstacleLane;
+		if (int.TryParse(System.Text.RegularExpressions.Regex.Match(obstacle.name, @"-?\d+").Value, out obstacleLane))
 		{
-			return lan == lane;
+			return obstacleLane == lane;
 		}
 		return false;
 	}
