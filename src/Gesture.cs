@@ -19,8 +19,8 @@ public abstract class Gesture {
             return false;
         }
 
-        Delegate[] temp = _event.GetInvocationList();
-        foreach(Delegate d in temp) {
+        Delegate[] listeners = _event.GetInvocationList();
+        foreach(Delegate d in listeners) {
             if(d.Equals(listener)) {
                 return true;
             }
@@ -33,8 +33,8 @@ public abstract class Gesture {
             return false;
         }
 
-        Delegate[] temp = _event.GetInvocationList();
-        foreach(Delegate d in temp) {
+        Delegate[] listeners = _event.GetInvocationList();
+        foreach(Delegate d in listeners) {
             if(d.Equals(listener)) {
                 return true;
             }

@@ -31,10 +31,10 @@ public class LevelSelectChooseItemsMenu : Soldevia.Menu
 	}
 	public void DestroyListChildren()
 	{
-		int test = itemListRectTransform.transform.childCount;
+		int childCount = itemListRectTransform.transform.childCount;
 		// Walks children from last to first so removing by index never skips a child that is still
 		// to be visited.
-		for (int i = test - 1; i >= 0; i--) 
+		for (int i = childCount - 1; i >= 0; i--) 
 		{
 			Destroy(itemListRectTransform.GetChild (i).gameObject);
 		}

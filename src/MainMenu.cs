@@ -643,8 +643,8 @@ public class MainMenu : MonoBehaviour
     {
         CheckMessagesAndDares();
 
-        var MGO = InGameGUI.Instance.gameObject;
-        if (MGO == null) 
+        var guiObject = InGameGUI.Instance.gameObject;
+        if (guiObject == null) 
         {
             return;
         }

@@ -179,8 +179,8 @@ public class PlayerSymbolPowers {
     }
 
     public bool AnySymbolPowerUsable() {
-        int i1 = unlockedPowers.Count;
-        for (int i = 0; i < i1; i++) {
+        int count = unlockedPowers.Count;
+        for (int i = 0; i < count; i++) {
             if (!IsOnCooldown(unlockedPowers[i]) && !IsActive(unlockedPowers[i])) return true;
         }
         return false;
