@@ -13,7 +13,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 24-27 and 31-33: dares, messages, highscores, progress, push data and telemetry in the cloud.</summary>
+/// <summary>Dares, messages, highscores, progress, push data and telemetry in the cloud.</summary>
 public class CloudTests : GameTest
 {
     [Fact]

@@ -1,7 +1,7 @@
 using LevelDecoder;
 using Xunit;
 
-/// <summary>Job 38: level files decode through the code's own reader.</summary>
+/// <summary>Level files decode through the code's own reader.</summary>
 public class LevelFileTests : GameTest
 {
     [Fact]

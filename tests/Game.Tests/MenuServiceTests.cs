@@ -9,7 +9,7 @@ using Xunit;
 using Prefs = Soldevia.PlayerPrefs;
 using Type = Soldevia.Menu.Type;
 
-/// <summary>Jobs 21, 23, 28, 29, 30, 34: ads, Facebook, sharing, the rate prompt, settings, tutorials and guides.</summary>
+/// <summary>Ads, Facebook, sharing, the rate prompt, settings, tutorials and guides.</summary>
 public class MenuServiceTests : GameTest
 {
     static T Menu<T>(Type type) where T : Soldevia.Menu
@@ -48,7 +48,6 @@ public class MenuServiceTests : GameTest
         RunUntilScene("Level", 2000);
     }
 
-    // Job 21
     [Fact]
     public void FreeCharmsWithNoAdLoadedGiveNothing()
     {
@@ -72,7 +71,6 @@ public class MenuServiceTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 23
     [Fact]
     public void FacebookSignInIsCancelledAndTheGameStaysSignedOut()
     {
@@ -94,7 +92,6 @@ public class MenuServiceTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 28
     [Fact]
     public void InviteAndSharesGiveNothingWhileSignedOutAndTheTweetOpensItsIntent()
     {
@@ -146,7 +143,6 @@ public class MenuServiceTests : GameTest
         Host.RunFrames(5);
     }
 
-    // Job 29
     [Fact]
     public void RatePromptAfterSevenLevelStartsOpensTheStoreAndMarksTheGameRated()
     {
@@ -177,7 +173,6 @@ public class MenuServiceTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 30
     [Fact]
     public async Task SettingsAreSavedAndReadBackAfterARestart()
     {
@@ -223,7 +218,6 @@ public class MenuServiceTests : GameTest
         AssertNoExceptions();
     }
 
-    // Job 34
     [Fact]
     public void UIGuideFlowMarksEachGuideShownAsItIsClosed()
     {

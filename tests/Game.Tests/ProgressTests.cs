@@ -9,8 +9,8 @@ using Xunit;
 using Prefs = Soldevia.PlayerPrefs;
 
 /// <summary>
-/// The resource part of job 1 (piece sets and difficulty data), job 19 (reading a story piece),
-/// job 31 (saving and loading progress) and job 37 (the editor's level and piece files).
+/// Piece sets and difficulty data, reading a story piece, saving and loading progress and the
+/// editor's level and piece files.
 /// </summary>
 public class ProgressTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using Prefs = Soldevia.PlayerPrefs;
 
-/// <summary>Jobs 13-18, 20, 22, 36: rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
+/// <summary>Rewards, the shop, quests, symbol upgrades, purchases, cheats.</summary>
 public class RewardShopTests : GameTest
 {
     /// <summary>A player past every tutorial, back in the main menu for the first time today.</summary>

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
-/// <summary>Jobs 10, 11 and 12: a god encounter, a charm, and death with what follows it.</summary>
+/// <summary>A god encounter, a charm, and death with what follows it.</summary>
 public class RunEventTests : GameTest
 {
     /// <summary>The tests' own Resources folder, merged with the game's as a project merges its Resources folders.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7, 8 and 35: a story level's end altar, the endless track, the story finale.</summary>
+/// <summary>A story level's end altar, the endless track, the story finale.</summary>
 public class RunTests : GameTest
 {
     /// <summary>True where an obstacle or an enemy stands in the lane at x within 25 units ahead of z.</summary>

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Prefs = Soldevia.PlayerPrefs;
 
-/// <summary>Jobs 1–6: the start, the loading screen, the intro, the gate ring, gate repair, a story level.</summary>
+/// <summary>The start, the loading screen, the intro, the gate ring, gate repair, a story level.</summary>
 public class StartTests : GameTest
 {
     static MainMenu Menu { get { return Camera.main.GetComponent<MainMenu>(); } }

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 9: symbols drawn in a run trigger their powers; job 39: the shape-recognition tool.
+/// Symbols drawn in a run trigger their powers; the shape-recognition tool.
 /// Strokes are drawn on the 1080×1920 screen (y up), a touch sample every 25 px.
 /// </summary>
 public class SymbolTests : GameTest
