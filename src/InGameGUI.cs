@@ -1046,7 +1046,7 @@ public class InGameGUI : MonoBehaviour
             LevelDecoder.Saver.Init(true);
             // If UI guide 11 has not been shown, the level reloads after a white fade; otherwise
             // the items menu opens for a new run.
-            if (!Soldevia.PlayerPrefs.UIGuideTextShown(11))
+            if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.PowerUps))
             {
                 EffectManager.Instance.FadeWhiteIn(0.2f, true, RetryDelayed);
             }
@@ -1068,7 +1068,7 @@ public class InGameGUI : MonoBehaviour
         EnvironmentState.Instance.Stop(true);
 
         LevelDecoder.Saver.Init(true);
-        if (!Soldevia.PlayerPrefs.UIGuideTextShown(11))
+        if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.PowerUps))
         {
             EffectManager.Instance.FadeWhiteIn(0.2f, true, RetryDelayed);
         }

@@ -178,10 +178,10 @@ public class ItemsMenu: TabbedMenu
 		{
 			Soldevia.PlayerPrefs.SetActivePowerUp(availableItems[activeTab][itemIndex]);
 
-			// Power up is enabled for the first time (WP #21)
-			if (!Soldevia.PlayerPrefs.UIGuideTextShown(14))
+			// Power up is enabled for the first time
+			if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.CustomizationTab))
 			{
-				UIGuideHandler.Instance.StartGuideFlow(new int[] { 21, 14 }, 1f);
+				UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.UsePowerUp, (int)UIGuideHandler.GuideTexts.CustomizationTab }, 1f);
 			}
 		}
 
@@ -198,10 +198,10 @@ public class ItemsMenu: TabbedMenu
 			UpdateFreeCurrencyItem();
 		}
 
-		if (!Soldevia.PlayerPrefs.UIGuideTextShown(15) && selectedMenu == (int)Tab.CUSTOM)
+		if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.CustomizationInform) && selectedMenu == (int)Tab.CUSTOM)
 		{
 			Soldevia.PlayerPrefs.PlayerOpenedCustomization = true;
-			UIGuideHandler.Instance.StartGuideFlow(new int[] { 15 });	// Customization item open (15)
+			UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.CustomizationInform });	// Customization item open
 		}
 	}
 
@@ -240,15 +240,14 @@ public class ItemsMenu: TabbedMenu
 		SimulateTabPress((int)Tab.POWERUPS);
 
 
-		if (!Soldevia.PlayerPrefs.UIGuideTextShown(13))
+		if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.BuyAndEquipPowerUp))
 		{
-			// Item shop #13
-			int[] ids = new int[] { 10, 11, 13 };
+			int[] ids = new int[] { (int)UIGuideHandler.GuideTexts.Mythions, (int)UIGuideHandler.GuideTexts.PowerUps, (int)UIGuideHandler.GuideTexts.BuyAndEquipPowerUp };
 			// Power-up with ID 1 is the price benchmark; if the player cannot afford it the flow
 			// starts with guide 16.
 			if (Soldevia.PlayerPrefs.Mythions < Lists.Instance.GetItemByID(1, Item.Type.PowerUp).Price)
 			{
-				ids = new int[] { 16, 10, 11, 13 };   // Cannot buy #16
+				ids = new int[] { (int)UIGuideHandler.GuideTexts.NotEnoughMythions, (int)UIGuideHandler.GuideTexts.Mythions, (int)UIGuideHandler.GuideTexts.PowerUps, (int)UIGuideHandler.GuideTexts.BuyAndEquipPowerUp };
 			}
 
 			UIGuideHandler.Instance.StartGuideFlow(ids);

@@ -134,9 +134,9 @@ public class LevelIntroMenu : Menu
 			AddButtonListeners();
 		}
 
-		if (!Soldevia.PlayerPrefs.UIGuideTextShown(6))
+		if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.StartRun))
 		{
-			UIGuideHandler.Instance.StartGuideFlow(new int[] { 6 }, 1f);
+			UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.StartRun }, 1f);
 		}
 
 		EnableBackButton(true);
@@ -431,9 +431,9 @@ public class LevelIntroMenu : Menu
 
 		if (enable)
 		{
-			if (!Soldevia.PlayerPrefs.UIGuideTextShown(25))
+			if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.NextChapter))
 			{
-				UIGuideHandler.Instance.StartGuideFlow(new int[] { 25 }, 0f);
+				UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.NextChapter }, 0f);
 			}
 		}
 	}
@@ -514,19 +514,19 @@ public class LevelIntroMenu : Menu
 		if (
 			PlayerRunStats.chapter == 1
 			&& PlayerRunStats.level == 1
-			&& !Soldevia.PlayerPrefs.UIGuideTextShown(27)
+			&& !Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.NextLevel)
 		)
 		{
-			UIGuideHandler.Instance.StartGuideFlow(new int[] { 7, 26, 27 }, 3f);
+			UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.CompletedLevel, (int)UIGuideHandler.GuideTexts.NewChallenge, (int)UIGuideHandler.GuideTexts.NextLevel }, 3f);
 		}
 
 		if (
 			PlayerRunStats.chapter == 1
 			&& PlayerRunStats.level == 4
-			&& !Soldevia.PlayerPrefs.UIGuideTextShown(29)
+			&& !Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.SymbolPowers)
 		)
 		{
-			UIGuideHandler.Instance.StartGuideFlow(new int[] { 29 }, 3f);
+			UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.SymbolPowers }, 3f);
 		}
 		// The flag is cleared only once the animation has run. An early return keeps it set for a
 		// later call.

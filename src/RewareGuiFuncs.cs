@@ -92,9 +92,9 @@ public class RewareGuiFuncs : MonoBehaviour
 
 	void OnItemRewardStart()
 	{
-		if (!Soldevia.PlayerPrefs.UIGuideTextShown(23))
+		if (!Soldevia.PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.StoryPieceShown))
 		{
-			UIGuideHandler.Instance.StartGuideFlow(new int[] { 23, 24 }, 0.5f);
+			UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.StoryPieceShown, (int)UIGuideHandler.GuideTexts.StoryPieceCollect }, 0.5f);
 		}
 	}
 
@@ -333,7 +333,7 @@ public class RewareGuiFuncs : MonoBehaviour
 		// The dare guide appears only on Infinite levels that score above the limit.
 		if(PlayerRunStats.GetScore() > GameSettings.DARE_SCORE_LIMIT && LevelDecoder.Loader.levelToLoad.meta.type == LevelDecoder.LevelType.Infinite)
 		{
-			UIGuideHandler.Instance.StartGuideFlow(new int[] { 22 }, 1f);
+			UIGuideHandler.Instance.StartGuideFlow(new int[] { (int)UIGuideHandler.GuideTexts.DareFriend }, 1f);
 		}
 	}
 }

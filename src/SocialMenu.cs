@@ -444,7 +444,7 @@ public class SocialMenu : Soldevia.Menu
             dareButton.transform.Find("ItemButtonContent/ItemPrice").GetComponent<Text>().text = "Accept dare";
             dareButton.onClick.AddListener(() =>
             {
-                if (!PlayerPrefs.UIGuideTextShown(10))
+                if (!PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.Mythions))
                 {
                     if (Popup.PopupCount == 0)
                         new Popup("Not unlocked", "You must visit shop before you can accept dares.", "OK", null, null);
@@ -595,7 +595,7 @@ public class SocialMenu : Soldevia.Menu
         button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() =>
         {
-            if (!PlayerPrefs.UIGuideTextShown(10))
+            if (!PlayerPrefs.UIGuideTextShown((int)UIGuideHandler.GuideTexts.Mythions))
             {
                 if (Popup.PopupCount == 0)
                     new Popup("Not unlocked", "You must visit shop before you can accept dares.", "OK", null, null);
