@@ -245,7 +245,7 @@ public class ItemsMenu: TabbedMenu
 			int[] ids = new int[] { (int)UIGuideHandler.GuideTexts.Mythions, (int)UIGuideHandler.GuideTexts.PowerUps, (int)UIGuideHandler.GuideTexts.BuyAndEquipPowerUp };
 			// Power-up with ID 1 is the price benchmark; if the player cannot afford it the flow
 			// starts with guide 16.
-			if (Soldevia.PlayerPrefs.Mythions < Lists.Instance.GetItemByID(1, Item.Type.PowerUp).Price)
+			if (Soldevia.PlayerPrefs.Mythions < Lists.Instance.GetItemByID((int)Item.ID.MYTHION_MAGNET, Item.Type.PowerUp).Price)
 			{
 				ids = new int[] { (int)UIGuideHandler.GuideTexts.NotEnoughMythions, (int)UIGuideHandler.GuideTexts.Mythions, (int)UIGuideHandler.GuideTexts.PowerUps, (int)UIGuideHandler.GuideTexts.BuyAndEquipPowerUp };
 			}

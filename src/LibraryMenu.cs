@@ -559,12 +559,12 @@ public class Lists
 		powerUpsList = new List<Item>();
 		// Ids are matched by value, so the list order (4 before 3) doesn't affect lookup. Id 100
 		// has a price of 0.
-		powerUpsList.Add(new Item(100, "Free Charms", type, "Watch a video and get one of each charm for free!", 0, false, "freepowerups"));
-		powerUpsList.Add(new Item(1, "Mythion Magnet", type, "Eve draws mythions to herself.", 50, false, "MythionMagnet"));      // Add mythion magnet as powerup
-		powerUpsList.Add(new Item(2, "Flashfreeze", type, "Freeze all enemies.", 100, false, "Flashfreeze"));
-		powerUpsList.Add(new Item(4, "Winged Leap", type, "Jump a long distance.", 175, false, "WingedLeap"));
+		powerUpsList.Add(new Item((int)Item.ID.FREE_POWERUP, "Free Charms", type, "Watch a video and get one of each charm for free!", 0, false, "freepowerups"));
+		powerUpsList.Add(new Item((int)Item.ID.MYTHION_MAGNET, "Mythion Magnet", type, "Eve draws mythions to herself.", 50, false, "MythionMagnet"));      // Add mythion magnet as powerup
+		powerUpsList.Add(new Item((int)Item.ID.FLASHFREEZE, "Flashfreeze", type, "Freeze all enemies.", 100, false, "Flashfreeze"));
+		powerUpsList.Add(new Item((int)Item.ID.WINGEDLEAP, "Winged Leap", type, "Jump a long distance.", 175, false, "WingedLeap"));
 
-		powerUpsList.Add(new Item(3, "Ghostform", type, "Become invulnerable.", 200, false, "Ghostform"));
+		powerUpsList.Add(new Item((int)Item.ID.GHOSTFORM, "Ghostform", type, "Become invulnerable.", 200, false, "Ghostform"));
 	}
 
 	/// <summary>

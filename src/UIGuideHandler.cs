@@ -282,7 +282,7 @@ public class UIGuideHandler : MonoBehaviour
         {
             // The first power-up item's price is the bar for the shop tutorial: below it the
             // player is first told and then given Mythions; at or above it the grant is skipped.
-            if (Soldevia.PlayerPrefs.Mythions < Lists.Instance.GetItemByID(1, Item.Type.PowerUp).Price)
+            if (Soldevia.PlayerPrefs.Mythions < Lists.Instance.GetItemByID((int)Item.ID.MYTHION_MAGNET, Item.Type.PowerUp).Price)
             {
                 if(!Soldevia.PlayerPrefs.UIGuideTextShown((int)GuideTexts.NotEnoughMythions) && !Soldevia.PlayerPrefs.UIGuideTextShown((int)GuideTexts.UsePowerUp))
                 {
@@ -313,7 +313,7 @@ public class UIGuideHandler : MonoBehaviour
         {
             // With no copy of the first power-up yet, the finger walks through buying and then
             // equipping it; with a copy but nothing active, only the equip toggle is pointed at.
-            if (Soldevia.PlayerPrefs.GetItemCount(Lists.Instance.GetItemByID(1, Item.Type.PowerUp)) == 0)
+            if (Soldevia.PlayerPrefs.GetItemCount(Lists.Instance.GetItemByID((int)Item.ID.MYTHION_MAGNET, Item.Type.PowerUp)) == 0)
             {
                 MenuManager.Instance.EnableMenu(MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items), true);
                 StartCoroutine(ShowTapFinger(new GameObject[] { MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items).transform.Find("PowerUpItemsScrollRectBackground/PowerUpItemsScrollRectPanel").GetChild(1).FindChild("ItemBuyButton").gameObject, MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items).transform.Find("PowerUpItemsScrollRectBackground/PowerUpItemsScrollRectPanel").GetChild(1).FindChild("ItemEquipToggle").gameObject }, 1.0f));
@@ -835,7 +835,7 @@ public class UIGuideHandler : MonoBehaviour
     {
         // The full price of the first power-up is granted rather than only the shortfall, then the
         // next guide follows after two seconds.
-        RewardSystem.GetInstance().GiveSingleReward(RewardSystem.RewardType.Mythion, Lists.Instance.GetItemByID(1, Item.Type.PowerUp).Price);
+        RewardSystem.GetInstance().GiveSingleReward(RewardSystem.RewardType.Mythion, Lists.Instance.GetItemByID((int)Item.ID.MYTHION_MAGNET, Item.Type.PowerUp).Price);
         Invoke("ShowNextGuide", 2.0f);
     }
 

@@ -285,7 +285,7 @@ namespace Soldevia {
 
                 // The same id is skipped in LoadPlayerPrefsFromJSON, so that item's count is never
                 // carried through JSON.
-                if(powerUp.id == 100) continue;
+                if(powerUp.id == (int)Item.ID.FREE_POWERUP) continue;
 
                 // Counts are keyed by the id as text, e.g. id 3 with count 2 is stored as "3":
                 // "2".
@@ -450,7 +450,7 @@ namespace Soldevia {
             foreach(var val in Enum.GetValues(typeof(Item.ID))){
                 Item powerUp = Lists.Instance.GetItemByID((int)val, Item.Type.PowerUp);
 
-                if(powerUp.id == 100) continue;
+                if(powerUp.id == (int)Item.ID.FREE_POWERUP) continue;
 
                 SetItemCount(powerUp, jsonNode["PowerUps"][powerUp.id.ToString()].AsInt);
 
