@@ -501,9 +501,9 @@ public class Tutorial : MonoBehaviour
         if (CurrentStep == Step.PowerUp)
         {
             // Grants and equips item ID 4 so the double-tap prompt has a power-up to use.
-            Item magnet = Lists.Instance.GetItemByID(4, Item.Type.PowerUp);
-            Soldevia.PlayerPrefs.AddItemCount(magnet, 1);
-            Soldevia.PlayerPrefs.SetActivePowerUp(magnet);
+            Item wingedLeap = Lists.Instance.GetItemByID((int)Item.ID.WINGEDLEAP, Item.Type.PowerUp);
+            Soldevia.PlayerPrefs.AddItemCount(wingedLeap, 1);
+            Soldevia.PlayerPrefs.SetActivePowerUp(wingedLeap);
         }
     }
     
@@ -638,9 +638,9 @@ public class Tutorial : MonoBehaviour
         // This tutorial step needs a little setup before we start teaching the player
         if (stepToTeach == Step.PowerUp)
         {
-            Item magnet = Lists.Instance.GetItemByID(4, Item.Type.PowerUp);
-            Soldevia.PlayerPrefs.AddItemCount(magnet, 1);
-            Soldevia.PlayerPrefs.SetActivePowerUp(magnet);
+            Item wingedLeap = Lists.Instance.GetItemByID((int)Item.ID.WINGEDLEAP, Item.Type.PowerUp);
+            Soldevia.PlayerPrefs.AddItemCount(wingedLeap, 1);
+            Soldevia.PlayerPrefs.SetActivePowerUp(wingedLeap);
         }
 
         // All symbol teaching should have normal time, not what ever we might have left before or used in an earlier level
