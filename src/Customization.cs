@@ -73,7 +73,7 @@ public class Customization : MonoBehaviour
         }
         else
         {
-            ToggleCustomizationItem(Lists.Instance.GetItemByID(1, Item.Type.Customization, Item.CustomizationItemType.Head) as CustomizationItem, false);
+            ToggleCustomizationItem(Lists.Instance.GetItemByID((int)CustomizationItem.ID.NATURE_HEAD, Item.Type.Customization, Item.CustomizationItemType.Head) as CustomizationItem, false);
         }
         
         if (dress != 0)
@@ -82,7 +82,7 @@ public class Customization : MonoBehaviour
         }
         else
         {
-			ToggleCustomizationItem(Lists.Instance.GetItemByID(2, Item.Type.Customization, Item.CustomizationItemType.Body) as CustomizationItem, false);
+			ToggleCustomizationItem(Lists.Instance.GetItemByID((int)CustomizationItem.ID.NATURE_BODY, Item.Type.Customization, Item.CustomizationItemType.Body) as CustomizationItem, false);
         }
 
         if (regalia != 0)
@@ -91,7 +91,7 @@ public class Customization : MonoBehaviour
         }
         else
         {
-			ToggleCustomizationItem(Lists.Instance.GetItemByID(3, Item.Type.Customization, Item.CustomizationItemType.Regalia) as CustomizationItem, false);
+			ToggleCustomizationItem(Lists.Instance.GetItemByID((int)CustomizationItem.ID.NATURE_REGALIA, Item.Type.Customization, Item.CustomizationItemType.Regalia) as CustomizationItem, false);
         }
     }
 

@@ -262,7 +262,7 @@ public class FittingRoom : TabbedMenu
         else
         {
             SetAllTogglesOffForCustomizationTab(CustomItemsTab.HEAD);
-            customization.ToggleCustomizationItem((CustomizationItem)Lists.Instance.GetItemByID(1, Item.Type.Customization, Item.CustomizationItemType.Head), false);
+            customization.ToggleCustomizationItem((CustomizationItem)Lists.Instance.GetItemByID((int)CustomizationItem.ID.NATURE_HEAD, Item.Type.Customization, Item.CustomizationItemType.Head), false);
         }
 
 		if (activeBodyItem != 0)
@@ -272,7 +272,7 @@ public class FittingRoom : TabbedMenu
 		else
 		{
             SetAllTogglesOffForCustomizationTab(CustomItemsTab.BODY);
-			customization.ToggleCustomizationItem((CustomizationItem)Lists.Instance.GetItemByID(2, Item.Type.Customization, Item.CustomizationItemType.Body), false);
+			customization.ToggleCustomizationItem((CustomizationItem)Lists.Instance.GetItemByID((int)CustomizationItem.ID.NATURE_BODY, Item.Type.Customization, Item.CustomizationItemType.Body), false);
 		}
 
 		if (activeRegaliaItem != 0)
@@ -282,7 +282,7 @@ public class FittingRoom : TabbedMenu
 		else
 		{
             SetAllTogglesOffForCustomizationTab(CustomItemsTab.REGALIA);
-			customization.ToggleCustomizationItem((CustomizationItem)Lists.Instance.GetItemByID(3, Item.Type.Customization, Item.CustomizationItemType.Regalia), false);
+			customization.ToggleCustomizationItem((CustomizationItem)Lists.Instance.GetItemByID((int)CustomizationItem.ID.NATURE_REGALIA, Item.Type.Customization, Item.CustomizationItemType.Regalia), false);
 		}
 	}
 
