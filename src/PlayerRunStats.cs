@@ -73,7 +73,7 @@ public class PlayerRunStats : MonoBehaviour {
         set 
         {
             collectedMythions = value;
-            if(activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == 26)
+            if(activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == (int)Quests.QuestID.Pauper)
             {
 
                 if(collectedMythions > activeChallenge.TargetProgress)
@@ -92,7 +92,7 @@ public class PlayerRunStats : MonoBehaviour {
         { 
             jumps = value;
 
-            if (activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == 23)
+            if (activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == (int)Quests.QuestID.TiredFeet)
             {
 
                 if (jumps > activeChallenge.TargetProgress)
@@ -108,7 +108,7 @@ public class PlayerRunStats : MonoBehaviour {
         set 
         {
             laneChanges = value;
-            if (activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == 24)
+            if (activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == (int)Quests.QuestID.SingleMinded)
             {
 
                 if (laneChanges > activeChallenge.TargetProgress)
@@ -124,7 +124,7 @@ public class PlayerRunStats : MonoBehaviour {
         set 
         {
             powerUpUseAmount = value;
-            if (activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == 25)
+            if (activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == (int)Quests.QuestID.NoBoosters)
             {
 
                 if (powerUpUseAmount > activeChallenge.TargetProgress)
@@ -241,7 +241,7 @@ public class PlayerRunStats : MonoBehaviour {
         enemiesDestroyed++;
         scoreBeforeDistance += MultiplierEnemyDestroyed;
 
-        if(activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == 22)
+        if(activeChallengeFailed == false && activeChallenge != null && activeChallenge.ID == (int)Quests.QuestID.PathOfPeace)
         {            
             
             if (enemiesDestroyed > activeChallenge.TargetProgress)
