@@ -46,7 +46,7 @@ public class ChallengeElement : MonoBehaviour
 
         // A challenge ID of 0 marks that every challenge for the level is done: the "CompletedAll"
         // child shows instead of "Challenge" and the animator stops.
-        bool value = activeChallenge.ID == 0;
+        bool value = activeChallenge.ID == Quest.NO_QUEST;
         if (animator != null)
         {
             animator.enabled = !value;

@@ -28,7 +28,7 @@ public class QuestsMenu : Menu {
 		{
 			Quest quest = quests.GetQuestFromSlot( i );
 
-			string progress = quest.ID == 0 ? string.Empty : quest.CurrentProgress + " - " + quest.TargetProgress;
+			string progress = quest.ID == Quest.NO_QUEST ? string.Empty : quest.CurrentProgress + " - " + quest.TargetProgress;
 			string cooldown = string.Empty;
 
 			if( quest.ID.Equals( 0 ) )
@@ -57,7 +57,7 @@ public class QuestsMenu : Menu {
 					quests.CheckFreeQuestSlots();
 					quest = quests.GetQuestFromSlot( i );	
 					
-					progress = quest.ID == 0 ? string.Empty : quest.CurrentProgress + " - " + quest.TargetProgress;
+					progress = quest.ID == Quest.NO_QUEST ? string.Empty : quest.CurrentProgress + " - " + quest.TargetProgress;
 
 					cooldown = string.Empty;
 				}
@@ -92,7 +92,7 @@ public class QuestsMenu : Menu {
 		{
 			Quest quest = quests.GetQuestFromSlot( i );
 			
-			string progress = quest.ID == 0 ? string.Empty : quest.CurrentProgress + " / " + quest.TargetProgress;
+			string progress = quest.ID == Quest.NO_QUEST ? string.Empty : quest.CurrentProgress + " / " + quest.TargetProgress;
 
 			SetQuest( i - 1, quest.Title, quest.Description, questIcon, quest.PercentageProgress, progress );
 		}
@@ -101,7 +101,7 @@ public class QuestsMenu : Menu {
 		{
 			Quest quest = socialQuests.GetQuestFromSlot( i );
 			
-			string progress = quest.ID == 0 ? string.Empty : quest.CurrentProgress + " / " + quest.TargetProgress;
+			string progress = quest.ID == Quest.NO_QUEST ? string.Empty : quest.CurrentProgress + " / " + quest.TargetProgress;
 			
 			SetQuest( i + 2, quest.Title, quest.Description, questIcon, quest.PercentageProgress, progress );
 		}
