@@ -109,7 +109,7 @@ public class Enemy : MonoBehaviour
     {
         // An introduction starts only within 200 units of the runner, and only when no other
         // introduction is running.
-        if (Vector3.Distance(PlayerController.Instance.playerTransform.position, enemyTransform.position) < 200 && !IntroduceElement.Instance.IntroductionInProgress)
+        if (Vector3.Distance(PlayerController.Instance.playerTransform.position, enemyTransform.position) < IntroduceElement.IntroductionDistance && !IntroduceElement.Instance.IntroductionInProgress)
         {
             IntroduceElement.Instance.StartIntroduction(enemyTransform);
         }

@@ -248,7 +248,7 @@ public class TrackHandler : MonoBehaviour, ISeedable
 	private void CheckForIntroduction()
 	{
 		if (startDistance >= 0
-			&& startDistance - PlayerMovement.Instance.Distance < 200
+			&& startDistance - PlayerMovement.Instance.Distance < IntroduceElement.IntroductionDistance
 			&& !IntroduceElement.Instance.IntroductionInProgress)
 		{
 			IntroduceElement.Instance.StartIntroduction(transform, this.trackPieceType.ToString(), true);
