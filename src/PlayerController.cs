@@ -454,8 +454,8 @@ public class PlayerController : MonoBehaviour
             else if (collectable.type == Collectable.Type.MythionBundle || collectable.type == Collectable.Type.SpiralMythionBundle)
             {
                 AudioManager.Instance.Play(AudioClipSettingsBank.Instance.MythionBundleCollect);
-                playerRunStats.MythionCollected(20);
-                OnQuestProgress(Quests.QuestID.CollectMythions, 20);
+                playerRunStats.MythionCollected(Collectable.MythionBundleAmount);
+                OnQuestProgress(Quests.QuestID.CollectMythions, Collectable.MythionBundleAmount);
             }
             else if (collectable.type == Collectable.Type.StoryFragment)
             {
