@@ -61,7 +61,7 @@ public class SymbolDetection : MonoBehaviour
 	{
 		Power power = Power.NONE;
 
-		if (shape.ShapeType == Shape.Type.NONE || (int)shape.ShapeType == 0)
+		if (shape.ShapeType == Shape.Type.NONE || shape.ShapeType == Shape.Type.NULL)
 		{
 			shape.retry();
 		}
@@ -111,7 +111,7 @@ public class SymbolDetection : MonoBehaviour
 
         public void AddShape(Shape shape)
         {
-            if (shape.ShapeType == Shape.Type.NONE || (int)shape.ShapeType == 0)
+            if (shape.ShapeType == Shape.Type.NONE || shape.ShapeType == Shape.Type.NULL)
             {
                 unRecognized.Add(this.Count);
             }

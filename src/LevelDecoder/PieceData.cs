@@ -148,7 +148,7 @@ namespace LevelDecoder
         {
             for (int j = 0; j < obstacles[groupIndex].Length; j++)
             {
-                if ((int)obstacles[groupIndex][j] != 0) { return true; }
+                if (obstacles[groupIndex][j] != ObstacleTypes.None) { return true; }
             }
             return false;
         }
@@ -157,7 +157,7 @@ namespace LevelDecoder
         {
             for (int j = 0; j < enemies[groupIndex].Count; j++)
             {
-                if ((int)enemies[groupIndex][j].type != 0) { return true; }
+                if (enemies[groupIndex][j].type != EnemyBarrack.EnemyTypes.None) { return true; }
             }
             return false;
         }
