@@ -115,8 +115,7 @@ public class LevelEndHandler
         {
             PlayerPrefs.SetStoryPieceStatus(PlayerRunStats.mythology, PlayerRunStats.chapter, PlayerPrefs.StoryPieceStatus.Unlocked);
             RewardSystem.GetInstance().GiveReward(RewardSystem.RewardType.StoryPiece, PlayerRunStats.chapter);
-            string value = "StoryPiece_" + PlayerRunStats.chapter.ToString();
-            AnalyticsManager.Instance.SendAnalytic("StoryPieceUnlocked", "StoryPiece", value);
+            AnalyticsManager.Instance.SendAnalytic("StoryPieceUnlocked", "StoryPiece", "StoryPiece_" + PlayerRunStats.chapter);
         }
     }
 

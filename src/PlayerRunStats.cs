@@ -325,13 +325,11 @@ public class PlayerRunStats : MonoBehaviour {
     }
 
     public static int GetCollectedMythions() {
-        int nr = collectedMythions;
-        return nr;
+        return collectedMythions;
     }
 
     public static int GetCollectedStoryFragments() {
-        int nr = collectedStoryFragments;
-        return nr;
+        return collectedStoryFragments;
     }
 
 	public void UpdateSwipeCount(List<int> swipeList) 

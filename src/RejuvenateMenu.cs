@@ -107,9 +107,7 @@ public class RejuvenateMenu : Menu {
             // Becomes false once the run is declined, by timeout or by choice, and then selects
             // the end-of-run screen for the level type.
             if (!WaitRejuvenateDecision) {
-                LevelFile level = Loader.levelToLoad;
-
-                if (level.meta.type == LevelType.Story) {
+                if (Loader.levelToLoad.meta.type == LevelType.Story) {
                     new LevelEndHandler().Execute(false);
                 }
                 else if (Cloud.Instance.levelName == "endlessIntroNewInfinity") {
