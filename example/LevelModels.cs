@@ -32,8 +32,7 @@ public static class LevelModels
         foreach (Theme.ThemeType type in Enum.GetValues(typeof(Theme.ThemeType)))
         {
             if (type == Theme.ThemeType.None) continue;
-            Theme.ThemeType themeType = type;
-            Host.RegisterPrefab("levelmodels/" + type + "Theme", null, go => BuildTheme(go, themeType));
+            Host.RegisterPrefab("levelmodels/" + type + "Theme", null, go => BuildTheme(go, type));
         }
         Host.RegisterPrefab("levelmodels/IntroPiece", null, go =>
         {

@@ -31,8 +31,7 @@ public static class RunPrefabs
         foreach (EnemyBarrack.GodTypes type in Enum.GetValues(typeof(EnemyBarrack.GodTypes)))
         {
             if (type == EnemyBarrack.GodTypes.None) continue;
-            EnemyBarrack.GodTypes godType = type;
-            Host.RegisterPrefab("Enemies/" + type, null, go => BuildGod(go, godType));
+            Host.RegisterPrefab("Enemies/" + type, null, go => BuildGod(go, type));
         }
         // A god's projectile is kept inactive: ChallengeEncounter pools copies and shoots the inactive ones.
         foreach (string projectile in new[] { "AmaterasuProjectile", "TsukuyomiProjectile", "BakuProjectile" })
