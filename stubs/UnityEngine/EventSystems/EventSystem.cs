@@ -16,8 +16,7 @@ namespace UnityEngine.EventSystems
             {
                 foreach (EventSystem found in Host.FindObjects<EventSystem>())
                     if (found.isActiveAndEnabled) return found;
-                GameObject go = Host.PlaceholderRoot("EventSystem", null);
-                return go.AddComponent<EventSystem>();
+                return Host.PlaceholderRoot("EventSystem", null).AddComponent<EventSystem>();
             }
         }
 
