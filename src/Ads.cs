@@ -151,7 +151,7 @@ public class Ads : MonoBehaviour
         RejuvenateMenu menu = (RejuvenateMenu)MenuManager.Instance.GetMenu(Menu.Type.Rejuvenate);
 
         // rejuvenate menu is currently active
-        if ((int)PlayerController.IsAlive != (int)PlayerController.LiveState.Alive && menu.WaitRejuvenateDecision)
+        if (PlayerController.IsAlive != PlayerController.LiveState.Alive && menu.WaitRejuvenateDecision)
         {
             RejuvenateMenu.videoWatched = true;
             return;

@@ -97,7 +97,7 @@ public class BulletTime {
             {
                 // Fraction of time left, clamped to 0..1; with max 5s and 2s elapsed this shows
                 // 0.6.
-                InGameGUI.UpdateDrawTimer(Mathf.Clamp(1 - (float)bulletTimeCounter / (float)maxBulletTime, 0f, 1f));
+                InGameGUI.UpdateDrawTimer(Mathf.Clamp(1 - bulletTimeCounter / maxBulletTime, 0f, 1f));
             }
 
             // Runs every active, unpaused frame, including the frame the timer ends.

@@ -292,7 +292,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 				}
 				for (int i = 0; i < lastCollectableSpawnDistances.Length; i++)
 				{
-					lastCollectableSpawnDistances[i] = (float)track.startDistance;
+					lastCollectableSpawnDistances[i] = track.startDistance;
 				}
 				firstRandomSpawn = false;
 			}
@@ -458,7 +458,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 		while (lanesNotTested.Count > 0)
 		{
 			lanesNotTested.Remove(group.data.lane);
-			if (group.randomSpawn && (int)group.data.type == (int)Collectable.Type.Mythion)
+			if (group.randomSpawn && group.data.type == Collectable.Type.Mythion)
 			{
 				group.mutations = new Group.Mutations(collectableRandom, group);
 			}
@@ -573,7 +573,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 	public void SpawnCollectableAtPosition(Collectable.Type collectableType, Vector3 position)
 	{
 		var availableCollectable = collectablePool.GetAvailableCollectable(collectableType, PowerUp.PowerUpType.None);
-		GameObject collectable = availableCollectable != null ? (GameObject)availableCollectable.gameObject : null;
+		GameObject collectable = availableCollectable != null ? availableCollectable.gameObject : null;
 		if (collectable != null)
 		{
 			collectable.transform.position = position;

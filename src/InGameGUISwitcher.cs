@@ -112,7 +112,7 @@ public class InGameGUISwitcher : MonoBehaviour
 
     private void OnLevelWasLoaded(int scene)
     {
-        if (scene == (int)GameSettings.Scenes.Level)
+        if (scene == GameSettings.Scenes.Level)
         {
             ToggleHUD(HUD.Alive, true);
             // The main HUD stays hidden while the intro sequence runs.
@@ -122,11 +122,11 @@ public class InGameGUISwitcher : MonoBehaviour
             this.EnablePauseButton(Soldevia.PlayerPrefs.FirstRun == 1);
             this.EnableTopHudFrame(Soldevia.PlayerPrefs.FirstRun == 1);
         }
-        else if (scene == (int)GameSettings.Scenes.LoadingScreen)
+        else if (scene == GameSettings.Scenes.LoadingScreen)
         {
             DisableAllHUDs();
         }
-        else if (scene == (int)GameSettings.Scenes.MainMenu)
+        else if (scene == GameSettings.Scenes.MainMenu)
         {
             ToggleHUD(HUD.CurrencyCounters, true);
         }

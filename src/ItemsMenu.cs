@@ -286,7 +286,7 @@ public class ItemsMenu: TabbedMenu
 			}
 			else
 			{
-				Cloud.Instance.SetChallengeActive((string) Cloud.Instance.challengeData.ObjectId);
+				Cloud.Instance.SetChallengeActive(Cloud.Instance.challengeData.ObjectId);
 			}
 		}
 		else

@@ -140,7 +140,7 @@ public class LevelIntroMenu : Menu
 		}
 
 		EnableBackButton(true);
-		if (SceneManager.GetActiveScene().buildIndex == (int)GameSettings.Scenes.MainMenu)
+		if (SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.MainMenu)
 		{
 			CheckNextChapterButton();
 		}
@@ -314,7 +314,7 @@ public class LevelIntroMenu : Menu
 		backButton.onClick.RemoveAllListeners();
 
 		//Only add callback if levelIntroMenu is in MainMenu. Otherwise, do something else...
-		if (SceneManager.GetActiveScene().buildIndex == (int)GameSettings.Scenes.MainMenu)
+		if (SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.MainMenu)
 		{
 			// In the main menu, back returns to the previous menu. In a level scene it fades out
 			// and loads the MainMenu scene.
@@ -469,13 +469,13 @@ public class LevelIntroMenu : Menu
 	{
 		MainMenu.MoveToNextChapter = true;
 
-		if (SceneManager.GetActiveScene().buildIndex == (int)GameSettings.Scenes.MainMenu)
+		if (SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.MainMenu)
 		{
 			MenuManager.Instance.CloseEnabledMenu();
 			MenuManager.Instance.ShowMenuSelectButtons();
 
 		}
-		else if (SceneManager.GetActiveScene().buildIndex == (int)GameSettings.Scenes.Level)
+		else if (SceneManager.GetActiveScene().buildIndex == GameSettings.Scenes.Level)
 		{
 			EffectManager.Instance.FadeWhiteIn(0.2f, true, this.GoToMainMenu);
 		}

@@ -59,7 +59,7 @@ public abstract class PowerUp : Collectable {
 
 	protected float GetDistanceRemaining() {
 		// For example, activating at 1000 with distance 800 ends at 1800.
-		float remaining = (float)activationDistance + distance - PlayerMovement.Instance.Distance;
+		float remaining = activationDistance + distance - PlayerMovement.Instance.Distance;
 		return remaining;
 	}
 	

@@ -854,7 +854,7 @@ namespace Soldevia {
         {
             if(tempCustomization)
             {
-                SetActiveTempCustomizationItem((customizationItem as CustomizationItem));
+                SetActiveTempCustomizationItem(customizationItem);
                 return;
             }
             
