@@ -476,12 +476,12 @@ public class LevelQuests : Quests
         // 74%. If totalCollectables is 0, the division gives infinity or NaN instead of throwing.
         int percentage = Mathf.FloorToInt(((float)PlayerRunStats.spawnedMythionsCollected / (float)totalCollectables) * 100);
 
-        return percentage >= GetQuestById(activeQuestIDs[0]).TargetProgress ? true : false;
+        return percentage >= GetQuestById(activeQuestIDs[0]).TargetProgress;
     }
 
     private bool CheckBreakingThrough()
     {
-        return PlayerRunStats.EnemiesDestroyed >= GetQuestById(activeQuestIDs[0]).TargetProgress ? true : false;
+        return PlayerRunStats.EnemiesDestroyed >= GetQuestById(activeQuestIDs[0]).TargetProgress;
     }
 
     private bool CheckPowerLevelIncreased()

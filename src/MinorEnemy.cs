@@ -281,7 +281,7 @@ public abstract class MinorEnemy : Enemy
       return true;
 
     // An enemy outside the player's current theme is treated as frozen.
-    return PlayerController.Instance.CurrentTheme == insideTheme ? false : true;
+    return PlayerController.Instance.CurrentTheme != insideTheme;
   }
 
   public override void ToggleFlashfreeze(bool freeze)

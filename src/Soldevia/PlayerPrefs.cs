@@ -590,15 +590,15 @@ namespace Soldevia {
             }
 
 
-            PlayerPrefs.PlayerEnteredFirstGate = jsonNode["UIGuides"]["PlayerEnteredFirstGate"].AsInt == 1 ? true : false;
-            PlayerPrefs.PlayerOpenedCustomization = jsonNode["UIGuides"]["PlayerOpenedCustomization"].AsInt == 1 ? true : false;
-            PlayerPrefs.PlayerOpenedShop = jsonNode["UIGuides"]["PlayerOpenedShop"].AsInt == 1 ? true : false;
-            PlayerPrefs.PlayerSelectedNextLevel = jsonNode["UIGuides"]["PlayerSelectedNextLevel"].AsInt == 1 ? true : false;
-            PlayerPrefs.PlayerStartedFirstRun = jsonNode["UIGuides"]["PlayerStartedRun"].AsInt == 1 ? true : false;
+            PlayerPrefs.PlayerEnteredFirstGate = jsonNode["UIGuides"]["PlayerEnteredFirstGate"].AsInt == 1;
+            PlayerPrefs.PlayerOpenedCustomization = jsonNode["UIGuides"]["PlayerOpenedCustomization"].AsInt == 1;
+            PlayerPrefs.PlayerOpenedShop = jsonNode["UIGuides"]["PlayerOpenedShop"].AsInt == 1;
+            PlayerPrefs.PlayerSelectedNextLevel = jsonNode["UIGuides"]["PlayerSelectedNextLevel"].AsInt == 1;
+            PlayerPrefs.PlayerStartedFirstRun = jsonNode["UIGuides"]["PlayerStartedRun"].AsInt == 1;
 
             SetLastGate(jsonNode["LastGate"].AsInt);
 
-            IntroSequenceCompleted = jsonNode["IntroSequenceCompleted"].AsInt == 1 ? true : false;
+            IntroSequenceCompleted = jsonNode["IntroSequenceCompleted"].AsInt == 1;
 
             // Infinity Run
             InfinityRunHighScore = jsonNode["Infinity"]["Highscore"].AsInt;
@@ -1082,7 +1082,7 @@ namespace Soldevia {
         /// </summary>
         public static bool IsSymbolUnlocked(SymbolDetection.Power symbol)
         {
-            return UnityEngine.PlayerPrefs.GetInt("SymbolPower_" + symbol.ToString() + "_unlocked", 0) == 1 ? true : false;
+            return UnityEngine.PlayerPrefs.GetInt("SymbolPower_" + symbol.ToString() + "_unlocked", 0) == 1;
         }
 
         /// <summary>
@@ -1259,10 +1259,8 @@ namespace Soldevia {
         /// </summary>
         public static bool IsThemeUnlocked(Theme.ThemeType theme)
         {
-            // The ternary binds looser than ||, so this reads as stored == 1 ? true : (false ||
-            // UnlockAll). A locked theme still reports unlocked when GameSettings.UnlockAll is
-            // set.
-            return UnityEngine.PlayerPrefs.GetInt(unlockedPrefix + theme.ToString(), 0) == 1 ? true : false || GameSettings.UnlockAll;
+            // A locked theme still reports unlocked when GameSettings.UnlockAll is set.
+            return UnityEngine.PlayerPrefs.GetInt(unlockedPrefix + theme.ToString(), 0) == 1 || GameSettings.UnlockAll;
         }
 
         /// <summary>
@@ -1361,10 +1359,9 @@ namespace Soldevia {
         {
             // JapanWater never reports a smashable, whatever is stored.
             if(theme == Theme.ThemeType.JapanWater) return false;
-            // The ternary parses as stored == 1 ? true : (false || UnlockAll), so UnlockAll also
-            // unlocks smashables. The JapanWater check above runs first and wins even when
-            // UnlockAll is set.
-            return UnityEngine.PlayerPrefs.GetInt(unlockedPrefix + theme.ToString() + "_Smashable", 0) == 1 ? true : false || GameSettings.UnlockAll;
+            // UnlockAll also unlocks smashables. The JapanWater check above runs first and wins
+            // even when UnlockAll is set.
+            return UnityEngine.PlayerPrefs.GetInt(unlockedPrefix + theme.ToString() + "_Smashable", 0) == 1 || GameSettings.UnlockAll;
         }
 
         /// <summary>
@@ -1448,7 +1445,7 @@ namespace Soldevia {
         /// </summary>
         public static bool PushNotificationsEnabled
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("PushNotificationsEnabled", 1) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("PushNotificationsEnabled", 1) == 1; }
             // Changing the setting also pushes updated tags through Cloud.
             set { UnityEngine.PlayerPrefs.SetInt("PushNotificationsEnabled", (value ? 1 : 0));
                 
@@ -1492,7 +1489,7 @@ namespace Soldevia {
         /// </summary>
         public static bool IntroSequenceCompleted
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("IntroSequenceCompleted", 0) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("IntroSequenceCompleted", 0) == 1; }
             set { UnityEngine.PlayerPrefs.SetInt("IntroSequenceCompleted", (value ? 1 : 0)); }
         }
 
@@ -1516,26 +1513,26 @@ namespace Soldevia {
 
         public static bool ImmortalityCheat
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("ImmortalityCheat", (int)0) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("ImmortalityCheat", (int)0) == 1; }
             set { UnityEngine.PlayerPrefs.SetInt("ImmortalityCheat", (value ? 1 : 0)); }
         }
 
         public static bool ShowFPS
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("ShowFPS", 0) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("ShowFPS", 0) == 1; }
             // Updates the in-game HUD right away when it exists.
             set { UnityEngine.PlayerPrefs.SetInt("ShowFPS", (value ? 1 : 0)); if(InGameGUI.Instance != null){ InGameGUI.Instance.ShowFPS(ShowFPS);} }
         }
 
         public static bool MuteBackgroundMusic
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("Settings_MuteBackgroundMusic", 0) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("Settings_MuteBackgroundMusic", 0) == 1; }
             set { UnityEngine.PlayerPrefs.SetInt("Settings_MuteBackgroundMusic", (value ? 1 : 0)); }
         }
 
         public static bool MuteSoundFx
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("Settings_MuteSoundFx", 0) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("Settings_MuteSoundFx", 0) == 1; }
             set { UnityEngine.PlayerPrefs.SetInt("Settings_MuteSoundFx", (value ? 1 : 0)); }
         }
             
@@ -1564,7 +1561,7 @@ namespace Soldevia {
 
         public static bool IsInfinityUnlocked()
         {
-            return UnityEngine.PlayerPrefs.GetInt("Infinity_Unlocked", 0) == 1 ? true : false;
+            return UnityEngine.PlayerPrefs.GetInt("Infinity_Unlocked", 0) == 1;
         }
 
         public static int InfinityRunHighScore
@@ -1672,44 +1669,44 @@ namespace Soldevia {
         public static bool PlayerEnteredFirstGate
         {
             // Any nonzero stored value reads as true.
-            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerEnteredFirstGate", 0) == 0 ? false : true; }
+            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerEnteredFirstGate", 0) != 0; }
             set { UnityEngine.PlayerPrefs.SetInt("UIGuide_PlayerEnteredFirstGate", (value ? 1 : 0)); }
         }
 
         public static bool PlayerStartedFirstRun
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerStartedRun", 0) == 0 ? false : true; }
+            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerStartedRun", 0) != 0; }
             set { UnityEngine.PlayerPrefs.SetInt("UIGuide_PlayerStartedRun", (value ? 1 : 0)); }
         }
 
         public static bool PlayerSelectedPreviousLevel
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerSelectedPreviousLevel", 0) == 0 ? false : true; }
+            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerSelectedPreviousLevel", 0) != 0; }
             set { UnityEngine.PlayerPrefs.SetInt("UIGuide_PlayerSelectedPreviousLevel", (value ? 1 : 0)); }
         }
 
         public static bool PlayerSelectedNextLevel
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerSelectedNextLevel", 0) == 0 ? false : true; }
+            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerSelectedNextLevel", 0) != 0; }
             set { UnityEngine.PlayerPrefs.SetInt("UIGuide_PlayerSelectedNextLevel", (value ? 1 : 0)); }
         }
 
         public static bool PlayerOpenedShop
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerOpenedShop", 0) == 0 ? false : true; }
+            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerOpenedShop", 0) != 0; }
             set { UnityEngine.PlayerPrefs.SetInt("UIGuide_PlayerOpenedShop", (value ? 1 : 0)); }
         }
 
         public static bool PlayerOpenedCustomization
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerOpenedCustomization", 0) == 0 ? false : true; }
+            get { return UnityEngine.PlayerPrefs.GetInt("UIGuide_PlayerOpenedCustomization", 0) != 0; }
             set { UnityEngine.PlayerPrefs.SetInt("UIGuide_PlayerOpenedCustomization", (value ? 1 : 0)); }
         }
 
         public static bool FirstFacebookLogin
         {
             // Defaults to true when unset.
-            get { return UnityEngine.PlayerPrefs.GetInt("FirstFacebookLogin", 1) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("FirstFacebookLogin", 1) == 1; }
             set { UnityEngine.PlayerPrefs.SetInt("FirstFacebookLogin", (value ? 1 : 0)); }
         }
 
@@ -1729,7 +1726,7 @@ namespace Soldevia {
 
         public static bool FriendInviteFirstSent
         {
-            get { return UnityEngine.PlayerPrefs.GetInt("FriendInviteFirstSent", 1) == 1 ? true : false; }
+            get { return UnityEngine.PlayerPrefs.GetInt("FriendInviteFirstSent", 1) == 1; }
             set { UnityEngine.PlayerPrefs.SetInt("FriendInviteFirstSent", (value ? 1 : 0)); }
         }
 
