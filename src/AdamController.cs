@@ -132,7 +132,7 @@ public class AdamController : MonoBehaviour
     Camera.main.GetComponent<AudioListener>().enabled = false;
 
     //ConversationEvent
-    endScene = Instantiate(ResourceManager.Instance.GetResource<GameObject>("Prefabs/EndScenePrefab")) as GameObject;
+    endScene = Instantiate(ResourceManager.Instance.GetResource<GameObject>("Prefabs/EndScenePrefab"));
     //IMPORTANT***There cannot be another AudioListener in the scene...
 
     EffectManager.LightSettings outdoorLights = new EffectManager.LightSettings(EffectManager.Instance.defaultOutdoorLightSettings.color, 1.4f);

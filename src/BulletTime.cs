@@ -209,7 +209,7 @@ public class BulletTime {
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 Vector3 pos = new Vector3(x_temp, y_temp, 10);
-                trailObject = Object.Instantiate(trailObjectPrefab, pos, Quaternion.identity) as GameObject;
+                trailObject = Object.Instantiate(trailObjectPrefab, pos, Quaternion.identity);
 
                 shapeDetectPath.Add(new Point(detectX, detectY));
                 trailObjects.Add(trailObject);
@@ -299,7 +299,7 @@ public class BulletTime {
             if (Input.GetMouseButtonDown(0) && Input.touchCount == 0)
             {
                 Vector3 pos = new Vector3(x_mouse, y_mouse, 10);
-                trailObject = Object.Instantiate(trailObjectPrefab, pos, Quaternion.identity) as GameObject;
+                trailObject = Object.Instantiate(trailObjectPrefab, pos, Quaternion.identity);
 
                 shapeDetectPath.Add(new Point(detectX, detectY));
                 trailObjects.Add(trailObject);

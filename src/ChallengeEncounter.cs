@@ -132,14 +132,14 @@ public class ChallengeEncounter : Encounter
 	
 	void Start()
 	{
-		projectileParent = (Object.Instantiate(new GameObject()) as GameObject).transform;
+		projectileParent = Object.Instantiate(new GameObject()).transform;
 		projectileParent.name = "GodObstacleParent";
 		projectileParent.SetParent(godTransform);
 		projectileParent.localPosition = Vector3.zero;
 		projectileParent.rotation = projectileParent.parent.rotation;
 
 		GameObject projectilePrefab = ResourceManager.Instance.GetResource<GameObject>(godInfo.obstaclePrefabPath);
-		Transform projectileTrans = (Object.Instantiate(projectilePrefab) as GameObject).transform;
+		Transform projectileTrans = Object.Instantiate(projectilePrefab).transform;
 
 		projectileTrans.SetParent(projectileParent);
 

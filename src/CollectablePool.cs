@@ -392,7 +392,7 @@ public class CollectablePool
             return null;
         }
 
-        GameObject obj = (GameObject)MonoBehaviour.Instantiate(originalCollectable);
+        GameObject obj = MonoBehaviour.Instantiate(originalCollectable);
         obj.transform.parent = originalCollectable.transform.parent;
         obj.SetActive(false);
         // Unity adds "(Clone)" to the name. Cutting at the first "(" turns "Coin(Clone)" back into

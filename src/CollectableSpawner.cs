@@ -211,7 +211,7 @@ public class CollectableSpawner : MonoBehaviour, ISeedable
 
 		if (collectablePool == null)
 		{
-			GameObject collObjectContainer = (GameObject)Instantiate(ResourceManager.Instance.GetResource <GameObject>("prefabs/Collectables"));
+			GameObject collObjectContainer = Instantiate(ResourceManager.Instance.GetResource <GameObject>("prefabs/Collectables"));
 			collObjectContainer.name = "Collectables";
 			DontDestroyOnLoad(collObjectContainer);
 

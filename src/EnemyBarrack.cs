@@ -87,7 +87,7 @@ public class EnemyBarrack : MonoBehaviour {
         {
             // With no free match, a new enemy is loaded from "Enemies/" plus the enum name, so
             // prefab names must match the enum names.
-            enemy = Instantiate(ResourceManager.Instance.GetResource<GameObject>("Enemies/" + enemyType.ToString()), new Vector3(0, 0 , 0), Quaternion.identity) as GameObject;
+            enemy = Instantiate(ResourceManager.Instance.GetResource<GameObject>("Enemies/" + enemyType.ToString()), new Vector3(0, 0 , 0), Quaternion.identity);
 
             enemy.transform.parent = parent;
 
@@ -137,7 +137,7 @@ public class EnemyBarrack : MonoBehaviour {
 
         if (god == null)
         {
-            god = Instantiate(ResourceManager.Instance.GetResource<GameObject>("Enemies/" + godType.ToString()), new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            god = Instantiate(ResourceManager.Instance.GetResource<GameObject>("Enemies/" + godType.ToString()), new Vector3(0, 0, 0), Quaternion.identity);
 
             god.transform.parent = parent;
 

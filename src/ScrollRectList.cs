@@ -182,7 +182,7 @@ public class ScrollRectList : MonoBehaviour
 
     Transform CreateContainer()
     {
-        var container = (GameObject.Instantiate(itemPrefab) as GameObject).transform;
+        var container = GameObject.Instantiate(itemPrefab).transform;
         // false keeps the prefab's local layout values instead of preserving its world position.
         container.SetParent(this.Panel, false);
         return container;
