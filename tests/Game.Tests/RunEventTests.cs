@@ -59,7 +59,7 @@ public class RunEventTests : GameTest
     public void GodChallengeStartsOnItsPieceAndEndsWhenTheGodLeaves()
     {
         if (Relaunch()) return;
-        Item magnet = Lists.Instance.GetItemByID(1, Item.Type.PowerUp);
+        Item magnet = Lists.Instance.GetItemByID((int)Item.ID.MYTHION_MAGNET, Item.Type.PowerUp);
         Soldevia.PlayerPrefs.AddItemCount(magnet, 1);
         Soldevia.PlayerPrefs.SetActivePowerUp(magnet);
         StartLevel("Custom/GodEncounter");
@@ -98,7 +98,7 @@ public class RunEventTests : GameTest
     public void DoubleTapUsesTheEquippedCharmWhichCarriesThePlayerThroughABarricade()
     {
         if (Relaunch()) return;
-        Item ghostform = Lists.Instance.GetItemByID(3, Item.Type.PowerUp);
+        Item ghostform = Lists.Instance.GetItemByID((int)Item.ID.GHOSTFORM, Item.Type.PowerUp);
         Soldevia.PlayerPrefs.AddItemCount(ghostform, 2);
         Soldevia.PlayerPrefs.SetActivePowerUp(ghostform);
         StartLevel("Custom/Barricade");
@@ -231,7 +231,7 @@ public class RunEventTests : GameTest
     public void DoubleTapWithoutAChargeLeftDoesNothing()
     {
         if (Relaunch()) return;
-        Item ghostform = Lists.Instance.GetItemByID(3, Item.Type.PowerUp);
+        Item ghostform = Lists.Instance.GetItemByID((int)Item.ID.GHOSTFORM, Item.Type.PowerUp);
         Soldevia.PlayerPrefs.SetActivePowerUp(ghostform);
         StartLevel("Custom/Barricade");
         Host.RunFrames(60);
