@@ -1585,7 +1585,7 @@ public class InGameGUI : MonoBehaviour
         string message = String.Empty;
         string okText = "OK";
 
-        if (score > LevelDecoder.Loader.levelToLoad.meta.scoreToBeat)
+        if (dareWon)
         {
             if (Soldevia.Cloud.Instance.dailyDare)
             {
