@@ -112,16 +112,7 @@ public class CloudTests : GameTest
     public async Task ChosenDailyDareLoadsItsSeedAndIsMarkedPlayedForToday()
     {
         if (Relaunch()) return;
-        ParseObject daily = SendDareToThisPlayer(777, 2500, DailyDareSubmit.ClassName);
-        daily[DailyDareSubmit.Used] = true;
-        await daily.SaveAsync();
-        ReturningPlayer();
-        StartGame();
-
-        // MainMenu fetched the daily dare; the social menu opens on its Dares tab.
-        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
-        social.ShowMenu();
-        Host.RunFrames(2);
+        SocialMenu social = await DailyDareInTheSocialMenu(2500);
         Transform item = social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel/NoDare");
         Assert.Equal("Friend One\nScore to beat: 2500", item.Find("ItemDescription").GetComponent<Text>().text);
 
@@ -156,17 +147,9 @@ public class CloudTests : GameTest
     public async Task BeatenDailyDareQuitFromThePauseMenuGivesItsRewardInTheMainMenu()
     {
         if (Relaunch()) return;
-        ParseObject daily = SendDareToThisPlayer(777, 10, DailyDareSubmit.ClassName);
-        daily[DailyDareSubmit.Used] = true;
-        await daily.SaveAsync();
-        ReturningPlayer();
-        StartGame();
+        SocialMenu social = await DailyDareInTheSocialMenu(10);
         int mythions = Soldevia.PlayerPrefs.Mythions;
         int fragments = Soldevia.PlayerPrefs.StoryFragments;
-
-        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
-        social.ShowMenu();
-        Host.RunFrames(2);
         social.transform.Find("FbLoggedIn/DaresScrollRectBackground/DaresScrollRectPanel/NoDare/ItemBuyButton").GetComponent<Button>().onClick.Invoke();
         Host.RunFrames(2);
         ((ItemsMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Items)).LoadLevel();
@@ -416,6 +399,20 @@ public class CloudTests : GameTest
         ((RejuvenateMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Rejuvenate)).Rejuvenate((int)RejuvenateMenu.RejuvenateType.No);
         Assert.True(Host.RunUntil(() => MenuManager.Instance.IsMenuEnabled(Soldevia.Menu.Type.Dead), 10));
         return score;
+    }
+
+    /// <summary>Today's daily dare, which MainMenu fetches for a returning player; the social menu opens on its Dares tab.</summary>
+    async Task<SocialMenu> DailyDareInTheSocialMenu(int scoreToBeat)
+    {
+        ParseObject daily = SendDareToThisPlayer(777, scoreToBeat, DailyDareSubmit.ClassName);
+        daily[DailyDareSubmit.Used] = true;
+        await daily.SaveAsync();
+        ReturningPlayer();
+        StartGame();
+        SocialMenu social = (SocialMenu)MenuManager.Instance.GetMenu(Soldevia.Menu.Type.Social);
+        social.ShowMenu();
+        Host.RunFrames(2);
+        return social;
     }
 
     /// <summary>A dare from a friend to this player, saved as SendDareToCloud saves it.</summary>
