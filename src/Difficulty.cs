@@ -348,8 +348,8 @@ public class Difficulty : ISeedable
         if (recentTrackTypes.Count > 2)
         {
             // Walks back from the most recent piece type. curveType ends as that piece's turn
-            // direction when it is a turn. It stays NONE when it is not a turn or fewer than three
-            // types are recorded.
+            // direction when it is a turn, and curveSequence counts the turns that way in a row.
+            // It stays NONE when it is not a turn or fewer than three types are recorded.
             for (int i = recentTrackTypes.Count - 1; i >= 0; --i)
             {
                 if (recentTrackTypes[i] == LevelDecoder.TrackType.TURNLEFT || recentTrackTypes[i] == LevelDecoder.TrackType.TURNRIGHT)
@@ -362,6 +362,10 @@ public class Difficulty : ISeedable
                     else if (curveType != recentTrackTypes[i])
                     {
                         break;
+                    }
+                    else
+                    {
+                        curveSequence++;
                     }
                 }
                 else
