@@ -38,7 +38,7 @@ namespace Soldevia
 
 		/// <summary>
 		/// A source is reusable only if its name matches the clip's fileName and its follower has
-		/// no target; sources for other clips are never reused.
+		/// no target or it is not playing; sources for other clips are never reused.
 		/// </summary>
 		public AudioSource GetFreeAudio (AudioClipSettings clip)
 		{
@@ -48,7 +48,7 @@ namespace Soldevia
 			foreach (AudioSource audio in generatedAudio[clip.type]) {
 				// Each source is assumed to carry an AudioFollower, which the protected
 				// CreateAudio always adds.
-				if (audio.gameObject.name.Equals ( clip.fileName ) && audio.GetComponent<AudioFollower> ().Target == null)
+				if (audio.gameObject.name.Equals ( clip.fileName ) && (audio.GetComponent<AudioFollower> ().Target == null || !audio.isPlaying))
 					return audio;
 			}
 
