@@ -182,8 +182,9 @@ namespace Soldevia
         public void GetFacebookFriends(FacebookDelegate<IGraphResult> callback, bool forceUpdate = false)
         {
             // Cached friends are reused unless forceUpdate is set; the callback is not invoked
-            // when the cache is used.
-            if (FacebookFriends != null && FacebookFriends.Count > 0 && !forceUpdate)
+            // when the cache is used. The player's own entry, which UpdateOwnScore adds before
+            // any fetch, is not a cache of friends.
+            if (FacebookFriends != null && FacebookFriends.Count > 1 && !forceUpdate)
                 return;
 
             FB.API("/me/friends", HttpMethod.GET, callback);
